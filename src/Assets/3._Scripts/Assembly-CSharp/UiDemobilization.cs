@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UiDemobilization : UiBasicView
+{
+    public override void UpdateMe()
+    {
+    }
+}

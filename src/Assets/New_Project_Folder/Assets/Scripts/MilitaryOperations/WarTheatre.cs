@@ -1,0 +1,6 @@
+public class WarTheatre
+{
+	public WarTheatre()
+	{
+	}
+}

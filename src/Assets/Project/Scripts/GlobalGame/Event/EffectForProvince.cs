@@ -1,0 +1,8 @@
+using UnityEngine;
+/// <summary>
+/// Атрибут отмечающий ефекты, которые можно просчитывать для провинций. 
+/// </summary>
+public class EffectForProvince : System.Attribute 
+{
+	
+}

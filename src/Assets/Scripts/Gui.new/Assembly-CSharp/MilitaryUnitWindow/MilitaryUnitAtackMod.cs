@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MilitaryUnitAtackMod : MonoBehaviour {
+    public UITexture icon;
+
+    public UILabel attackBonus;
+
+}

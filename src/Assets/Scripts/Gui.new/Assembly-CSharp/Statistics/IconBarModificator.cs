@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class IconBarModificator : MonoBehaviour {
+	public Modifiers.Type modType;
+
+	public UITexture icon;
+
+	public TooltipsDescription tooltip;
+
+	public UISprite sprite;
+}

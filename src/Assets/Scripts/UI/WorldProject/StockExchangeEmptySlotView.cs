@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class StockExchangeEmptySlotView : MonoBehaviour
+{
+    public StockExchangeMembersView CurrentView { get; set; }
+
+    public void OnSlotClick()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SpyOperationsMenu : OpenMenuButton
+{
+    private bool inSameBlock;
+
+    protected override void UpdateButtonState(UIButton button)
+    {
+        ShowInMenu = true;
+    }
+}

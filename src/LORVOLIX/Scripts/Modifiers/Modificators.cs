@@ -1,0 +1,6 @@
+public class Modificators
+{
+    public Modificators()
+    {
+    }
+}

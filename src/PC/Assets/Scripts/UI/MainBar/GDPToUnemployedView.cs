@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class GDPToUnemployedView : MenuItemView
+{
+	[SerializeField]
+	private UILabel textValue;
+	[SerializeField]
+	private int floatingPoint = 2;
+
+
+	private string FloatFormat
+	{
+		get { return "F" + floatingPoint.ToString(); }
+	}
+
+	#region ------------------------[ Methods ]--------------------------
+	public override void UpdateMe()
+	{
+		textValue.text = (playerInfo.GetEconomicDevelopmentLevel(checkForHumanPlayer).minimumGdpToUneployesFight * 100f).ToString(FloatFormat) + "%";
+	}
+	#endregion
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MilitaryMaintenceView : MenuItemView {
+	public UILabel armyMaintence;
+	
+	#region ------------------------[ Methods ]--------------------------
+	public override void UpdateMe() {
+		armyMaintence.text = playerInfo.GetPlayerMilitaryMaintence(checkForHumanPlayer).ToString();
+	}
+	#endregion
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+//class used in PeaceTreatyPropose.cs
+public class PropousePeaceProvince : MonoBehaviour {
+
+    public UILabel prName;
+    public UIButton prButton;
+}

@@ -1,0 +1,13 @@
+public class UiHumanPlayerSelector : UiCountrySelectorButton
+{
+	public override GlobalPlayer PlayerToSelect
+	{
+		get
+		{
+			return GlobalManager.Instance.Player;
+		}
+		set
+		{
+		}
+	}
+}
