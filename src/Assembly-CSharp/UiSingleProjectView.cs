@@ -485,12 +485,12 @@ public class UiSingleProjectView : UiBasicView
                 string text = lm.GetValue(projectsAsset.MissingSlotsPopupText);
 
                 text = string.Format(text, Mathf.Max(human.Programs.AvailableSlots, 0), human.Programs.TotalProjectImplementationSlots);
-                UnityUiRoot.Instance.PopupWindow.ShowOkPopup(statusChanged: null,
+                UnityUiRoot.Instance.PopupWindow.ShowOkPopup(onPressAction: null,
                     title: title,
-                    mainText: text,
-                    popupType: UiPopupSetupManager.PopupType.projectNoSlot,
-                    withBlackout: true,
-                    sprite: projectsAsset.SlotIconOnPopup);
+                    text: text,
+                    type: UiPopupSetupManager.PopupType.projectNoSlot,
+                    pauseGame: true,
+                    icon: projectsAsset.SlotIconOnPopup);
             }
         }
         else if (playerProject.IsRequiredByOtherProject())
@@ -570,22 +570,22 @@ public class UiSingleProjectView : UiBasicView
         string text = lm.GetValue(projectsAsset.AlreadyImplementingTextKey);
         text = string.Format(text, playerProject.Name);
 
-        UnityUiRoot.Instance.PopupWindow.ShowOkPopup(statusChanged: null,
+        UnityUiRoot.Instance.PopupWindow.ShowOkPopup(onPressAction: null,
             title: title,
-            mainText: text,
-            popupType: UiPopupSetupManager.PopupType.projestJustRunning,
-            withBlackout: true,
-            sprite: playerProject.IconSprite);
+            text: text,
+            type: UiPopupSetupManager.PopupType.projestJustRunning,
+            pauseGame: true,
+            icon: playerProject.IconSprite);
     }
 
     protected void ShowMissingEffectResourcesPopup()
     {
-        UnityUiRoot.Instance.PopupWindow.ShowOkPopup(statusChanged: null,
+        UnityUiRoot.Instance.PopupWindow.ShowOkPopup(onPressAction: null,
             title: CurrentProject.Definition.displayName,
-            mainText: LanguageManager.Instance.GetValue(missingResourcesKey),
-            popupType: UiPopupSetupManager.PopupType.projectNoResources,
-            withBlackout: true,
-            sprite: null);
+            text: LanguageManager.Instance.GetValue(missingResourcesKey),
+            type: UiPopupSetupManager.PopupType.projectNoResources,
+            pauseGame: true,
+            icon: null);
     }
 
     protected void CreateEffects(List<EffectValue> effectsList, bool loadValues = true)

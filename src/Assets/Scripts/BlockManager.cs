@@ -7,7 +7,7 @@ using UnityEngine;
 public class BlockManager : MonoBehaviour, iSaver, ITick
 {
     // Mozemy zmienic zeby nie co dzien, a co n dni dostawac wiekszy bonus
-    public static TimerLoop.Type timerLoopType = TimerLoop.Type.NextDay;
+    public static TimerLoop.Type timerLoopType = TimerLoop.Type.DailyUpdate;
 
     /// <summary>
     /// Ikona bloku używana w popupie

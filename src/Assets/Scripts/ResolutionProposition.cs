@@ -422,7 +422,7 @@ public class ResolutionProposition : ResolutionDefinition, iSaver
 	/// <param name="player">Player.</param>
 	/// <param name="forCancel">If set to <c>true</c> supporter will be removed from cancel process.</param>
 	/// <param name="forceAlways">If set to <c>true</c> supporter will be removed from resolution or cancelling even he is propse.r</param>
-	public void RemoveSupporter(GlobalPlayer player, bool forCancel, bool forceAlways)
+	public void RemoveSupporter(GlobalPlayer player, bool forCancel, bool forceAlways = false)
 	{
 		if (forceAlways || !forCancel && player != Proposer || forCancel && player != CancelProposer)
 		{

@@ -95,7 +95,7 @@ public class WarManager : MonoBehaviour, iSaver
     [HideInInspector]
     public PeaceHandler peaceHandler = new PeaceHandler();
     public List<Operation> operations = new List<Operation>();
-    private static TimerLoop.Type timerLoopType = TimerLoop.Type.ui;
+    private static TimerLoop.Type timerLoopType = TimerLoop.Type.DailyUpdate;
     [SerializeField]
     private string eventIdToShowAfterWin = string.Empty;
     [SerializeField]

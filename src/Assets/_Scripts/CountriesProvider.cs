@@ -71,7 +71,7 @@ public class CountriesProvider : iSaver, ITick, ISerializable
 	public int SerializedHummanPlayerID { get; private set; }
 	public string SerializedCurrentScenarioID { get; private set; }
 
-	private static TimerLoopType timerLoopType = TimerLoopType.Animation;
+	private static TimerLoopType timerLoopType = TimerLoopType.DaylyCountryUpdate;
 
 	public void NotifyOnNewProvinceUnlocked(PlayerProvince province)
 	{
@@ -155,7 +155,7 @@ public class CountriesProvider : iSaver, ITick, ISerializable
 		DisableScoreRank = true;
 		RecalculateScoreRank = true;
 		GlobalManager.Instance.economy.UpdateTopEconomyList(forceUpdate: true);
-		GlobalManager.Instance.war.UpdateTopMilitaryList(forceUpdate: true);
+		GlobalManager.Instance.war.UpdateTopMilitaryList(clear: true);
 	}
 
 	public void Clear()
@@ -185,7 +185,7 @@ public class CountriesProvider : iSaver, ITick, ISerializable
 		RecalculateScoreRank = true;
 
 		GlobalManager.Instance.economy.UpdateTopEconomyList(forceUpdate: true);
-		GlobalManager.Instance.war.UpdateTopMilitaryList(forceUpdate: true);
+		GlobalManager.Instance.war.UpdateTopMilitaryList(clear: true);
 	}
 
 	public void UpdateNeighbours()
@@ -440,7 +440,7 @@ public class CountriesProvider : iSaver, ITick, ISerializable
 
 		if (originalOwner != null)
 		{
-			originalOwner.GiveProvinceToOtherPlayer(newPlayerCountry, province, true, autoExchangeDiplomacy: false, allowRevolt: false, autoAddCorrProvince: true);
+			originalOwner.GiveProvinceToOtherPlayer(newPlayerCountry, province, true, forceToGiveAll: false, checkAchievement: false, addGiveProvinceOperation: true);
 		}
 
 		newPlayerCountry.CapialProvince = province.InstanceOnMap;
@@ -586,7 +586,7 @@ public class CountriesProvider : iSaver, ITick, ISerializable
 		GlobalPlayer player = GameObject.Instantiate(GlobalManager.Instance.gPlayerPrefab);
 		player.name = string.Format("{0}", country.id);
 		var player_country = new Country();
-		player_country.LoadValues(source: country, player: player);
+		player_country.LoadValues(source: country, owner: player);
 		player.Country = player_country;
 		player.ID = newPlayerId;
 		gplayers.Add(player);
@@ -622,7 +622,7 @@ public class CountriesProvider : iSaver, ITick, ISerializable
 			globalPlayer.NuclearPotential.DeactivateNuclearPotential = true;
 			if (globalPlayer.Economy.StockExchange.IsStockExchangeOpen)
 			{
-				globalPlayer.Economy.StockExchange.CloseStockExchange(forget: true);
+				globalPlayer.Economy.StockExchange.CloseStockExchange(notifyListeners: true);
 			}
 			globalPlayer.Economy.StockExchange.RemoveFromAllStockExchange();
 			global.resolutionsManager.OnPlayerDestroy(globalPlayer);
@@ -930,7 +930,7 @@ public class CountriesProvider : iSaver, ITick, ISerializable
 				}
 
 				source_temp_prov.Owner = source;
-				source.GiveProvinceToOtherPlayer(target, source_temp_prov, true, autoExchangeDiplomacy: false, allowRevolt: false, autoAddCorrProvince: false);
+				source.GiveProvinceToOtherPlayer(target, source_temp_prov, true, forceToGiveAll: false, checkAchievement: false, addGiveProvinceOperation: false);
 			}
 			else if (source != null)
 			{

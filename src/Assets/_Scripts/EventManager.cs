@@ -318,7 +318,7 @@ public class EventManager : MonoBehaviour, ITick, iSaver
 
     private List<WorldEvent> eventsToCheckAfterNewGameList = new List<WorldEvent>();
 
-    public static TimerLoop.Type timerLoopType = TimerLoop.Type.Normal;
+    public static TimerLoop.Type timerLoopType = TimerLoop.Type.DailyUpdate;
 
     // Use this for initialization
     protected virtual void Start()

@@ -351,7 +351,7 @@ public class PlayerPrograms : BaseParameter
         return runningPrograms.Find(prog => prog.Pid == pid);
     }
 
-    public ProgramInProcess GetRunningProgram(Program.ProgramType programType, GlobalPlayer target)
+    public ProgramInProcess GetRunningProgram(Program.ProgramType programType, GlobalPlayer target = null)
     {
         return runningPrograms.Find(program => program != null && program.CurrentProgram.Type == programType && program.OtherPlayer == target);
     }
@@ -467,7 +467,7 @@ public class PlayerPrograms : BaseParameter
         return Owner.ActionPoints.ParameterValue >= program.GetOperationCostAp(Owner, Owner);
     }
 
-    public void ImplementProgram(Program program, GlobalPlayer otherPlayer, PlayerProvince province, bool ignoreCosts = false, int customDuration = -1)
+    public void ImplementProgram(Program program, GlobalPlayer otherPlayer = null, PlayerProvince province = null, bool ignoreCosts = false, int customDuration = -1)
     {
         if (!program.CanBeStartedMultipleTimes && GetRunningProgram(program.Pid, otherPlayer) != null)
         {

@@ -613,7 +613,7 @@ public class GlobalManager : MonoBehaviour
         }
     }
 
-    public void SceneWasLoadTo(LoadingManager.ScenesLoadState stage, GameSaver.SaveEntry saveToLoad, string loadScenarioId = null)
+    public void SceneWasLoadTo(LoadingManager.ScenesLoadState stage, GameSaver.SaveEntry saveToLoad = null, string loadScenarioId = null)
     {
         if (stage == LoadingManager.ScenesLoadState.MainMenu)
         {

@@ -420,7 +420,7 @@ public class Block : ISerializable
     /// <param name="totalNumber">Calculatet total amount of units for military unit type?</param>
     /// <param name="inWar">Check units num in war state only?</param>
     /// <returns></returns>
-    public int GetUnitAmountInBlock(MilitaryUnit militaryUnit, bool ignorePlayerArmy, GlobalPlayer playerToIgnore, bool totalNumber = true, bool inWar = false)
+    public int GetUnitAmountInBlock(MilitaryUnit militaryUnit, bool ignorePlayerArmy, GlobalPlayer playerToIgnore = null, bool totalNumber = true, bool inWar = false)
     {
         int amount = 0;
         foreach (GlobalPlayer player in PlayersInBlock)

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using System;
 
 public class CountryTaskManager : MonoBehaviour, ITick {
-  public static TimerLoop.Type timerLoopType = TimerLoop.Type.Day;
+  public static TimerLoop.Type timerLoopType = TimerLoop.Type.DailyUpdate;
 
   [SerializeField] private string managerId = string.Empty;
   [SerializeField] private string managerTitleKey = string.Empty;

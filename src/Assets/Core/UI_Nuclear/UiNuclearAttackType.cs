@@ -97,7 +97,7 @@ public class UiNuclearAttackType : UiBasicView
 		string value = instance.GetValue(popupText);
 		value = string.Format(value, CurrentAttack.AttackName, interialName);
 		defenceName = LanguageManager.Instance.GetValue("NUCLEAR_DEFENCE_MOD");
-		UnityUiRoot.Instance.PopupWindow.ShowYesNoPopup(ConfirmAttack, null, CurrentAttack.AttackName, value, UiPopupSetupManager.PopupType.nukeThem, useImage: true, CurrentAttack.NuclearAttackSprite);
+		UnityUiRoot.Instance.PopupWindow.ShowYesNoPopup(ConfirmAttack, null, CurrentAttack.AttackName, value, UiPopupSetupManager.PopupType.nukeThem, pauseGame: true, CurrentAttack.NuclearAttackSprite);
 	}
 
 	public void UpdateView()

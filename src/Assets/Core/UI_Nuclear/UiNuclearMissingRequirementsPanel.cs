@@ -67,7 +67,7 @@ public class UiNuclearMissingRequirementsPanel : UiBasePanel
 				value = Object.Instantiate(projectPrefab);
 				value.transform.SetParent(base.transform);
 				value.transform.localScale = Vector3.one;
-				value.LoadProject(currentProject, UnityUiRoot.Instance.NuclearWindow, nuclearAttack: true);
+				value.LoadProject(currentProject, UnityUiRoot.Instance.NuclearWindow, buttonEnable: true);
 				ProjectViewsDictionary.Add(currentProject, value);
 				ProjectViewsList.Add(value);
 			}

@@ -6,7 +6,7 @@ using UnityEngine;
 public class AIPlayer : MonoBehaviour, ITick
 {
   public bool isVisibleInEditor = false;
-  private static TimerLoop.Type timerLoopType = TimerLoop.Type.Month;
+  private static TimerLoop.Type timerLoopType = TimerLoop.Type.DaylyCountryUpdate;
   private GlobalPlayer player;
   private string countryName;
 

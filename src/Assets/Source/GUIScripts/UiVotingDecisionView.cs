@@ -63,7 +63,7 @@ public class UiVotingDecisionView : UiBasicView
                 effectIcons[i].LoadEffect(effect);
                 if (effect.TargetId != string.Empty)
                     effectIcons[i].effectName.text += string.Format(" ({0})", effect.TargetId);
-                if (effect.Behaviour != EffectEntryBehaviour.ApplyToActivatorPlayer)
+                if (effect.Behaviour != EffectValue.EffBehaviour.applyOnce)
                     effectIcons[i].effectName.text += string.Format(" ({0})", temporayText);
                 effectIcons[i].extraIcon.SetActive(effect.TargetByConditions);
 

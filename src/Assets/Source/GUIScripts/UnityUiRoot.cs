@@ -332,7 +332,7 @@ public class UnityUiRoot : MonoBehaviour
         unityUiMainCanvas.SpawnSecondStageGui();
     }
 
-    public void TryShowCircularMenu(bool hideMenuBefore)
+    public void TryShowCircularMenu(bool hideMenuBefore = true)
     {
         var gm = GlobalManager.Instance;
         if (gm.gameStage == GlobalManager.GameStage.actualyGame && gm.camSelector.SelectedPlayer != null && !WindowsManager.WindowIsVisible)

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class RelationManagerCiritical : ITick
 {
-    private static TimerLoop.Type timerLoopType = TimerLoop.Type.EveryDay;
+    private static TimerLoop.Type timerLoopType = TimerLoop.Type.DailyUpdate;
     private RelationManager relationsManager;
     private Dictionary<int, RelationMod> criticalRelations = new Dictionary<int, RelationMod>();
 

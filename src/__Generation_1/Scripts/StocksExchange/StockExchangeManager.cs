@@ -411,7 +411,7 @@ public class StockExchangeManager : MonoBehaviour, ITick {
     /// <summary>
     /// Timer type to be updated on.
     /// </summary>
-    private static TimerLoop.Type timerLoopType = TimerLoop.Type.FrameDependant;
+    private static TimerLoop.Type timerLoopType = TimerLoop.Type.DailyUpdate;
 
     /// <summary>
     /// Support variables (to speed up calulation)

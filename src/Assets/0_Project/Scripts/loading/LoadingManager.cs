@@ -205,7 +205,7 @@ public class LoadingManager : MonoBehaviour
         guiRoot.FadeOut(time);
     }
 
-    public void StarAutoSave(GameSaver.SaveEntry save, System.Action<GameSaver.SaveEntry> onEnd)
+    public void StarAutoSave(GameSaver.SaveEntry save, System.Action<GameSaver.SaveEntry> onEnd = null)
     {
         StartCoroutine(AutoSave(save, onEnd));
     }

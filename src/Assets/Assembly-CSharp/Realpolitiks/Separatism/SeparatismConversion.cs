@@ -123,13 +123,11 @@ namespace Realpolitiks.Separatism
                 string text = GlobalManager.Instance.Separatism.CompleteConversionPopupKey;
                 text = string.Format(text, province.Prov.interialName, newCulture.interialName);
 
-                UnityUiRoot.Instance.PopupWindow.ShowOkPopup(title:null,
+                UnityUiRoot.Instance.PopupWindow.ShowOkPopup(onPressAction:null,
                                                              text:text,
-                                                             objHeader:province.Prov.interialName,
-                                                             popupType:UiPopupSetupManager.PopupType.empty,
-                                                             overrideNotification:true,
-                                                             onOk:null, 
-                                                             onCancel:null);
+                                                             title:province.Prov.interialName,
+                                                             type:UiPopupSetupManager.PopupType.empty,
+                                                             pauseGame:true);
             }
         }
 

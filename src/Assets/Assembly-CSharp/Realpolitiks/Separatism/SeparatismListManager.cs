@@ -399,11 +399,11 @@ namespace Realpolitiks.Separatism
                 return null;
 
             ProvinceSeparatism provSeparatism = new ProvinceSeparatism ();
-            provSeparatism.InitSeparatism(playerProvince: playerProvince,
-                                          sepLvl: FirstSeparatismLevel,
-                                          events: CurrentGlobalManager.events,
-                                          settingsManager: this,
-                                          player: HumanPlayer);
+            provSeparatism.InitSeparatism(province: playerProvince,
+                                          separatismLevel: FirstSeparatismLevel,
+                                          eventManager: CurrentGlobalManager.events,
+                                          separatismListManager: this,
+                                          owner: HumanPlayer);
 
             return provSeparatism;
         }

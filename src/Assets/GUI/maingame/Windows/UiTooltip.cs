@@ -100,7 +100,7 @@ public class UiTooltip : UiBasicView
         this.transform.position = target;
     }
 
-    public void SetLine(string text, Sprite icon)
+    public void SetLine(string text = "", Sprite icon = null)
     {
         Clear();
 
@@ -135,7 +135,7 @@ public class UiTooltip : UiBasicView
         return line;
     }
 
-    public UiTooltipLine AddLine(string text, Sprite icon, bool warning = false)
+    public UiTooltipLine AddLine(string text = "", Sprite icon = null, bool warning = false)
     {
         UiTooltipLine line = GetFreeLine();
         line.Label.text = text;
@@ -159,7 +159,7 @@ public class UiTooltip : UiBasicView
         return line;
     }
 
-    public UiTooltipLine AddLineValueText(int value, string text, Sprite icon)
+    public UiTooltipLine AddLineValueText(int value, string text, Sprite icon = null)
     {
         string line = string.Format("{0} {1}", value, text);
         return AddLine(line, icon);

@@ -32,9 +32,9 @@ public class MainMenu : MonoBehaviour {
 	private SideMenu sideMenu;
 
 	private CircularMenu circularMenu;
-	private ChoseCountryMenu choseCountryMenu;
+	private UiChooseCountryMenu choseCountryMenu;
 	private ProjectPopupWindow programPopup;
-	private BlockOperationWindow blockWindowJoin;
+	private UiBlockJoinWindow blockWindowJoin;
 	private VoitingResutWindow votingResultWindow;
 	private MilitaryUnitWindow militaryUnitWindow;
 	private MilitaryUnitBuyWindow militaryUnitBuyWindow;
@@ -44,7 +44,7 @@ public class MainMenu : MonoBehaviour {
 	private StatisticsWindow statisticsWindow;
 	private EventWindow eventWindow;
 	private TaskWindow taskWindow;
-	private BlockIntegrationWindow blockIntegrationWindow;
+	private UiBlockIntegrationWindow blockIntegrationWindow;
 	private PopupWindow okPopup;
 	private PopupWindow yesNoPopup;
 	private ModificatorSimulationWindow modificatorSimulationWindow;
@@ -106,7 +106,7 @@ public class MainMenu : MonoBehaviour {
 		set;
 	}
 
-	public ChoseCountryMenu ChoseCountryMenu {
+	public UiChooseCountryMenu ChoseCountryMenu {
 		get {
 			return choseCountryMenu;
 		}
@@ -126,7 +126,7 @@ public class MainMenu : MonoBehaviour {
 		}
 	}
 
-	public BlockOperationWindow BlockWindowJoin {
+	public UiBlockJoinWindow BlockWindowJoin {
 		get {
 			return blockWindowJoin;
 		}
@@ -231,7 +231,7 @@ public class MainMenu : MonoBehaviour {
 		set;
 	}
 
-	public BlockIntegrationWindow BlockIntegrationWindow {
+	public UiBlockIntegrationWindow BlockIntegrationWindow {
 		get {
 			return blockIntegrationWindow;
 		}

@@ -25,7 +25,7 @@ public class UiProjectEffectView : UiBasicView
 
     private const string singleLineTooltipFormat = "{0} {1}";
 
-    public bool LoadEffect(EffectValue currentEffect, Project currentProject, bool revert, bool canBeTemporary, int timeDuration)
+    public bool LoadEffect(EffectValue currentEffect, Project currentProject, bool revert, bool canBeTemporary = false, int timeDuration = 0)
     {
         ParameterProvider parameterProvider = GlobalManager.Instance.ParametersProvider;        
 

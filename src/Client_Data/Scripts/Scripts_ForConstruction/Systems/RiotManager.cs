@@ -370,7 +370,7 @@ public class RiotManager : MonoBehaviour
                 warText,
                 $"{riotString} {provinceTakenByRebels.Prov.interialName}",
                 type: UiPopupSetupManager.PopupType.rebelOwn,
-                showIcon: true
+                pauseGame: true
             );
         }
         else

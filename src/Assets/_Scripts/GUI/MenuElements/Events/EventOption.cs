@@ -50,7 +50,7 @@ public class EventOption : BaseGuiSpawnElement
                     var effect = CurrentEventOption.effects[i];
                     effectIcons[i].gameObject.SetActive(true);
                     effectIcons[i].LoadEffect(effect, false);
-                    if (effect.Behaviour != EffectTime.NONE)
+                    if (effect.Behaviour != EffectValue.EffBehaviour.applyOnce)
                         effectIcons[i].effectValue.text += string.Format(" ({0})", LanguageManager.Instance.GetValue("TEMPORARY"));
                 }
                 else

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ParameterProvider;
+using static ParameterProvider;
 
 public class Project : Program
 {
@@ -609,7 +609,7 @@ public class Project : Program
     public int CurrentMaintenanceMoney { get; set; }
     public int CurrentMaintenanceAP { get; set; }
 
-    public override bool HaveResources(GlobalPlayer gp, GlobalPlayer otherPlayer)
+    public override bool HaveResources(GlobalPlayer gp, GlobalPlayer otherPlayer = null)
     {
         bool result = true;
         result = CheckImplementationSlots(gp) && CheckActionPoints(gp) == result && CheckHDILevel(gp) && CheckResources(gp) && CheckRequiredProjects() && CheckForbiddenProjects(gp) && !IsProjectForbidden();
@@ -1000,7 +1000,7 @@ public class Project : Program
             bool isEffectForbidden = isLoadGame && ForbiddenEffectsOnLoad.IsDoubleEffectForbidden(effect);
             if (activateAsStartupProject && !effect.DontActivateAaStartingProject)
             {
-                effect.ApplyStart(owner,showConfirmationWindow: !isEffectForbidden);
+                effect.ApplyStart(owner,applyEffectValue: !isEffectForbidden);
             }
             else if (activateAsStartupProject && effect.DontActivateAaStartingProject)
             {
@@ -1008,7 +1008,7 @@ public class Project : Program
             }
             else
             {
-                effect.ApplyStart(owner,showConfirmationWindow: !isEffectForbidden);
+                effect.ApplyStart(owner,applyEffectValue: !isEffectForbidden);
             }
         }
     }

@@ -410,7 +410,7 @@ public class UiProgramInplementWindow : UiBaseWindow {
     ShowProgramWindow(YesAction, NoAction);
   }
 
-  public void ShowRefundPopup(Action YesAction, Action NoAction) {
+  public void ShowRefundPopup(Action YesAction, Action NoAction = null) {
     YesBntActive(true);
     ShowProgramWindow(YesAction, NoAction);
   }

@@ -83,7 +83,7 @@ public class UiPopup : UiBaseWindow
 
 	public UiWindowsManager.PopupDescription ShowOkPopup(System.Action onPressAction, string title, string text = null, UiPopupSetupManager.PopupType type = UiPopupSetupManager.PopupType.empty, bool pauseGame = false, Sprite icon = null, string otherText = null)
 	{
-		UiWindowsManager.PopupDescription popupDescription = new UiWindowsManager.PopupDescription(title, text, onPressAction, null, IsYesNoPopupType: false, pauseGame, icon, type, nextShowProjectID, otherText, nextShowEffectList, nextShowTargetPlayer, nextShowSound);
+		UiWindowsManager.PopupDescription popupDescription = new UiWindowsManager.PopupDescription(title, text, onPressAction, null, yesNoType: false, pauseGame, icon, type, nextShowProjectID, otherText, nextShowEffectList, nextShowTargetPlayer, nextShowSound);
 		popupDescription.EffectNoEffect = nextEffectNoEffect;
 		UnityUiRoot.Instance.WindowsManager.AddPopupToShow(popupDescription);
 		nextShowProjectID = null;
@@ -95,7 +95,7 @@ public class UiPopup : UiBaseWindow
 
 	public UiWindowsManager.PopupDescription ShowYesNoPopup(System.Action onYesAction, System.Action onNoAction, string title, string text = null, UiPopupSetupManager.PopupType type = UiPopupSetupManager.PopupType.empty, bool pauseGame = false, Sprite icon = null)
 	{
-		UiWindowsManager.PopupDescription popupDescription = new UiWindowsManager.PopupDescription(title, text, onYesAction, onNoAction, IsYesNoPopupType: true, pauseGame, icon, type, nextShowProjectID, null, null, null, nextShowSound);
+		UiWindowsManager.PopupDescription popupDescription = new UiWindowsManager.PopupDescription(title, text, onYesAction, onNoAction, yesNoType: true, pauseGame, icon, type, nextShowProjectID, null, null, null, nextShowSound);
 		popupDescription.EffectNoEffect = nextEffectNoEffect;
 		UnityUiRoot.Instance.WindowsManager.AddPopupToShow(popupDescription);
 		nextShowProjectID = null;
@@ -178,7 +178,7 @@ public class UiPopup : UiBaseWindow
 		if (description.ProjectID != null)
 		{
 			projectSelector.gameObject.SetActive(value: true);
-			projectSelector.LoadProject(description.ProjectID, this, showProjectDesc: true);
+			projectSelector.LoadProject(description.ProjectID, this, buttonEnable: true);
 		}
 		else
 		{
@@ -231,11 +231,11 @@ public class UiPopup : UiBaseWindow
 				effectsIcons[j].gameObject.SetActive(value: true);
 				if (effect.ToOtherPlayer || effect.ParameterMapping == ParameterProvider.ParameterMappingType.PLAYER_RELATION || effect.ParameterToModify == "AssimilationCountryToOwn")
 				{
-					effectsIcons[j].LoadEffect(effect, buildingIcon: false, targetPlayer);
+					effectsIcons[j].LoadEffect(effect, revert: false, targetPlayer);
 				}
 				else
 				{
-					effectsIcons[j].LoadEffect(effect, buildingIcon: false, null, null, noEffects);
+					effectsIcons[j].LoadEffect(effect, revert: false, null, null, noEffects);
 				}
 			}
 			else
