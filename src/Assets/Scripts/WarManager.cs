@@ -190,7 +190,7 @@ public class WarManager : MonoBehaviour, iSaver
             if (!uiRoot.CreateTheatreWindow.IsWindowVisible && uiRoot.WindowsManager.CurrentVisiblePopup == null)
             {
                 TheatreOfWar theatre = createTheatreWindowToShow.Last.Value;
-                if (theatre.War.IsPlayerWar && theatre.TheatreState == TheatreOfWar.State.create)
+                if (theatre.War.IsPlayerWar && theatre.TheatreState == TheatreOfWar.State.JustCreated)
                 {
                     uiRoot.CreateTheatreWindow.Show(theatre);
                     GlobalManager.Instance.SoundManager.SwitchToWarGamplayMusic();

@@ -629,7 +629,7 @@ public class PlayerCustomSettings : BaseParameter
             for (int i = 0; i < list.Count; i++)
             {
                 TheatreOfWar thWar = list[i].Theatre;
-                if (thWar != null && thWar.TheatreState != TheatreOfWar.State.NotStarted)
+                if (thWar != null && thWar.TheatreState != TheatreOfWar.State.JustCreated)
                 {
                     return true;
                 }

@@ -154,7 +154,7 @@ public class UiCreditsWindow : UiBaseWindow
 			for (int i = 0; i < members.Count; i++)
 			{
 				UiCreditsMember uiCreditsMember = null;
-				if (members[i].MemberType == Credits.CreditsMemeber.Type.People)
+				if (members[i].MemberType == Credits.CreditsMemeber.Type.Member)
 				{
 					uiCreditsMember = AddMemeber(membersPrefab);
 				}

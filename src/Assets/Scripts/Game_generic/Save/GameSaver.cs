@@ -305,7 +305,7 @@ public class GameSaver : ITick
 
         PlayerPrefs.SetString("SAVE_TO_LOAD", this.currentEntry.FileName);
 
-        if (manager.gameStage == GlobalManager.GameStage.menu)
+        if (manager.gameStage == GlobalManager.GameStage.mainMenu)
         {
             // Make loading screen if saving from start scene (main menu)
             LoadingManager.Instance.GoToGameSceneAndLoad(this.currentEntry);

@@ -309,7 +309,7 @@ public class TheatreArmy : ISerializable
             return 0;
         }
 
-        if (theatre.TheatreState == TheatreOfWar.State.WasCreated)
+        if (theatre.TheatreState == TheatreOfWar.State.JustCreated)
         {
             unitsNr = GlobalManager.Instance.PlayerInfo.GetUnitAmountInBlock(ArmyOwner.Player, unitDefinition, false, !sliderMaxPos, false);
             return unitsNr;
@@ -753,7 +753,7 @@ public class TheatreArmy : ISerializable
     bool CheckIfShoudUseTransport()
     {
         TheatreOfWar theatre = ArmyOwner.CurrentTheatre;
-        if (theatre.TheatreState == TheatreOfWar.State.WasCreated)
+        if (theatre.TheatreState == TheatreOfWar.State.JustCreated)
         {
             bool use = ArmyOwner == ArmyOwner.CurrentTheatre.LeftSidePlayer;
             return use;

@@ -229,7 +229,7 @@ public class UiOptionsWindow : UiBaseWindow
 
         lManager.SetLanguageSetting(langId);
 
-        if (GlobalManager.Instance.gameStage == GameStage.MainMenu)
+        if (GlobalManager.Instance.gameStage == GlobalManager.GameStage.mainMenu)
         {
             if (lManager.CurrentLanguage != lManager.TargetLanguage)
             {

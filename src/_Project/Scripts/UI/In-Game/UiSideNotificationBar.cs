@@ -228,7 +228,7 @@ public class UiSideNotificationBar : BlinkingButton
 
     private void OnNewNotification(GameNotification newNotification)
     {
-        if (newNotification == null || newNotification.NotificationType != GameNotificationType.Icon || newNotification.NotificationCategory != notificationCategory)
+        if (newNotification == null || newNotification.NotificationType != GameNotificationType.SIDE_NOTIFICATION || newNotification.NotificationCategory != notificationCategory)
         {
             return;
         }

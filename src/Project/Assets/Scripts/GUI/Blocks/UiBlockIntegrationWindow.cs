@@ -205,7 +205,7 @@ public class UiBlockIntegrationWindow : UiBaseWindow
                 currentIntegratorNeededReation.text = CurrentIntegrator.addedMinimalBlockRelation.ToString("F0");
 
                 // Set time.
-                if (CurrentIntegrator.CurrState == BlockIntergrator.State.unavailable)
+                if (CurrentIntegrator.CurrState == BlockIntergrator.State.ready)
                 {
                     currentIntegratorTime.text = GlobalManager.Instance.blocks.itegratorInplementationDuration.ToString();
                 }
@@ -236,7 +236,7 @@ public class UiBlockIntegrationWindow : UiBaseWindow
                 BlockManager manager = GlobalManager.Instance.blocks;
                 int timeToBeReady = CurrentIntegrator.GetTimeToBeReady();
                 // Set Time.
-                if (CurrentIntegrator.CurrState == BlockIntergrator.State.unavailable)
+                if (CurrentIntegrator.CurrState == BlockIntergrator.State.ready)
                 {
                     currentIntegratorTime.text = manager.itegratorInplementationDuration.ToString();
                     currentIntegratorProgress.fillAmount = 0;

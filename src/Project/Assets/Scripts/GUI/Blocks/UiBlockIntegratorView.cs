@@ -113,7 +113,7 @@ public class UiBlockIntegratorView : MonoBehaviour
 
             activateToggleObject.SetActive(false);
             // Set Time.
-            if (currIntegrator.CurrState == BlockIntergrator.State.unavailable)
+            if (currIntegrator.CurrState == BlockIntergrator.State.ready)
             {
                 timeLabel.text = manager.itegratorInplementationDuration.ToString();
                 timeRoot.SetActive(false);

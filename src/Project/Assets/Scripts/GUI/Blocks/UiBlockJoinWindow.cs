@@ -83,7 +83,7 @@ public class UiBlockJoinWindow : UiBaseWindow
     {
         LanguageManager lang = LanguageManager.Instance;
         blockData = blockOperationData;
-        if (blockData == null || blockData.operationType == BlockManager.BlockOperation.None)
+        if (blockData == null || blockData.operationType == BlockManager.BlockOperation.NoneAllowed)
         {
             return;
         }
@@ -96,7 +96,7 @@ public class UiBlockJoinWindow : UiBaseWindow
                 JoinWindow();
                 break;
             case BlockManager.BlockOperation.LeaveFrom:
-            case BlockManager.BlockOperation.RemoveFrom:
+            case BlockManager.BlockOperation.DetachFrom:
             default:
                 yesButtonText.text = lang.GetValue("DETACH");
                 LeaveWindow();
