@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using Source.NotificationSystem;
-using ProjectUV;
 
 public class WarManager : MonoBehaviour, iSaver
 {
@@ -579,7 +577,7 @@ public class WarManager : MonoBehaviour, iSaver
                     null, 
                     focus
                 );
-                if (GameNotifications != null) GameNotifications.PushNotification(new PopupNotification(newDescription));
+                if (GameNotifications != null) GameNotifications.PushNotification(new PopupNotification(newDescription, GameNotificationCategory.POPUPS));
             }
             else if (defender == GlobalManager.Instance.Player)
             {

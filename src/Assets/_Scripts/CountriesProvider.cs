@@ -5,7 +5,6 @@ using System.Runtime;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-using ProjectUV.QuickModeManager;
 
 using TimerLoopType = TimerLoop.Type;
 

@@ -206,7 +206,7 @@ public class ScoreRankRewards
     this.Rank = rank;
     foreach (var reward in RewardsList)
     {
-      if (ignoreApplyOnce && reward.Behaviour == EffectValue.UseBehaviour.ApplyEffectOnce)
+      if (ignoreApplyOnce && reward.Behaviour == EffectValue.EffBehaviour.applyOnce)
         continue;
       reward.AppyCreate(CurrentPlayer, null, duration, null, null, name, null, image, null, null, string.Empty, 0);
       reward.ApplyStart(CurrentPlayer, null, null, true);
@@ -228,7 +228,7 @@ public class ScoreRankRewards
 
     foreach (var reward in this.RewardsList)
     {
-      if (reward.Behaviour != EffectValue.UseBehaviour.ApplyEffectOnce)
+      if (reward.Behaviour != EffectValue.EffBehaviour.applyOnce)
         reward.ApplyEnd(this.CurrentPlayer, null);
     }
     this.CurrentPlayer = null;

@@ -258,7 +258,7 @@ public class MapContextView:ITick
 	/// <returns>The core province mode.</returns>
 	/// <param name="initiatorPlayer">Initiator player. who want province or</param>
 	/// <param name="targetPlayer">Target player. target person</param>
-	public PlayerProvince DrawCoreProvinceMode(GlobalPlayer initiatorPlayer,GlobalPlayer targetPlayer, PlayerProvince givenProvince)
+	public PlayerProvince DrawCoreProvinceMode(GlobalPlayer initiatorPlayer,GlobalPlayer targetPlayer, PlayerProvince givenProvince = null)
 	{
 		if(targetPlayer==null || initiatorPlayer==null)
 		{ return null; }

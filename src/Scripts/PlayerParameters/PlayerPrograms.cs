@@ -1,4 +1,3 @@
-using ValmeLio.Data.Saveables;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
@@ -826,7 +825,7 @@ public class PlayerPrograms : BaseParameter
             }
 
             Program.ProgramState newState = info.State;
-            bool toDisable = newState == Program.ProgramState.Discovered || newState == Program.ProgramState.Disable;
+            bool toDisable = newState == Program.ProgramState.Ready || newState == Program.ProgramState.Disable;
             if (newState == Program.ProgramState.Active && !project.IsProjectActive)
             {
                 project.State = Program.ProgramState.Active;

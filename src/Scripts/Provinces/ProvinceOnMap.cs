@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ProjectUV;
 
 /// <summary>
 /// this is the provinces on map controller

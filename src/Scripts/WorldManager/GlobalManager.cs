@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ui.Common;
 using System.Collections;
 using System.Collections.Generic;
 using Realpolitiks.Separatism;

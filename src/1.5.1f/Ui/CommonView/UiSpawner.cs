@@ -205,14 +205,14 @@ public class UiSpawner : MonoBehaviour
                     basicViewNext.DisplayPriority);
             }
 
-            if (basicViewFirst.WindowType == UiBaseWindow.WindowsType.SIDE_BUTTON &&
-                basicViewNext.WindowType != UiBaseWindow.WindowsType.SIDE_BUTTON)
+            if (basicViewFirst.WindowType == UiBaseWindow.WindowsType.ElementOnScreen &&
+                basicViewNext.WindowType != UiBaseWindow.WindowsType.ElementOnScreen)
             {
                 return -1;
             }
 
-            if (basicViewFirst.WindowType != UiBaseWindow.WindowsType.SIDE_BUTTON &&
-                basicViewNext.WindowType == UiBaseWindow.WindowsType.SIDE_BUTTON)
+            if (basicViewFirst.WindowType != UiBaseWindow.WindowsType.ElementOnScreen &&
+                basicViewNext.WindowType == UiBaseWindow.WindowsType.ElementOnScreen)
             {
                 return 1;
             }

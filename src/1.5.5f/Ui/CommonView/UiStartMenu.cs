@@ -1,4 +1,3 @@
-using Assets.Code.Services;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

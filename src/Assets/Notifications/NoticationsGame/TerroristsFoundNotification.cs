@@ -1,4 +1,3 @@
-using Assets.Notifications;
 using UnityEngine;
 
 public class TerroristsFoundNotification : GameNotification

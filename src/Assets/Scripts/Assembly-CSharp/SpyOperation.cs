@@ -1,6 +1,4 @@
 using System;
-using ProjectUV;
-using ProjectUV.Sound;
 using UnityEngine;
 
 [Serializable]

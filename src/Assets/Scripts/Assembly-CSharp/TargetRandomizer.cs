@@ -181,7 +181,7 @@ public class TargetRandomizer
 			{
 				result = flag;
 			}
-			else if (propertyCondition.ConditionConjunction == PropertyCondition.ConditionType.andConjunction)
+			else if (propertyCondition.ConditionConjunction == PropertyCondition.Conjunction.AND)
 			{
 				result = result && flag;
 			}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Assets.Scripts.Map.Components;
 
 public class GlobalPlayer : MonoBehaviour, ITick, iSaver
 {

@@ -770,7 +770,7 @@ public class GlobalFunding : IElementWithEffects, ISerializable
     {
         foreach (EffectValue effect in effectsList)
         {
-            if(ignoreApplyOnce && effect.Behaviour == EffectValue.BehaviourType.ApplyOnce)
+            if(ignoreApplyOnce && effect.Behaviour == EffectValue.EffBehaviour.applyOnce)
             {
                 continue;
             }

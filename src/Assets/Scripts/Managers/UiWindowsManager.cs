@@ -419,7 +419,7 @@ public class UiWindowsManager : MonoBehaviour
 			SoundName = soundName;
 
 			// should have icon
-			if (type != UiPopupSetupManager.PopupType.None)
+			if (type != UiPopupSetupManager.PopupType.empty)
 			{
 				UiPopupSetupManager.PopupSetting setting = UiPopupSetupManager.Instance.GetPopupSetting(type);
 

@@ -1,4 +1,3 @@
-using ProjectUV.Army.Logistics;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

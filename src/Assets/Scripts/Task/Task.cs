@@ -761,7 +761,7 @@ public class Task
         foreach (PropertyTaskCondition currentCondition in conditionsList)
         {
             // For mapped to player values typle type must be CurrentValue
-            if (currentCondition.TargetValue != ParameterProvider.PlayerTargetType.CurrentValue)
+            if (currentCondition.TargetValue != PropertyTaskCondition.TargetValueType.FROM_EDITOR)
             {
                 continue;
             }

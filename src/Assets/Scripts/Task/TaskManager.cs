@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class TaskManager : MonoBehaviour, ITick
 {
-    public static TimerLoop.Type timerLoopType = TimerLoop.Type.Day;
+    public static TimerLoop.Type timerLoopType = TimerLoop.Type.DailyUpdate;
 
     [HideInInspector]
     public List<Task> taskList = new List<Task>();
@@ -116,15 +116,18 @@ public class TaskManager : MonoBehaviour, ITick
     {
         ReleaseAdditionalTasks();
 
+        TaskManagerSaveState savedState = loadedState;
+        loadedState = null;
+
         GlobalPlayer player = GlobalManager.Instance.Player;
         if (player == null)
         {
             return;
         }
 
-        if (loadedState != null)
+        if (savedState != null)
         {
-            player.Country.AdditionalTasksId = loadedState.AdditionalTasksId;
+            player.Country.AdditionalTasksId = savedState.AdditionalTasksId;
         }
 
         string tasksId = player.Country.AdditionalTasksId;
@@ -150,10 +153,9 @@ public class TaskManager : MonoBehaviour, ITick
             }
         }
 
-        if (loadedState != null)
+        if (savedState != null)
         {
-            StartCoroutine(LoadAdditionalTasks(AdditionalTasksManager, loadedState));
-            loadedState = null;
+            StartCoroutine(LoadAdditionalTasks(AdditionalTasksManager, savedState));
         }
     }
 

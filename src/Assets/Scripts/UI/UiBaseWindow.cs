@@ -283,7 +283,7 @@ public class UiBaseWindow : UiElementToSpawn, ITick {
     }
 
 
-    public virtual void ShowWindow(System.Action onWindowClose)
+    public virtual void ShowWindow(System.Action onWindowClose = null)
     {
         
         gameWasPaused = GlobalManager.Instance.timer.IsPaused;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProjectUV.ProjectManagment;
 
 public class ModificatorSimulationWindow : PopupWidget
 {

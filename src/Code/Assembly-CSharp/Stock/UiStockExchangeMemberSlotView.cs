@@ -1,7 +1,5 @@
-using Assets.Code.Utility;
 using System;
 using System.Collections.Generic;
-using UI.Tooltips;
 using UnityEngine;
 using UnityEngine.UI;
 

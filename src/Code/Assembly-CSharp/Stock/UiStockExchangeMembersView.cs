@@ -1,4 +1,3 @@
-using Assets.Code.Utility;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

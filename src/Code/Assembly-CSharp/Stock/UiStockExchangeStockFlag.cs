@@ -1,6 +1,4 @@
 using UnityEngine;
-using Assets.Code.Utility;
-using UI.Tooltips;
 
 public class UiStockExchangeStockFlag : UiBasicView  {
 	

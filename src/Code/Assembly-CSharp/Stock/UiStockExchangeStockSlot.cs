@@ -1,7 +1,5 @@
-using Assets.Code.Utility;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Guide;
 
 	public class UiStockExchangeStockSlot : UiBasicView {
 

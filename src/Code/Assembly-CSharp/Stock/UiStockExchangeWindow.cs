@@ -1,4 +1,3 @@
-using Assets.Code.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 

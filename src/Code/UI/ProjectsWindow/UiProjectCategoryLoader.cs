@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ProjectUV;
 
 /// <summary>
 /// Generic helper, used to load all the project templates for each category and place them correctly (onscreen)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ProjectUV;
 
 [ExecuteInEditMode]
 public class UiProjectConnection : MonoBehaviour {

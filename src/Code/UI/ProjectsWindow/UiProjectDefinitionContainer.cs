@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProjectUV;
 
 public class UiProjectDefinitionContainer
 {

@@ -47,7 +47,7 @@ public class EventsBeforeElections : MonoBehaviour
 
             if(isHumanPlayer)
             {
-                if(targetType == WorldEvent.EventTargetType.PLAYER || targetType == WorldEvent.EventTargetType.ALL)
+                if(targetType == WorldEvent.EventTargetType.HUMAN_PLAYER || targetType == WorldEvent.EventTargetType.ALL)
                 {
                     if(this.CheckEvent(player, we))
                     {

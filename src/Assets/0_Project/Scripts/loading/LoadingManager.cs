@@ -1,5 +1,4 @@
 using System.Collections;
-using ProjectUV;
 using UnityEngine;
 
 public class LoadingManager : MonoBehaviour

@@ -500,7 +500,7 @@ public class RelationManager : MonoBehaviour, iSaver, ITick
         }
     }
 
-    public void AddPlayerBlockRelation(GlobalPlayer firstPlayer, GlobalPlayer secondPlayer, float value, bool isDynamic)
+    public void AddPlayerBlockRelation(GlobalPlayer firstPlayer, GlobalPlayer secondPlayer, float value, bool isDynamic = false)
     {
         if (firstPlayer == null || secondPlayer == null)
         {
@@ -828,7 +828,7 @@ public class RelationManager : MonoBehaviour, iSaver, ITick
         foreach (PropertyCondition condition in CriticalRelationsConditions)
         {
             bool tempRet = condition.CheckCondition(player);
-            if (condition.ConditionConjunction == PropertyCondition.ConditionsConjunction.And)
+            if (condition.ConditionConjunction == PropertyCondition.Conjunction.AND)
             {
                 ret = ret && tempRet;
             }

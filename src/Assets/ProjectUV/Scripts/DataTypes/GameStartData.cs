@@ -3,7 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class GameStartData
 {
-	public Texture unheappyIcon;
+	public Texture2D unheappyIcon;
 	[Space]
 	public int actionPointsLimit = 10;
 	public float actionPointsMultiplier = 0.1f;

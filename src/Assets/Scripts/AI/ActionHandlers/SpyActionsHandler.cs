@@ -1,4 +1,3 @@
-using Practices.Timing;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using ProjectUV;
 using UnityEngine;
 
 public class MapTitleSpawner : MonoBehaviour

@@ -493,7 +493,7 @@ public class MainMenu : MonoBehaviour {
 	}
 
 	public void AddWindowToShow(PopupWidget window) {
-		if (window.WindowImportantLevel == PopupWidget.ImportantLevel.LowImportanceWindow) {
+		if (window.WindowImportantLevel == PopupWidget.ImportantLevel.InfoPopup) {
 			popupToShow.AddLast(window);
 		} else if (window.WindowImportantLevel == PopupWidget.ImportantLevel.MainWindow) {
 			windowsToShow.AddLast(window);

@@ -276,7 +276,7 @@ public class WorldEvent : TargetRandomizer, IElementWithEffects
                 continue;
             }
 
-            if (conditions[i - 1].ConditionConjunction == PropertyCondition.ConditionType.AND) 
+            if (conditions[i - 1].ConditionConjunction == PropertyCondition.Conjunction.AND) 
             {
                 result = result && condResult;
                 continue;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using ProjectUV;
 
 public class UiCircleStartSpyOperation : UiCircleMenuButton {
     #region inspector properties

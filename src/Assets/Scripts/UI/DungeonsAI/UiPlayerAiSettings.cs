@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ProjectV.Language;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

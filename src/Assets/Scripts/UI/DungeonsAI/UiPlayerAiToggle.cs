@@ -1,4 +1,3 @@
-using ProjectV.Language;
 using UnityEngine.UI;
 
 public class UiPlayerAiToggle : UiBasicView

@@ -324,7 +324,7 @@ public class TheatreArmy : ISerializable
         }
 
         bool canTransport = true;
-        if (useTransport && unitDefinition.unitType == MilitaryUnit.UnityType.Land
+        if (useTransport && unitDefinition.unitType == MilitaryUnit.UnityType.Ground
             && !war.IsLandBorderBetween)
         {
             canTransport = HaveTransportUnits();
@@ -719,7 +719,7 @@ public class TheatreArmy : ISerializable
         {
             foreach (TheatreUnits unit in ArmyUnits.Values)
             {
-                if (unit.UnitDefinition.unitType == MilitaryUnit.UnityType.Land)
+                if (unit.UnitDefinition.unitType == MilitaryUnit.UnityType.Ground)
                 {
                     unit.RecallUnits(unit.UnitsAmount);
                 }

@@ -188,7 +188,7 @@ public class ProposeOfPeace
             {
                 targetProvince.Owner.AddProvinceToCountryCore(targetProvince);
 
-                Country newCountry = GlobalManager.Instance.Countries.CreateNewCountry(targetProvince, targetProvince.Owner, winner, null, false, true, true, true);
+                GlobalPlayer newCountry = GlobalManager.Instance.Countries.CreateNewCountry(targetProvince, targetProvince.Owner, winner, null, false, true, true, true);
 
                 if (winner.IsHumanPlayer && AchievementsManager.Instance != null)
                 {

@@ -84,7 +84,7 @@ public class FloatParameter : BaseParameter
 
 	public override void ApplyEffect(EffectValue effect, float value, int elementType)
 	{
-		if (effect.CalculationType == EffectValue.CalculationMethod.Addition)
+		if (effect.CalculationType == EffectValue.CalculationMethod.Add)
 		{
 			ParameterValue += value;
 		}

@@ -79,7 +79,7 @@ public class IntParameter : BaseParameter
 	{
 		int roundedValue = (int)value;
 
-		if (effect.CalculationType == EffectValue.CalculationMethod.Addition)
+		if (effect.CalculationType == EffectValue.CalculationMethod.Add)
 		{
 			ParameterValue += roundedValue;
 		}

@@ -1,5 +1,4 @@
 using System;
-using ProjectUV;
 using UnityEngine;
 
 [Serializable]
@@ -522,7 +521,7 @@ public class GlobalPlayerEconomy : iSaver
         var main = GlobalManager.Instance.notificationCenter;
         var notificationLocalization = main.HintsLocalizationKeys;
         var notification = new HintNotification(notificationLocalization.LoanTaken,
-            amount.ToString());
+            amount.ToString(), null);
         main.PushNotification(notification);
         var soundManger = GlobalManager.Instance.SoundManager;
         if (soundManger != null)
@@ -561,7 +560,7 @@ public class GlobalPlayerEconomy : iSaver
 
             var notificationMessage = string.Format(
                 "{0} {1}", playerOwner.Country.interialName, insolvencyMessage);
-            var notification = new HintNotification(notificationMessage) {DontNeedLocalization = true};
+            var notification = new HintNotification(notificationMessage, string.Empty, string.Empty) {DontNeedLocalization = true};
 
             GlobalManager.Instance.notificationCenter.PushNotification(notification);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProjectUV;
 
 [ExecuteInEditMode]
 public class ResizeWidgetToSizeOfGrid : MonoBehaviour {

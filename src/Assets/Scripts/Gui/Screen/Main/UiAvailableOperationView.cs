@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using UnitListByCategoryType = System.Collections.Generic.Dictionary<MilitaryUnit.UnitGroupCategory, System.Collections.Generic.List<TheatreUnits>>;
+using UnitListByCategoryType = System.Collections.Generic.Dictionary<MilitaryUnit.UnityType, System.Collections.Generic.List<TheatreUnits>>;
 
 #endregion
 

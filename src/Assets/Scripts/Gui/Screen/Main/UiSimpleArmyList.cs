@@ -1,11 +1,10 @@
 #region Using
 
-using ProjectUV;
 
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using UnitListByCategoryType = System.Collections.Generic.Dictionary<MilitaryUnit.UnitGroupCategory, System.Collections.Generic.List<TheatreUnits>>;
+using UnitListByCategoryType = System.Collections.Generic.Dictionary<MilitaryUnit.UnityType, System.Collections.Generic.List<TheatreUnits>>;
 
 #endregion
 

@@ -213,7 +213,7 @@ public class TheatreUnits
         bool result = false;
 
         //We only need to check the attack to land units
-        if (UnitDefinition.unitType == MilitaryUnit.UnityType.Attack && Army.IsTransportUnitRequired)
+        if (UnitDefinition.unitType == MilitaryUnit.UnityType.Ground && Army.IsTransportUnitRequired)
         {
             result = !Army.TransportUnitsAvailable();
         }

@@ -102,7 +102,7 @@ public class UiPeaceCategoryPropositionList : UiPeaceNegotiationCategory
     {   
         if (!ParentWindow.HummanPlayerTakingDecision &&
             CurrPeace != null &&
-            CurrPeace.DecisionState == PeaceNegotiation.PeaceDecisionState.Undefined && 
+            CurrPeace.DecisionState == PeaceNegotiation.ProposeState.Idle && 
             proposition != null)
         {
             CurrPeace.SetProposition(proposition, categoryType);

@@ -226,7 +226,7 @@ public class UiPeaceNegotiationWindow : UiBaseWindow
         if (!HummanPlayerTakingDecision || force)
         {
             SelectCategoryType = category;
-            if (!force && CurrPeace!=null && CurrPeace.DecisionState == PeaceNegotiation.NegotiationDecision.NotDecidedYet)
+            if (!force && CurrPeace!=null && CurrPeace.DecisionState == PeaceNegotiation.ProposeState.Idle)
             {
                 // Clear propoosed elements
                 CurrPeace.ClearPropositionData();
@@ -336,7 +336,7 @@ public class UiPeaceNegotiationWindow : UiBaseWindow
             cancelButton.enabled = true;
             cancelButton.targetGraphic.color = Color.white;
         }
-        if (!HummanPlayerTakingDecision && currPeace.DecisionState != PeaceNegotiation.NegotiationDecision.NotDecidedYet)
+        if (!HummanPlayerTakingDecision && currPeace.DecisionState != PeaceNegotiation.ProposeState.Idle)
         {
             waitingForOponentDecision.gameObject.SetActive(true);
             propouseButton.enabled = false;

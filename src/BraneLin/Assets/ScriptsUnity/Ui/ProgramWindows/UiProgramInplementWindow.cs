@@ -389,7 +389,7 @@ public class UiProgramInplementWindow : UiBaseWindow {
             effectIcons[i].LoadEffect(currEffect, revert);
           }
 
-          if (currEffect.Behaviour != ParameterProvider.ParameterBehaviourType.Whole && duration > 0) {
+          if (currEffect.Behaviour != EffectValue.EffBehaviour.applyOnce && duration > 0) {
             effectIcons[i].effectName.text = effectIcons[i].effectName.text + " (" + string.Format(effectDurationText, duration.ToString()) + ")";
           }
         }

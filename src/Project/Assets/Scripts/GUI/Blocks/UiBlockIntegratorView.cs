@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using ProjectUV.GUI.VisualEffects;
-using ProjectUV.CountryBlocks;
 
 public class UiBlockIntegratorView : MonoBehaviour
 {

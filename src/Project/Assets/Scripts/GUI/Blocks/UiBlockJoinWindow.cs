@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using ProjectUV.CountryBlocks;
-using ProjectUV.GUI.VisualEffects;
 
 public class UiBlockJoinWindow : UiBaseWindow
 {

@@ -1,5 +1,4 @@
 using System;
-using Valsavan.Programs;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Valsavan.Programs;
 using UnityEngine;
 using UnityEngine.UI;
 public class UiIndustryProfileViewWithButton : UiIndustryProfileView

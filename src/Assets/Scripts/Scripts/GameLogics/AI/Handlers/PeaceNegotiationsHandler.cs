@@ -470,7 +470,7 @@ public class PeaceNegotiationsHandler : ActionHandler
             selectedProvince = GetCoreProvince(otherPlayer, warProgress, peaceNegotiation);
         }
 
-        if(selectedProvince == null && CurrentPlayer.PoliticSystem.type != PoliticSystem.Type.Monarchy)
+        if(selectedProvince == null && CurrentPlayer.PoliticSystem.type != PoliticSystem.Type.Democracy)
         {
             selectedProvince = GetAdjacentProvince(otherPlayer, warProgress, peaceNegotiation);
         }

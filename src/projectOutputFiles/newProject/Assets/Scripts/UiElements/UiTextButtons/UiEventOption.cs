@@ -144,7 +144,7 @@ public class UiEventOption : UiBasicView
                 HideCoruptedEffect(icon.effectName, icon.effectValue, effect, worldEvent);
             }
             
-            if (effect.Behaviour != EffectValue.BehaviourType.Normal && timeDuration > 0)
+            if (effect.Behaviour != EffectValue.EffBehaviour.applyOnce && timeDuration > 0)
             {
                 icon.effectName.text += string.Format(" ({0})", string.Format(temporaryText, timeDuration));
             }

@@ -365,8 +365,8 @@ public class UiRunningTheatreView : UiBaseWindow
             if (attackerNegotation != null && defenderNegotation != null)
             {
                 this.peaceButton.gameObject.SetActive(true);
-                if (attackerNegotation.CanMakePropose() && attackerNegotation.DecisionState == PeaceNegotiation.Decision.Undecided
-                    && defenderNegotation.CanMakePropose() && defenderNegotation.DecisionState == PeaceNegotiation.Decision.Undecided)
+                if (attackerNegotation.CanMakePropose() && attackerNegotation.DecisionState == PeaceNegotiation.ProposeState.Idle
+                    && defenderNegotation.CanMakePropose() && defenderNegotation.DecisionState == PeaceNegotiation.ProposeState.Idle)
                 {
                     this.peaceButton.interactable = true;
                     this.peacePropouseWaiting.SetActive(false);
@@ -406,7 +406,7 @@ public class UiRunningTheatreView : UiBaseWindow
             return;
 
         PeaceNegotiation currPeaceNegotiation = this.CurTheatre.War.PeaceNegotiationAttacker;
-        if (currPeaceNegotiation != null && currPeaceNegotiation.CanMakePropose() == true && currPeaceNegotiation.DecisionState == PeaceNegotiation.Decision.Undecided)
+        if (currPeaceNegotiation != null && currPeaceNegotiation.CanMakePropose() == true && currPeaceNegotiation.DecisionState == PeaceNegotiation.ProposeState.Idle)
         {
             GlobalPlayer player = GlobalManager.Instance.Player;
             GlobalManager.Instance.war.TryEndWar(this.CurTheatre.War, player);

@@ -1,0 +1,9 @@
+// Stand-in for NGUI's UI2DSprite: a widget showing a Unity sprite; keeps the sprite.
+using UnityEngine;
+
+public class UI2DSprite : UIWidget
+{
+    [SerializeField] Sprite mSprite;
+
+    public Sprite sprite2D { get { return mSprite; } set { mSprite = value; } }
+}
