@@ -11,6 +11,8 @@ namespace UnityEngine
 {
     public static class Engine
     {
+        // Scene objects are held by their scene (strongly, until destroyed); prefab templates by whoever references them.
+        static readonly List<GameObject> sceneObjects = new List<GameObject>();
         static readonly List<WeakReference<GameObject>> allObjects = new List<WeakReference<GameObject>>();
         static readonly List<Object> liveAssets = new List<Object>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -32,13 +34,18 @@ namespace UnityEngine
 
         class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Time; public float Repeat; }
 
-        internal static void Register(GameObject go) { allObjects.Add(new WeakReference<GameObject>(go)); }
+        internal static void Register(GameObject go)
+        {
+            if (go.isPrefabAsset) allObjects.Add(new WeakReference<GameObject>(go));
+            else sceneObjects.Add(go);
+        }
         internal static void RegisterAsset(Object o) { liveAssets.Add(o); }
 
         internal static IEnumerable<GameObject> AllGameObjects()
         {
-            var list = new List<GameObject>();
             allObjects.RemoveAll(w => !w.TryGetTarget(out var g) || g.destroyed);
+            sceneObjects.RemoveAll(g => g.destroyed);
+            var list = new List<GameObject>(sceneObjects);
             foreach (var w in allObjects) if (w.TryGetTarget(out var g)) list.Add(g);
             return list;
         }
@@ -274,6 +281,29 @@ namespace UnityEngine
                 if (!root.dontDestroyOnLoad) DestroyGameObject(root);
         }
 
+        /// <summary>Ends a run in-process (for a host that starts the program again): destroys every object, scene and
+        /// prefab template alike, with OnDisable/OnDestroy, and clears the loop, scenes, time, input and resources.</summary>
+        public static void Reset()
+        {
+            suspended = 0;
+            BuildingPrefabs = false;
+            foreach (var go in AllGameObjects())
+                if (go.transform.parent == null) DestroyGameObject(go);
+            foreach (var a in liveAssets.ToArray()) a.destroyed = true;
+            allObjects.Clear();
+            sceneObjects.Clear();
+            liveAssets.Clear();
+            coroutines.Clear();
+            invokes.Clear();
+            pendingDestroy.Clear();
+            QuitRequested = false;
+            SceneManagement.SceneManager.Reset();
+            Time.Reset();
+            Input.EndFrame();
+            Input.EndFrame();
+            Resources.Clear();
+        }
+
         /// <summary>Sends OnApplicationQuit to every active script (Application.Quit, or the host ending its run).</summary>
         public static void SendApplicationQuit()
         {
@@ -307,6 +337,7 @@ namespace UnityEngine
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (Exception e) { Report(e); Finish(co); return; }
+                if (co.Kind == WaitKind.Done) return; // the routine stopped itself (StopCoroutine/StopAllCoroutines)
                 if (!moved) { co.Stack.Pop(); continue; }
                 var y = top.Current;
                 co.YieldFrame = Time.frameCount;

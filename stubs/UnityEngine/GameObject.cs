@@ -58,7 +58,9 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return ownTransform;
-            var component = (Component)Activator.CreateInstance(type, true);
+            // Unity makes a script even when its class declares only constructors with parameters (none of them runs).
+            var ctor = type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            var component = (Component)(ctor != null ? ctor.Invoke(null) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
             component.Attach(this);
             components.Add(component);
             Cloner.FillDefaults(component);

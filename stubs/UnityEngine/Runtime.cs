@@ -11,7 +11,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         internal static int frameCountValue;
         internal static float levelLoadTime;
         static float scale = 1f;
@@ -23,11 +22,20 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get { return time; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
+        /// <summary>Real time as the frames count it: each frame advances it by its fixed step, whatever the time scale.</summary>
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get { return frameCountValue; } }
         public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
+
+        internal static void Reset()
+        {
+            frameCountValue = 0;
+            levelLoadTime = 0f;
+            scale = 1f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+        }
 
         internal static void Advance(float step)
         {
@@ -187,6 +195,7 @@ namespace UnityEngine
 
         /// <summary>Puts an asset where Resources.Load finds it (the host fills the table).</summary>
         public static void Add(string path, Object asset) { table[path] = asset; }
+        internal static void Clear() { table.Clear(); }
 
         public static Object Load(string path) { return table.TryGetValue(path, out var o) && !Object.IsNull(o) ? o : null; }
         public static Object Load(string path, Type systemTypeInstance)

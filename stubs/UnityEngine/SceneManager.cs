@@ -46,6 +46,15 @@ namespace UnityEngine.SceneManagement
         /// <summary>Builds the first scene at the start, without a scene change before it.</summary>
         public static void StartWith(string sceneName) { Load(sceneName); }
 
+        internal static void Reset()
+        {
+            active = default(Scene);
+            pendingName = null;
+            pendingOperation = null;
+            sceneLoaded = null;
+            sceneUnloaded = null;
+        }
+
         internal static void ProcessPendingLoad()
         {
             if (pendingName == null) return;

@@ -1,0 +1,59 @@
+// The economy's settings: WorldEconomy (industry profiles, ED levels, cycles, taxes, debt) and the
+// players' parameter definitions (ParameterProvider).
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class World
+    {
+        static AnimationCurve Line(float x0, float y0, float x1, float y1) { return new AnimationCurve(new Keyframe(x0, y0), new Keyframe(x1, y1)); }
+        static AnimationCurve Flat(float y) { return Line(0f, y, 1f, y); }
+
+        static WorldEconomy Economy()
+        {
+            var economy = Manager<WorldEconomy>();
+            // Industry profiles: GDP grow bonus, or its loss while the resources (population x need x base) or HDI fall short.
+            economy.industryLeveles = new List<IndustryLevel>
+            {
+                Industry("IND_AGRICULTURE", IndustryLevel.Type.Agriculture, 1),
+                Industry("IND_MINING", IndustryLevel.Type.Mining_Production, 2),
+                Industry("IND_HT", IndustryLevel.Type.HT_Services, 3),
+            };
+            economy.edLeveles = new List<EDlevel>
+            {
+                new EDlevel { id = "ED_LOW", type = EDlevel.Type.Low, localzationKey = "ED_LOW", minimumGDPpreCapita = 0f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, hdiBasicLevel = 1 },
+                new EDlevel { id = "ED_MED", type = EDlevel.Type.Med, localzationKey = "ED_MED", minimumGDPpreCapita = 5f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, hdiBasicLevel = 2 },
+                new EDlevel { id = "ED_HIGH", type = EDlevel.Type.Hight, localzationKey = "ED_HIGH", minimumGDPpreCapita = 20f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, hdiBasicLevel = 3 },
+            };
+            // Monthly GDP grow: default + taxes + world cycle + ED level + industry profile.
+            economy.gdpDefaultGrow = 0.001f;
+            economy.worldEconomyCycles = new List<WorldEconomy.EconomyCycle> { new WorldEconomy.EconomyCycle { amplitude = 0.002f, periodInDays = 365f } };
+            economy.invisibleSinModifier = 1f;
+            economy.taxesToMoneyIncome = Line(0f, 0f, 1f, 1f);
+            economy.taxesToGdpGrow = Line(0f, 0.002f, 1f, -0.01f);
+            economy.taxesToUnheappy = Line(0f, 0f, 1f, 1f);
+            economy.gdpLeakToUnemployedGrow = Flat(0f);
+            economy.unemployedToPopulationGrow = Flat(0.00001f);
+            economy.debtMaxPercentOfGdp = 1f;
+            economy.debtMonthIntres = 0.01f;
+            economy.loanPacketPercentOfGdp = 0.1f;
+            return economy;
+        }
+
+        static IndustryLevel Industry(string id, IndustryLevel.Type type, int level)
+        {
+            return new IndustryLevel
+            {
+                id = id, type = type, localzationKey = id, descriptionKey = id + "_DESC", icon = Views.BlankSprite,
+                baseResources = 5f, populationToRequiredResources = 0.001f * level, gdpToRequiredResources = 0f, minimumHDILevel = level - 1,
+                bonusToGdpGrow = 0.001f * level, loseToGdpGrow = -0.002f * level, bonusToActionPoint = level, loseToActionPoints = -0.1f * level,
+            };
+        }
+
+        static ParameterProvider Parameters()
+        {
+            return Prefab<ParameterProvider>();
+        }
+    }
+}
