@@ -104,6 +104,12 @@ namespace Host
             yield return Window<UiPeaceNegotiationProvinceMenu>(WindowsType.MainWindow);
             yield return Window<UiProvinceLiberationWindow>(WindowsType.MainWindow);
             yield return Window<UiStockExchangedCountrySelectView>(WindowsType.MainWindow);
+            foreach (var window in SessionWindows()) yield return window;
+            foreach (var window in CountryWindows()) yield return window;
+            foreach (var window in DiplomacyWindows()) yield return window;
+            foreach (var window in WarWindows()) yield return window;
+            foreach (var window in ProjectWindows()) yield return window;
+            foreach (var window in MapWindows()) yield return window;
         }
 
         static UiChooseCountryMenu ChooseCountryMenu()
