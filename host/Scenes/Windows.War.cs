@@ -1,6 +1,11 @@
 // The in-game windows of J30–J36: war, theatres, peace, army, nuclear weapons, terrorism.
+// The circle menu's war buttons (declare war, peace) sit in the circle menu root's start menu; the
+// windows are wired to the handlers their prefabs call.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using WindowsType = UiBaseWindow.WindowsType;
 
 namespace Host
 {
@@ -8,7 +13,241 @@ namespace Host
     {
         static IEnumerable<Component> WarWindows()
         {
-            yield break;
+            CircleWarButtons();
+            yield return DeclareWarWindow();
+            yield return CreateTheatreWindow();
+            yield return RunningTheatreWindow();
+            yield return PeaceWindow();
+            yield return ArmyPanel();
+            yield return Window<UiMilitaryUnitWindow>(WindowsType.MainWindow).Rows("moneyCost", "resourcesCost", "apCost", "timeToImpl", "moneyMaintence")
+                .Wire("buyButton", "ClickBuy").Wire("discardButton", "ClickDiscard").Closer();
+            yield return Window<UiMilitaryUnitBuyWindow>(WindowsType.MainWindow).Rows("timeCost")
+                .Wire("uslider", "SetSliderValue").WireNamed("acceptButton", "AcceptTransaction").Closer();
+            yield return NuclearWindow();
+            yield return Window<UiNuclearAttackResultWindow>(WindowsType.MainWindow).Closer();
+        }
+
+        // ---- wiring as the editor does ----
+
+        /// <summary>Wires the Button (or the slider's value) in the view's field to the view's method.</summary>
+        static T Wire<T>(this T view, string field, string method, Component target = null) where T : Component
+        {
+            using (Views.Editing())
+            {
+                target = target ?? view;
+                var part = Fields.Get(view, field);
+                var go = part as GameObject ?? ((Component)part).gameObject;
+                var slider = go.GetComponent<Slider>();
+                if (slider != null)
+                {
+                    UnityEditor.Events.UnityEventTools.AddPersistentListener(slider.onValueChanged, (UnityAction<float>)System.Delegate.CreateDelegate(typeof(UnityAction<float>), target, method));
+                    return view;
+                }
+                var button = go.GetComponent<Button>() ?? go.AddComponent<Button>();
+                if (button.targetGraphic == null) button.targetGraphic = go.GetComponent<Graphic>() ?? go.AddComponent<Image>();
+                Views.Wire(button, (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), target, method));
+            }
+            return view;
+        }
+
+        /// <summary>A button of its own under the window's main panel, wired to the window's method.</summary>
+        static T WireNamed<T>(this T window, string name, string method) where T : UiBaseWindow
+        {
+            using (Views.Editing())
+            {
+                var button = Views.Button(Panel(window), name, (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), window, method));
+                button.targetGraphic = button.gameObject.AddComponent<Image>();
+            }
+            return window;
+        }
+
+        static Transform PartOf(Component view, string field) { var part = Fields.Get(view, field); return part as GameObject != null ? ((GameObject)part).transform : ((Component)part).transform; }
+
+        /// <summary>Puts the view's part under another of its parts (either a GameObject or a component).</summary>
+        static void Inside(Component view, string child, string parent) { PartOf(view, child).SetParent(PartOf(view, parent), false); }
+
+        /// <summary>Puts each label in a row of its own (the windows hide a label's parent when its value is 0).</summary>
+        static T Rows<T>(this T view, params string[] labels) where T : Component
+        {
+            using (Views.Editing())
+                foreach (var field in labels)
+                {
+                    var label = PartOf(view, field);
+                    var row = new GameObject(field + "Row").transform;
+                    row.SetParent(label.parent, false);
+                    label.SetParent(row, false);
+                }
+            return view;
+        }
+
+        static T Closer<T>(this T window) where T : UiBaseWindow { return window.WireNamed("closeButton", "HideWindow"); }
+
+        // ---- J30 declare war, J33 peace: the circle menu's buttons on another country ----
+
+        static void CircleWarButtons()
+        {
+            var root = Views.Template<UiCircleMenuRoot>();
+            if (root.startMenu.GetComponentInChildren<UiCircleDeclarateWar>(true) != null) return;
+            using (Views.Editing())
+            {
+                CircleButton(Views.Make<UiCircleDeclarateWar>(root.startMenu.transform, "DeclareWar"));
+                CircleButton(Views.Make<UiCirclePeaceNegotiation>(root.startMenu.transform, "PeaceNegotiation"));
+            }
+        }
+
+        // A circle menu button is the button itself, hidden until the menu shows it.
+        static void CircleButton(UiCircleMenuButton view)
+        {
+            Object.DestroyImmediate(PartOf(view, "button").gameObject);
+            var button = view.gameObject.AddComponent<Button>();
+            button.targetGraphic = (Image)Fields.Get(view, "icon");
+            view.Set("button", button);
+            Views.Wire(button, view.ButtonAction);
+            view.gameObject.SetActive(false);
+        }
+
+        static UiDeclatrateWarWindow DeclareWarWindow()
+        {
+            var window = Window<UiDeclatrateWarWindow>(WindowsType.MainWindow);
+            window.Set("declarateWarKey", "DECLARATE_WAR_TO");
+            return window.Rows("moneyCost", "apCost").Wire("acceptButton", "ConfirmWar").Closer();
+        }
+
+        // ---- J31 theatre of war ----
+
+        static UiCreateTheatreWindow CreateTheatreWindow()
+        {
+            var window = Window<UiCreateTheatreWindow>(WindowsType.ImportantMainWindow);
+            window.Set("fixedLevels", new List<UiCreateTheatreWindow.FixedUnitLevel>
+            {
+                new UiCreateTheatreWindow.FixedUnitLevel { name = "All units", nameKey = "THEATRE_ALL_UNITS", stateLevel = 1f },
+                new UiCreateTheatreWindow.FixedUnitLevel { name = "Half the units", nameKey = "THEATRE_HALF_UNITS", stateLevel = 0.5f },
+                new UiCreateTheatreWindow.FixedUnitLevel { name = "No units", nameKey = "THEATRE_NO_UNITS", stateLevel = 0f },
+            });
+            ArmyView(Part<UiTheatreArmyView>(window, "armyView"));
+            window.Rows("moneyCost", "apCost");
+            foreach (var part in new[] { "moneyCostRow", "apCostRow", "totalTime" }) (Panel(window).Find(part) ?? PartOf(window, part)).SetParent(PartOf(window, "costRoot"), false);
+            return window.Wire("acceptButton", "TheatreAccept").Wire("closeButton", "TheatreCancel").Wire("fixedLevelText", "SetFixedLevel");
+        }
+
+        static void ArmyView(UiTheatreArmyView army)
+        {
+            using (Views.Editing())
+            {
+                var unit = Views.Template<UiTheatreUnitView>();
+                if (Part<Button>(unit, "changeUnitsButton").targetGraphic == null) Part<Button>(unit, "changeUnitsButton").targetGraphic = unit.gameObject.AddComponent<Image>();
+                // the slider's parts sit under its root (shown and hidden with it)
+                foreach (var part in new[] { "unitsSlider", "sliderUnitName", "sliderNumbers", "sliderAcceptButton", "sliderCancelButton" }) Inside(army, part, "sliderRoot");
+                RiotersButton(Part<UiSupportRiotersButton>(army, "supportRiotersButton"));
+            }
+        }
+
+        // J32: the button that sends support to the rioters, with its costs, cooldown and chance.
+        static void RiotersButton(UiSupportRiotersButton button)
+        {
+            if (button.GetComponent<Button>() != null) return;
+            button.gameObject.AddComponent<Button>().targetGraphic = button.gameObject.AddComponent<Image>();
+            button.Set("actionPointsObject", RiotersPart(button, "actionPoints", "RIOT_SUPPORT_AP"))
+                .Set("moneyObject", RiotersPart(button, "money", "RIOT_SUPPORT_MONEY"))
+                .Set("cooldownObject", RiotersPart(button, "cooldown", "RIOT_SUPPORT_COOLDOWN"))
+                .Set("probabilityObject", RiotersPart(button, "probability", "RIOT_SUPPORT_PROBABILITY"));
+        }
+
+        static UiSupportRiotersButton.ObjectDefinition RiotersPart(Component button, string name, string key)
+        {
+            var root = new GameObject(name);
+            root.transform.SetParent(button.transform, false);
+            var text = Views.Plain<Text>(root.transform, "label");
+            return new UiSupportRiotersButton.ObjectDefinition().Set("objectToUse", root).Set("textObjectToUse", text).Set("textKeyToUse", key);
+        }
+
+        static UiRunningTheatreView RunningTheatreWindow()
+        {
+            var window = Window<UiRunningTheatreView>(WindowsType.MainWindow);
+            using (Views.Editing())
+            {
+                ArmyView(Part<UiTheatreArmyView>(window, "leftSideArmy"));
+                ArmyView(Part<UiTheatreArmyView>(window, "rightSideArmy"));
+                window.Set("leftSideArmy", Part<UiTheatreArmyView>(window, "leftSideArmy"));
+                Part<UiTheatreArmyView>(window, "rightSideArmy").Set("isLeftTheatrePlayer", false);
+                // the peace button: a button on the image the window reads it from, its tooltip beside it
+                var peace = Part<Image>(window, "peacePropouseButtonImg");
+                peace.transform.SetParent(((GameObject)Fields.Get(window, "peacePropouseButton")).transform, false);
+                window.Wire("peacePropouseButtonImg", "ShowDiplomacyWindow");
+                var nuke = (GameObject)Fields.Get(window, "nukeAttackButton");
+                nuke.AddComponent<UiViewWithTooltip>();
+                window.Wire("nukeAttackButton", "ShowNuclearWindow");
+                window.Wire("leftOperationSlotButton", "StartLeftOperation").Wire("rightOperationSlotButton", "StartRightOperation");
+                Part<Component>(window, "leftPlayerOperation").gameObject.SetActive(false);
+                Part<Component>(window, "rightPlayerOperation").gameObject.SetActive(false);
+                // the operations list: a starter per available operation, hidden until an operation is chosen
+                var operations = Part<UiAvailableOperationView>(window, "operationsView");
+                operations.gameObject.SetActive(false);
+                var starter = Views.Template<UiOperationStarter>();
+                starter.Wire("activationButton", "OperationStarterAction");
+                Views.Button(operations.transform, "closeOperations", operations.CloseMe);
+                Part<Slider>(window, "terrorismTimeSlider").gameObject.SetActive(false);
+            }
+            return window.Closer();
+        }
+
+        // ---- J33 peace negotiation ----
+
+        static UiPeaceNegotiationWindow PeaceWindow()
+        {
+            var window = Window<UiPeaceNegotiationWindow>(WindowsType.MainWindow);
+            using (Views.Editing())
+            {
+                var panel = Panel(window);
+                Category<UiPeaceCategoryWhitePeace>(window, panel, "whitePeaceCategory", PeaceNegotiation.PeacePropoposeCategory.WhitePeace);
+                Category<UiPeaceCategoryPropositionList>(window, panel, "proposePeaceCategory", PeaceNegotiation.PeacePropoposeCategory.ProposePeace);
+                Category<UiPeaceCategoryPropositionList>(window, panel, "proposeSurrenderCategory", PeaceNegotiation.PeacePropoposeCategory.ProposeSurrender);
+                var proposition = Views.Template<UiPeacePropositionView>();
+                Views.Wire(Part<Toggle>(proposition, "selectToggle"), proposition.SelectProposition);
+                Inside(window, "acceptProposeButtonText", "propouseButton");
+                Inside(window, "declineCancelButtonText", "cancelButton");
+            }
+            return window.Wire("propouseButton", "ProposeAcceptAction").Wire("cancelButton", "CancelRefuseAction");
+        }
+
+        static void Category<T>(UiPeaceNegotiationWindow window, Transform panel, string field, PeaceNegotiation.PeacePropoposeCategory type) where T : UiPeaceNegotiationCategory
+        {
+            var old = (Component)Fields.Get(window, field);
+            if (old != null && !(old is T)) Object.DestroyImmediate(old.gameObject);
+            var category = Views.Make<T>(panel, field);
+            category.Set("categoryType", type);
+            Inside(category, "selectToggle", "selectButton");
+            category.Wire("selectButton", "SelectCategoty");
+            window.Set(field, category);
+        }
+
+        // ---- J34 army: the units panel (a unit's icon opens its window), the builds in progress ----
+
+        static UiBaseWindow ArmyPanel()
+        {
+            var panel = Views.NewTemplate<UiBaseWindow>("ArmyPanel");
+            panel.Set("windowType", WindowsType.ElementOnScreen);
+            using (Views.Editing())
+            {
+                var units = Views.Make<UiMilitaryUnitsView>(Panel(panel), "Units");
+                var icon = Views.Template<UiMilitaryUnitIcon>();
+                icon.gameObject.AddComponent<Image>();
+                ((GameObject)Fields.Get(icon, "lockSprite")).SetActive(false);
+                Views.Wire(icon.gameObject.AddComponent<Button>(), icon.ButtonAction);
+                units.unitIconPrefab = icon.gameObject;
+                var tasks = Views.Make<UiUnitBuildTasksView>(Panel(panel), "UnitBuilds");
+                var task = Views.Template<UiUnitBuildTaskProgressView>();
+                Views.Wire(task.gameObject.AddComponent<Button>(), task.StopBuildingUnit);
+                tasks.taskProgressPrefab = task.gameObject;
+            }
+            return panel;
+        }
+
+        // ---- J35 nuclear weapons ----
+
+        static UiBaseWindow NuclearWindow()
+        {
+            return Window<UiNuclearWindow>(WindowsType.MainWindow).Closer();
         }
     }
 }

@@ -8,7 +8,85 @@ namespace Host
     {
         static WarManager War()
         {
-            return Manager<WarManager>();
+            var war = Manager<WarManager>();
+            Part<OperationImageSettings>(war, "operationsImages");
+            // Theatres: the armies travel 1 day per 10 distance units; the theatre costs 1 money and 0.2 AP per unit.
+            war.armyTravelSpeed = 10f;
+            war.theatreStartMoneyCostPerDistance = 1f;
+            war.theatreStartApCostPerDistance = 0.2f;
+            war.changeProvinceMinDuration = 4;
+            war.changeProvinceMaxDuration = 7;
+            war.defaultUnitDamage = 5;
+            // The final offensive opens once a side holds 50 of the 100 points that win a theatre.
+            war.operationFinalAttackState = 50f;
+            war.WarExhaustionToUnhappy = Flat(0f);
+            war.badBoyPointFromWarWithoutCasusBeli = Flat(3f);
+            war.operations = new List<Operation> { Assault(), Offensive(), Defence() };
+            war.proposesOfPeace = new List<ProposeOfPeace>
+            {
+                Peace("PEACE_POLITICAL_VICTORY", ProposeOfPeace.ProposeType.PoliticalVictory, 50),
+                Peace("PEACE_ACQUIRE_PROVINCE", ProposeOfPeace.ProposeType.AccuireProvince, 0),
+            };
+            war.operationAdvantage.intervals = new List<OperationAdvantage.AdvantageDecription>
+            {
+                new OperationAdvantage.AdvantageDecription("ADVANTAGE_LOW", 0f, 0.5f),
+                new OperationAdvantage.AdvantageDecription("ADVANTAGE_HIGH", 0.5f, 1.01f),
+            };
+            war.Set("militaryStarLevels", new[] { 0.34f, 0.67f, 1f })
+                .Set("scoreChangePopupIntervalsHumanAI", new List<int> { 50 })
+                .Set("whitePeaceScoreToGdpProposer", Flat(1f)).Set("whitePeaceScoreToGdpReceiver", Flat(1f))
+                .Set("unitRecruitmentTimeModifierToHDI", Flat(0f));
+            return war;
+        }
+
+        // An operation: 10 days to prepare, won by the side whose units hold out; 50 points of the 100 that win a theatre.
+        static Operation Assault()
+        {
+            return new Operation
+            {
+                name = "OP_ASSAULT", localzationKey = "OP_ASSAULT", icon = Views.BlankSprite, timeToRun = 10, scoreToAddWhenWin = 50,
+                warEuxhautionOnAttackerLose = 5, warEuxhautionOnDefenderLose = 5, deadlyLevel = 0.5f,
+                neededAttackForces = Forces(("UNIT_INFANTRY", 5, 1), ("UNIT_TANKS", 1, 2)),
+                neededDefenceForces = Forces(("UNIT_INFANTRY", 5, 1), ("UNIT_TANKS", 1, 2)),
+            };
+        }
+
+        // The final offensive, open once a side holds a winning score: winning it wins the theatre.
+        static Operation Offensive()
+        {
+            return new Operation
+            {
+                name = "OP_FINAL_OFFENSIVE", localzationKey = "OP_FINAL_OFFENSIVE", icon = Views.BlankSprite, timeToRun = 5, scoreToAddWhenWin = 50,
+                isFinalOffensiveOperation = true, deadlyLevel = 1f,
+                neededAttackForces = Forces(("UNIT_INFANTRY", 5, 1)), neededDefenceForces = Forces(("UNIT_INFANTRY", 5, 1)),
+            };
+        }
+
+        // Holding the line: a static operation that strengthens the defenders.
+        static Operation Defence()
+        {
+            return new Operation
+            {
+                name = "OP_DEFENCE", localzationKey = "OP_DEFENCE", icon = Views.BlankSprite, timeToRun = 3, isStaticOperation = true,
+                neededAttackForces = Forces(("UNIT_INFANTRY", 5, 1)), neededDefenceForces = Forces(("UNIT_INFANTRY", 5, 1)),
+            };
+        }
+
+        static List<Operation.NeededForce> Forces(params (string unit, int number, int modifier)[] forces)
+        {
+            var list = new List<Operation.NeededForce>();
+            foreach (var f in forces) list.Add(new Operation.NeededForce { unitID = f.unit, number = f.number, modifier = f.modifier });
+            return list;
+        }
+
+        static ProposeOfPeace Peace(string key, ProposeOfPeace.ProposeType type, int neededScore)
+        {
+            var peace = new ProposeOfPeace
+            {
+                name = key, nameLocalizationKey = key, descriptionKey = key + "_DESC", descriptionSurrenderKey = key + "_SURRENDER_DESC",
+                type = type, neededScore = neededScore, affectOnBadBoyWinner = 2, affectOnBadBoyLoser = 0,
+            };
+            return peace.Set("scorePointsForWinner", Flat(10f)).Set("scorePointsForLoser", Flat(-10f));
         }
 
         public static readonly string[] UnitIds = { "UNIT_INFANTRY", "UNIT_TANKS" };
@@ -31,6 +109,14 @@ namespace Host
                 }
                 units.Add(unit);
             }
+            // Ships that carry the ground units to a theatre with no land border between the sides.
+            var transport = new MilitaryUnit
+            {
+                id = "UNIT_TRANSPORT", localzationKey = "UNIT_TRANSPORT", descriptionKey = "UNIT_TRANSPORT_DESC", icon = Views.BlankTexture, index = UnitIds.Length,
+                isTransportUnit = true, recruitmentAPPrice = 1, recruitmentMoney = 20, recruitmentTime = 5, maintainPrice = 0.1f, resourcesCost = 1,
+            };
+            transport.Set("unitSprite", Views.BlankSprite);
+            units.Add(transport);
             return units;
         }
 
