@@ -109,11 +109,11 @@ namespace Host
                 }
                 units.Add(unit);
             }
-            // Ships that carry the ground units to a theatre with no land border between the sides.
+            // Planes that carry the ground units to a theatre with no land border between the sides.
             var transport = new MilitaryUnit
             {
                 id = "UNIT_TRANSPORT", localzationKey = "UNIT_TRANSPORT", descriptionKey = "UNIT_TRANSPORT_DESC", icon = Views.BlankTexture, index = UnitIds.Length,
-                isTransportUnit = true, recruitmentAPPrice = 1, recruitmentMoney = 20, recruitmentTime = 5, maintainPrice = 0.1f, resourcesCost = 1,
+                isTransportUnit = true, unitType = MilitaryUnit.UnityType.Air, recruitmentAPPrice = 1, recruitmentMoney = 20, recruitmentTime = 5, maintainPrice = 0.1f, resourcesCost = 1,
             };
             transport.Set("unitSprite", Views.BlankSprite);
             units.Add(transport);
