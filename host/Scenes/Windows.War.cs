@@ -2,6 +2,7 @@
 // The circle menu's war buttons (declare war, peace) sit in the circle menu root's start menu; the
 // windows are wired to the handlers their prefabs call.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -12,6 +13,16 @@ namespace Host
     public static partial class Windows
     {
         static IEnumerable<Component> WarWindows()
+        {
+            if (warWindowsRun != Views.BlankTexture) { warWindows = WarWindowTemplates().ToList(); warWindowsRun = Views.BlankTexture; }
+            return warWindows;
+        }
+
+        static List<Component> warWindows;
+        static Texture2D warWindowsRun;
+
+        // Made once a run: the templates are shared by every game scene the run loads.
+        static IEnumerable<Component> WarWindowTemplates()
         {
             CircleWarButtons();
             yield return DeclareWarWindow();
@@ -203,7 +214,7 @@ namespace Host
                 Category<UiPeaceCategoryPropositionList>(window, panel, "proposePeaceCategory", PeaceNegotiation.PeacePropoposeCategory.ProposePeace);
                 Category<UiPeaceCategoryPropositionList>(window, panel, "proposeSurrenderCategory", PeaceNegotiation.PeacePropoposeCategory.ProposeSurrender);
                 var proposition = Views.Template<UiPeacePropositionView>();
-                Views.Wire(Part<Toggle>(proposition, "selectToggle"), proposition.SelectProposition);
+                Views.Wire(proposition.gameObject.AddComponent<Button>(), proposition.SelectProposition);
                 Inside(window, "acceptProposeButtonText", "propouseButton");
                 Inside(window, "declineCancelButtonText", "cancelButton");
             }
@@ -212,9 +223,16 @@ namespace Host
 
         static void Category<T>(UiPeaceNegotiationWindow window, Transform panel, string field, PeaceNegotiation.PeacePropoposeCategory type) where T : UiPeaceNegotiationCategory
         {
-            var old = (Component)Fields.Get(window, field);
-            if (old != null && !(old is T)) Object.DestroyImmediate(old.gameObject);
-            var category = Views.Make<T>(panel, field);
+            // the window's field names the base class; its prefab holds the category's own class with the same parts
+            var old = (UiPeaceNegotiationCategory)Fields.Get(window, field);
+            var go = old.gameObject;
+            var parts = new[] { "selectButton", "selectToggle", "hideableRoot", "results", "scroll" }.Select(f => Fields.Get(old, f)).ToArray();
+            Object.DestroyImmediate(old);
+            var category = go.AddComponent<T>();
+            var names = new[] { "selectButton", "selectToggle", "hideableRoot", "results", "scroll" };
+            for (int i = 0; i < names.Length; i++) category.Set(names[i], parts[i]);
+            if (category is UiPeaceCategoryPropositionList)
+                category.Set("propositionRoot", Fields.Get(old, "hideableRoot")).Set("propositionPrefab", Views.Template<UiPeacePropositionView>());
             category.Set("categoryType", type);
             Inside(category, "selectToggle", "selectButton");
             category.Wire("selectButton", "SelectCategoty");
