@@ -10,10 +10,10 @@ namespace Host
         {
             var war = Manager<WarManager>();
             Part<OperationImageSettings>(war, "operationsImages");
-            // Theatres: the armies travel 1 day per 10 distance units; the theatre costs 1 money and 2 AP per unit.
+            // Theatres: the armies travel 1 day per 10 distance units; the theatre costs 1 money and 3 AP per unit.
             war.armyTravelSpeed = 10f;
             war.theatreStartMoneyCostPerDistance = 1f;
-            war.theatreStartApCostPerDistance = 2f;
+            war.theatreStartApCostPerDistance = 3f;
             war.changeProvinceMinDuration = 4;
             war.changeProvinceMaxDuration = 7;
             war.defaultUnitDamage = 5;
