@@ -166,6 +166,8 @@ namespace Host
             if (t == typeof(GameObject)) return Child(owner, field.Name);
             if (t == typeof(Transform) || t == typeof(RectTransform)) return Child(owner, field.Name).transform;
             if (!typeof(Component).IsAssignableFrom(t)) return null;
+            // A toggle is in a group only where the editor put it in one.
+            if (t == typeof(ToggleGroup) && field.DeclaringType == typeof(Toggle)) return null;
             if (concrete.TryGetValue(t, out var c)) t = c;
             if (t.IsAbstract || path.Contains(t) || path.Count > 6) return null;
             var lower = field.Name.ToLowerInvariant();

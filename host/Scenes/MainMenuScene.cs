@@ -22,10 +22,22 @@ namespace Host
             var loading = Root<LoadingManager>();
             loading.Set("guiRoot", waiting).Set("mainMenuSceneName", MainMenu).Set("gameSceneName", Game)
                 .Set("emptyLoadingSceneName", Empty).Set("languageManager", World.Languages())
+                .Set("achivementManagerPrefab", World.Achievements())
                 .Set("versionText", "1.0").Set("demoText", string.Empty)
                 .Set("normalSpashFadeoutTime", 0.1f).Set("longSpashFadeoutTime", 0.1f);
 
-            var timer = Root<Timer>();
+            GlobalManagerObject(waiting);
+
+            EventSystem();
+            UiRoot();
+            StartMenu();
+        }
+
+        // GlobalManager with its Timer on one object (Timer first, so its loops are there when GlobalManager
+        // registers on them): a later scene that brings its own GlobalManager destroys both (J5's load, J9's quit).
+        static GlobalManager GlobalManagerObject(UiWaitingScreen waiting)
+        {
+            var timer = Root<Timer>("GlobalManager");
             timer.Set("timeProgressLevels", new[]
             {
                 new Timer.TimeProceessLevel { timeLevel = Timer.TimeLevel.pause, name = "pause", timeScale = 0.1f },
@@ -34,12 +46,9 @@ namespace Host
             });
             timer.Set("timerLoops", World.TimerLoops());
 
-            var gm = Root<GlobalManager>();
+            var gm = timer.gameObject.AddComponent<GlobalManager>();
             World.SetUpGlobalManager(gm, timer, waiting);
-
-            EventSystem();
-            UiRoot();
-            StartMenu();
+            return gm;
         }
 
         // The menu's UnityUiRoot: where the menu's windows register and queue (UiWindowsManager).

@@ -18,7 +18,7 @@ namespace Host
             {
                 case MainMenu: BuildMainMenu(); break;
                 case Game: BuildGame(); break;
-                case Empty: EventSystem(); break;
+                case Empty: EventSystem(); GlobalManagerObject(UiWaitingScreen.Instance); break;
                 default: throw new ArgumentException("No scene " + name);
             }
         }

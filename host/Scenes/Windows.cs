@@ -36,10 +36,10 @@ namespace Host
         /// <summary>The windows the main menu spawns.</summary>
         public static void SetMenuWindows(UiStartMenu menu)
         {
-            menu.Set("saveWindowPrefab", Window<UiSaveWindow>(WindowsType.MainWindow))
+            menu.Set("saveWindowPrefab", SaveWindow())
                 .Set("confirmPopupPrefab", Popup())
-                .Set("optionsWindowPrefab", Window<UiOptionsWindow>(WindowsType.MainWindow))
-                .Set("creditsWindowPrefab", Window<UiCreditsWindow>(WindowsType.MainWindow).Set("imagesList", new Texture[] { Views.BlankTexture, Views.BlankTexture }))
+                .Set("optionsWindowPrefab", OptionsWindow())
+                .Set("creditsWindowPrefab", CreditsWindow())
                 .Set("languageSelectWindowPrefab", Window<UiFirstRunLanguageSelect>(WindowsType.ImportantMainWindow));
             var flag = Views.Template<UiLanguageFlag>();
             using (Views.Editing()) Views.Wire(flag.gameObject.AddComponent<Button>(), flag.ClickChooseLanguage);
@@ -76,7 +76,7 @@ namespace Host
                 place.SetParent(canvas.transform, false);
                 canvas.Set("spawnPlace", place);
                 canvas.Set("firstStageSpawnElemnts", new List<Transform> { ChooseCountryMenu().transform });
-                canvas.Set("secondStageSpawnElemnts", GameWindows().Select(w => w.transform).ToList());
+                canvas.Set("secondStageSpawnElemnts", GameWindows().Distinct().Select(w => w.transform).ToList());
             }
             return canvas;
         }
@@ -87,8 +87,8 @@ namespace Host
             yield return Views.Template<UiTooltip>();
             yield return Popup();
             yield return Window<UiBackgroundBlend>(WindowsType.InfoPopup);
-            yield return Window<UiSaveWindow>(WindowsType.MainWindow);
-            yield return Window<UiOptionsWindow>(WindowsType.MainWindow);
+            yield return SaveWindow();
+            yield return OptionsWindow();
         }
 
         /// <summary>The in-game windows (second stage).</summary>

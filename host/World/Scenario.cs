@@ -74,7 +74,9 @@ namespace Host
         static EndGameSettings EndGame()
         {
             return new EndGameSettings().Set("yearWhenGameEnds", 2010).Set("monthWhenGameEnds", 1).Set("dayWhenGameEnds", 1)
-                .Set("titleKey", "SCN_2000_TITLE").Set("scenarioDescription", "SCN_2000_DESCRIPTION");
+                .Set("titleKey", "SCN_2000_TITLE").Set("scenarioDescription", "SCN_2000_DESCRIPTION")
+                .Set("successTitleKey", "SCN_2000_WIN_TITLE").Set("successTextKey", "SCN_2000_WIN_TEXT")
+                .Set("failTitleKey", "SCN_2000_LOSE_TITLE").Set("failTextKey", "SCN_2000_LOSE_TEXT");
         }
     }
 }

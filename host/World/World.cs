@@ -75,7 +75,7 @@ namespace Host
             gm.guiEditorPrafab = Prefab<GUILayoutEditor>().gameObject;
             gm.notificationCenterPrefab = Notifications().gameObject;
             gm.resolutionsManagerPrafab = ResolutionsManager().gameObject;
-            gm.tutorialsPrefab = Prefab<TutorialManager>().gameObject;
+            gm.tutorialsPrefab = Tutorials().gameObject;
             gm.Set("soundManager", Sounds().gameObject).Set("parametersProvider", Parameters());
             gm.Set("autosaveSettingsList", new List<AutosaveSettings>
             {

@@ -467,26 +467,26 @@ public class GlobalPlayerDefinition : ISerializable
 
     public void GetObjectData(SerializationInfo info, StreamingContext context){
 		info.AddValue(ID_STRING, ID);
-		info.AddValue(SCORE_POINTS, ScorePoints);
-		info.AddValue(ACTION_POINTS, ActionPoints);
-		info.AddValue(POPULATION, Population);
+		info.AddValue(SCORE_POINTS, (object)ScorePoints);
+		info.AddValue(ACTION_POINTS, (object)ActionPoints);
+		info.AddValue(POPULATION, (object)Population);
 		info.AddValue(CURRENT_POLITICAL_SYSTEM, CurrentPoliticalSystem);
 		info.AddValue(ADD_TO_BLOCK_COOLDOWN, DayWhenJoiningToBlockWillBeAvailable);
-		info.AddValue(ECONOMY_CONTROL, EconomyControl);
-		info.AddValue(CONTROL, Control);
-		info.AddValue(MILITARISM, Militarism);
+		info.AddValue(ECONOMY_CONTROL, (object)EconomyControl);
+		info.AddValue(CONTROL, (object)Control);
+		info.AddValue(MILITARISM, (object)Militarism);
 		info.AddValue(CUSTOM_SETTINGS, CustomSettings);
 		info.AddValue(NUCLEAR_POTENTIAL, NuclearPotential);
-		info.AddValue(POLITIC_SYSTEM_VALUE, PoliticSystemValue);
+		info.AddValue(POLITIC_SYSTEM_VALUE, (object)PoliticSystemValue);
 		info.AddValue(MONTH_WHEN_VOTING, MonthWhenWillBeVoting);
-		info.AddValue(BAD_BOY, BadBoy);
-		info.AddValue(WAR_EXHAUSTION, WarExhaustion);
-		info.AddValue(UNHAPPY, TotalUnhappy);
+		info.AddValue(BAD_BOY, (object)BadBoy);
+		info.AddValue(WAR_EXHAUSTION, (object)WarExhaustion);
+		info.AddValue(UNHAPPY, (object)TotalUnhappy);
 		info.AddValue(CORE_PROVINCE_IN_OTHER, HaveCoreProvinceInOtherCountry);
 		info.AddValue(OTHER_CORE_IN_OUR, OtherCountryHaveCoreProvineInIt);
 		info.AddValue(ARMY, Army); 
-		info.AddValue(ARMY_POWER, ArmyPower); 
-		info.AddValue(ARMY_COSTS, ArmyCosts);
+		info.AddValue(ARMY_POWER, (object)ArmyPower); 
+		info.AddValue(ARMY_COSTS, (object)ArmyCosts);
 		info.AddValue(ECONOMY, Economy);
 		info.AddValue(RIOT_COOLDOWN, RiotCooldown);
 		info.AddValue(IS_HUMAN, IsHumanPlayer);
@@ -501,13 +501,13 @@ public class GlobalPlayerDefinition : ISerializable
 		info.AddValue(HUMAN_WAR_AI_INDEX, HumanPlayerAiControllerIndex);
         info.AddValue(IS_GAME_FINISHED, IsGameFinished);
 
-		info.AddValue(MONEY, Money);
-		info.AddValue(DEBT, Debt);
-		info.AddValue(GDP_STRING, GDP);
-		info.AddValue(RESOURCES, NaturalResources);
+		info.AddValue(MONEY, (object)Money);
+		info.AddValue(DEBT, (object)Debt);
+		info.AddValue(GDP_STRING, (object)GDP);
+		info.AddValue(RESOURCES, (object)NaturalResources);
 		info.AddValue(INDUSTRY_LEVEL_RESOURCES_MEETS, IndustryLevelResourcesMeets);
         info.AddValue(INDUSTRY_LEVEL_HDI_MEETS, IndustryLevelHDIMeets);
-		info.AddValue(UNEMPLOYMENT, Unemployment);
+		info.AddValue(UNEMPLOYMENT, (object)Unemployment);
 		info.AddValue(TAX_RATE, TaxRate);
 		info.AddValue(PROJECT_MONEY_COST, ProjectMoneyCost);
 		info.AddValue(PROJECT_AP_COST, ProjectAPCost);
