@@ -18,7 +18,7 @@ namespace Host
             "Commands:\n" +
             "  show [path]          the texts, buttons, toggles and sliders of the active windows (under path)\n" +
             "  click <path>         click the button, toggle or pointer handler on that object (or its nearest parent)\n" +
-            "  set <path> <value>   set a slider, scrollbar, toggle (on/off), input field or dropdown (index or text)\n" +
+            "  set <path> <value>   set a slider, scrollbar, toggle (on/off), input field (\"\" to empty it) or dropdown (index or text)\n" +
             "  key <KeyCode>        press a key for one frame (Space, Escape, 1, 2, 3, F6, ...)\n" +
             "  frames <n>           run n frames (" + GameHost.FrameStep + " s each)\n" +
             "  days <n>             run until n game days have passed\n" +
@@ -176,7 +176,7 @@ namespace Host
             var toggle = go.GetComponent<Toggle>();
             if (toggle != null) { if (onOff == null) return "on or off, please."; toggle.isOn = onOff.Value; return "Set toggle " + (toggle.isOn ? "on." : "off."); }
             var input = go.GetComponent<InputField>();
-            if (input != null) { input.text = text; return "Set text to '" + text + "'."; }
+            if (input != null) { input.text = text == "\"\"" ? string.Empty : text; return "Set text to '" + input.text + "'."; }
             var dropdown = go.GetComponent<Dropdown>();
             if (dropdown != null)
             {
@@ -217,7 +217,13 @@ namespace Host
             var timer = gm.timer;
             int start = timer.CurrTime;
             int limit = (n + 1) * 40;
-            for (int i = 0; i < limit && timer.CurrTime < start + n && !host.HasQuit; i++) host.Frames(1);
+            // A window that pauses the game (or the pause button) stops the days: wait a day's frames at most.
+            for (int i = 0, still = 0; i < limit && still < 40 && timer.CurrTime < start + n && !host.HasQuit; i++)
+            {
+                int before = timer.CurrTime;
+                host.Frames(1);
+                still = timer.CurrTime == before ? still + 1 : 0;
+            }
             int passed = timer.CurrTime - start;
             var sb = new StringBuilder(passed + (passed == 1 ? " day" : " days") + " passed; the date is " + timer.CurrentDateString + " (speed: " + timer.GetTimeSpeed() + ").");
             if (passed < n) sb.Append(timer.IsPaused ? " The game is paused." : " The clock stands.");

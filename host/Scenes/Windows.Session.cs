@@ -84,6 +84,9 @@ namespace Host
             if (Wired(window)) return window;
             using (Views.Editing())
             {
+                // Toggles are on as the editor makes them; the window sets them from the settings when it shows.
+                foreach (var name in new[] { "particles", "trees", "cities", "shadows", "hideHints", "fullscreenToggle" })
+                    Part<Toggle>(window, name).SetIsOnWithoutNotify(true);
                 On(Part<Slider>(window, "soundsSlider"), window.OnSoundsVolumeChange);
                 On(Part<Slider>(window, "musicSlider"), window.OnMusicVolumeChange);
                 foreach (var name in new[] { "particles", "trees", "cities", "shadows", "fullscreenToggle", "resolutionsDropdown" })
@@ -120,6 +123,14 @@ namespace Host
                 World.CreditsList(window.gameObject.AddComponent<Credits>());
             }
             return window;
+        }
+
+        /// <summary>The main menu's achievements and leaderboards buttons (UiStartMenu shows them on mobiles only).</summary>
+        static void MenuAchievementButtons(UiStartMenu menu)
+        {
+            var root = Go(menu, "achivemntButton").transform;
+            Views.Button(root, "achievementsButton", menu.ShowAchievements);
+            Views.Button(root, "leaderboardsButton", menu.ShowLeaderboards);
         }
 
         /// <summary>The pause menu (F1): continue, save, load, options, achievements, quit to the menu.</summary>

@@ -41,6 +41,7 @@ namespace Host
                 .Set("optionsWindowPrefab", OptionsWindow())
                 .Set("creditsWindowPrefab", CreditsWindow())
                 .Set("languageSelectWindowPrefab", Window<UiFirstRunLanguageSelect>(WindowsType.ImportantMainWindow));
+            MenuAchievementButtons(menu);
             var flag = Views.Template<UiLanguageFlag>();
             using (Views.Editing()) Views.Wire(flag.gameObject.AddComponent<Button>(), flag.ClickChooseLanguage);
         }

@@ -299,6 +299,7 @@ namespace UnityEngine
             QuitRequested = false;
             SceneManagement.SceneManager.Reset();
             Time.Reset();
+            Screen.Reset();
             Input.EndFrame();
             Input.EndFrame();
             Resources.Clear();

@@ -272,7 +272,10 @@ namespace UnityEngine
 
     public static class Screen
     {
-        static Resolution current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        static readonly Resolution native = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        static Resolution current = native;
+        /// <summary>A new run starts on the native resolution, fullscreen.</summary>
+        internal static void Reset() { current = native; fullScreen = true; }
         public static int width { get { return current.width; } }
         public static int height { get { return current.height; } }
         public static float dpi { get { return 96f; } }
