@@ -667,6 +667,7 @@ public class GameSaver : ITick
             return header;
         }
 
+        stream.Close();
         return null;
     }
     #endregion RefreshSaves

@@ -116,6 +116,14 @@ public class UiSaveWindow : UiBaseWindow
 		newFileName.text = string.Empty;
 	}
 
+	protected override void OnBeforeHideWindow()
+	{
+		if ((bool)UnityUiRoot.Instance.BackgroundBlend)
+		{
+			UnityUiRoot.Instance.BackgroundBlend.CloseStacked();
+		}
+	}
+
 	public void TextFieldValueChanged(string currValue)
 	{
 		currValue = currValue.Replace("/", string.Empty);
