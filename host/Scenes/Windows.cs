@@ -77,9 +77,19 @@ namespace Host
                 place.SetParent(canvas.transform, false);
                 canvas.Set("spawnPlace", place);
                 canvas.Set("firstStageSpawnElemnts", new List<Transform> { ChooseCountryMenu().transform });
-                canvas.Set("secondStageSpawnElemnts", GameWindows().Distinct().Select(w => w.transform).ToList());
+                canvas.Set("secondStageSpawnElemnts", GameWindows().Distinct().Select(Spawnable).ToList());
             }
             return canvas;
+        }
+
+        /// <summary>An element on screen that is not a window gets a window of its own around it, so the
+        /// spawner's ordering by window type (which has no order for other elements) can place it.</summary>
+        static Transform Spawnable(Component element)
+        {
+            if (element is UiBaseWindow) return element.transform;
+            var holder = Views.NewTemplate<UiBaseWindow>(element.name + "Holder");
+            using (Views.Editing()) element.transform.SetParent(Panel(holder), false);
+            return holder.transform;
         }
 
         /// <summary>The windows both stages use, children of UnityUiRoot in the scene.</summary>
