@@ -120,7 +120,7 @@ namespace Host
             var name = PathOf(target);
             var receiver = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target.gameObject);
             var selectable = receiver != null ? receiver.GetComponent<Selectable>() : null;
-            if (selectable != null && !selectable.IsInteractable()) return PathOf(receiver.transform) + " is disabled: nothing happens.";
+            if (selectable != null && (!selectable.IsInteractable() || !selectable.enabled)) return PathOf(receiver.transform) + " is disabled: nothing happens.";
             var es = EventSystem.current;
             if (es != null) es.pointerOverGameObject = target.gameObject;
             bool done = ExecuteEvents.ExecuteHierarchy(target.gameObject, new PointerEventData(es), ExecuteEvents.pointerClickHandler) != null

@@ -76,7 +76,7 @@ namespace Host
                 place.SetParent(canvas.transform, false);
                 canvas.Set("spawnPlace", place);
                 canvas.Set("firstStageSpawnElemnts", new List<Transform> { ChooseCountryMenu().transform });
-                canvas.Set("secondStageSpawnElemnts", GameWindows().Select(w => w.transform).ToList());
+                canvas.Set("secondStageSpawnElemnts", GameWindows().Select(w => w.transform).Distinct().ToList());
             }
             return canvas;
         }
@@ -97,7 +97,6 @@ namespace Host
             yield return TopBar();
             yield return Window<UiCircleMenuRoot>(WindowsType.ElementOnScreen);
             yield return Window<UiPauseMenu>(WindowsType.MainWindow, Placement.DEFAULT, true);
-            yield return Window<UiVotingWindow>(WindowsType.ImportantMainWindow, Placement.DEFAULT, true);
             yield return Window<UiProjectsWindow>(WindowsType.MainWindow);
             yield return Window<UiChooseCountriesConfirm>(WindowsType.MainWindow);
             yield return Window<UiCountriesSelectorWindow>(WindowsType.MainWindow);

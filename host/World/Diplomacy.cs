@@ -8,7 +8,9 @@ namespace Host
     {
         static RelationManager Relations()
         {
-            return Manager<RelationManager>();
+            var relations = Manager<RelationManager>();
+            RelationRules(relations);
+            return relations;
         }
 
         static BlockManager Blocks()

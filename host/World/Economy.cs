@@ -22,9 +22,9 @@ namespace Host
             };
             economy.edLeveles = new List<EDlevel>
             {
-                new EDlevel { id = "ED_LOW", type = EDlevel.Type.Low, localzationKey = "ED_LOW", minimumGDPpreCapita = 0f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, hdiBasicLevel = 1 },
-                new EDlevel { id = "ED_MED", type = EDlevel.Type.Med, localzationKey = "ED_MED", minimumGDPpreCapita = 5f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, hdiBasicLevel = 2 },
-                new EDlevel { id = "ED_HIGH", type = EDlevel.Type.Hight, localzationKey = "ED_HIGH", minimumGDPpreCapita = 20f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, hdiBasicLevel = 3 },
+                new EDlevel { id = "ED_LOW", type = EDlevel.Type.Low, localzationKey = "ED_LOW", minimumGDPpreCapita = 0f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, minimumGdpToUneployesFight = 0.003f, hdiBasicLevel = 1 },
+                new EDlevel { id = "ED_MED", type = EDlevel.Type.Med, localzationKey = "ED_MED", minimumGDPpreCapita = 1.05f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, minimumGdpToUneployesFight = 0.003f, hdiBasicLevel = 2 },
+                new EDlevel { id = "ED_HIGH", type = EDlevel.Type.Hight, localzationKey = "ED_HIGH", minimumGDPpreCapita = 1.5f, gdpGrowModyfier = 0.002f, populationGrowModyfier = 0.001f, maximumUnemplyerLevel = 0.5f, hightUnemployesLevel = 0.2f, minimumGdpToUneployesFight = 0.003f, hdiBasicLevel = 3 },
             };
             // Monthly GDP grow: default + taxes + world cycle + ED level + industry profile.
             economy.gdpDefaultGrow = 0.001f;
@@ -33,11 +33,22 @@ namespace Host
             economy.taxesToMoneyIncome = Line(0f, 0f, 1f, 1f);
             economy.taxesToGdpGrow = Line(0f, 0.002f, 1f, -0.01f);
             economy.taxesToUnheappy = Line(0f, 0f, 1f, 1f);
-            economy.gdpLeakToUnemployedGrow = Flat(0f);
+            economy.gdpLeakToUnemployedGrow = Line(-0.01f, 0.005f, 0.01f, -0.005f);
             economy.unemployedToPopulationGrow = Flat(0.00001f);
-            economy.debtMaxPercentOfGdp = 1f;
+            economy.debtMaxPercentOfGdp = 0.5f;
             economy.debtMonthIntres = 0.01f;
             economy.loanPacketPercentOfGdp = 0.1f;
+            economy.hightUneployesUnheappyMod = 0.1f;
+            economy.maximumUnemployedChanges = 0.01f;
+            // A country whose debt passes its limit goes bankrupt: the debt is written off, its provinces lose a fifth of their GDP.
+            var bankruptcy = new WorldEventOption { localzationKey = "EVT_BANKRUPTCY_OK", interialText = "EVT_BANKRUPTCY_OK" };
+            bankruptcy.effects.Add(new EffectValue { ParameterMapping = ParameterProvider.ParameterMappingType.PLAYER_DEBT, ParameterToModify = "ParameterValue",
+                CalculationType = EffectValue.CalculationMethod.Set, Value = 0f, CurrentValue = 0f });
+            bankruptcy.effects.Add(new EffectValue { ParameterMapping = ParameterProvider.ParameterMappingType.PLAYER_GDP, ParameterToModify = "GdpMultiplyInAllProvinces",
+                Value = -0.2f, CurrentValue = -0.2f });
+            economy.bankruptcyEvent = new WorldEvent { id = "EVT_BANKRUPTCY", localzationKey = "EVT_BANKRUPTCY", localzationKeyText = "EVT_BANKRUPTCY_DESC",
+                graphic = Views.BlankTexture, eventIcon = Views.BlankTexture, eventSprite = Views.BlankSprite };
+            economy.bankruptcyEvent.options.Add(bankruptcy);
             return economy;
         }
 
@@ -47,13 +58,33 @@ namespace Host
             {
                 id = id, type = type, localzationKey = id, descriptionKey = id + "_DESC", icon = Views.BlankSprite,
                 baseResources = 5f, populationToRequiredResources = 0.001f * level, gdpToRequiredResources = 0f, minimumHDILevel = level - 1,
-                bonusToGdpGrow = 0.001f * level, loseToGdpGrow = -0.002f * level, bonusToActionPoint = level, loseToActionPoints = -0.1f * level,
+                bonusToGdpGrow = 0.001f * level, loseToGdpGrow = -0.002f * level, bonusToActionPoint = 0.1f * level, loseToActionPoints = -0.1f * level,
             };
         }
 
+        /// <summary>The players' parameters as the editor describes them: a definition per parameter type (its name
+        /// key), with the effects the scenario's events use named for the effect icons.</summary>
         static ParameterProvider Parameters()
         {
-            return Prefab<ParameterProvider>();
+            var provider = Prefab<ParameterProvider>();
+            var effectNames = new Dictionary<ParameterProvider.ParameterMappingType, string[]>
+            {
+                { ParameterProvider.ParameterMappingType.PLAYER_UNHAPPY, new[] { "AdditionalUnhappy" } },
+                { ParameterProvider.ParameterMappingType.PLAYER_RELATION, new[] { "AddPlayerRelation" } },
+                { ParameterProvider.ParameterMappingType.PLAYER_GDP, new[] { "GdpMultiplyInAllProvinces" } },
+            };
+            foreach (ParameterProvider.ParameterMappingType type in System.Enum.GetValues(typeof(ParameterProvider.ParameterMappingType)))
+            {
+                if (type == ParameterProvider.ParameterMappingType.NONE) continue;
+                var definition = provider.CreateParameter(type, null);
+                if (definition == null) continue;
+                definition.LocalizationKey = "PARAM_" + type;
+                if (effectNames.TryGetValue(type, out var names))
+                    foreach (var name in names)
+                        definition.Visualisations.Add(new BaseParameter.ElementsVisualisation(name) { LocalizationKey = "EFFECT_" + name, IconSprite = Views.BlankSprite, FloatPrecision = 2 });
+                provider.Parameters.Add(definition);
+            }
+            return provider;
         }
     }
 }

@@ -24,6 +24,7 @@ namespace Host
             scenario.startingActionPoints = 50;
             scenario.gameData = Data();
             scenario.countries = Countries();
+            HistoricRelations(scenario);
             scenario.Set("choosenCountries", new List<string>(CountryIds));
             scenario.Set("scoreTimelineMultiplier", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
             scenario.Set("gameEndSettings", EndGame());
