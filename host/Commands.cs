@@ -217,7 +217,8 @@ namespace Host
             var timer = gm.timer;
             int start = timer.CurrTime;
             int limit = (n + 1) * 40;
-            for (int i = 0; i < limit && timer.CurrTime < start + n && !host.HasQuit; i++) host.Frames(1);
+            for (int i = 0; i < limit && timer.CurrTime < start + n && !host.HasQuit && !timer.IsPaused; i++) host.Frames(1);
+            if (timer.IsPaused) host.Settle();
             int passed = timer.CurrTime - start;
             var sb = new StringBuilder(passed + (passed == 1 ? " day" : " days") + " passed; the date is " + timer.CurrentDateString + " (speed: " + timer.GetTimeSpeed() + ").");
             if (passed < n) sb.Append(timer.IsPaused ? " The game is paused." : " The clock stands.");

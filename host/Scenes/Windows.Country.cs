@@ -166,6 +166,18 @@ namespace Host
             {
                 var option = window.optionPrefab;
                 WireOnce(ButtonOf(option), option.SelectOption);
+                // The parts the window shows and hides as groups: the main country, the target countries, the system parameters.
+                if (window.mainCountry.transform.parent == Panel(window))
+                {
+                    var mainCountry = Views.Plain<RectTransform>(Panel(window), "mainCountryRoot");
+                    window.mainCountry.transform.SetParent(mainCountry, false);
+                    window.mainCountryFlag.transform.SetParent(mainCountry, false);
+                    var targets = ((GameObject)Fields.Get(window, "targetCountryObject")).transform;
+                    ((GameObject)Fields.Get(window, "targetCountryRoot")).transform.SetParent(targets, false);
+                    var parameters = ((GameObject)Fields.Get(window, "systemParametersPanel")).transform;
+                    foreach (var parameter in new[] { "economicParameter", "personalParameter", "pacifismParameter" })
+                        Part<Component>(window, parameter).transform.SetParent(parameters, false);
+                }
             }
             return window;
         }

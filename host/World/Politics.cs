@@ -71,8 +71,8 @@ namespace Host
         static RiotManager Riots()
         {
             var riots = Manager<RiotManager>();
-            // Every 30 days a province at least half unhappy riots with a chance of its unhappiness.
-            riots.timeBetweenRiotCheck = 30;
+            // Every 90 days a province at least half unhappy riots with a chance of its unhappiness.
+            riots.timeBetweenRiotCheck = 90;
             riots.unhappyLevelToTryRiot = 0.5f;
             riots.modifierForRandomization = 1f;
             riots.unhappyToRiotersRatio = Line(0f, 0f, 1f, 0.5f);
@@ -126,7 +126,7 @@ namespace Host
             relations.hightMilitarismLevel = 15;
             relations.hightMilitarismRelationMod = -10f;
             relations.Set("criticalRelationsLimit", 30f).Set("criticalRelationsEventProbability", Flat(1f))
-                .Set("cooldownBetweenPairEvent", 180);
+                .Set("cooldownBetweenPairEvent", 3650);
             // Taking a side: better relations with the one, worse with the other, fading back day by day over three months.
             var side = new WorldEventOption { localzationKey = "EVT_CRITICAL_SIDE", interialText = "EVT_CRITICAL_SIDE", durationTime = 90 };
             side.effects.Add(RelationEffect(20f));
