@@ -1,5 +1,6 @@
 using System.Linq;
 using Host;
+using UnityEngine;
 using Realpolitiks.Separatism;
 using Xunit;
 
@@ -231,6 +232,126 @@ namespace Game.Tests
             Play.Do(host, "days 1");
             Assert.True(second < first);
             Assert.True(relations.GetPlayerRelation(Human, aldenia) < second);
+        }
+
+        // ---- the rules the jobs rest on ----
+
+        [Fact]
+        public void MoneyShortfallsBecomeDebtAndADebtPastTheSystemsLimitBankruptsHumanAndAiAlike()
+        {
+            var host = Play.RunningGame();
+            var economy = Human.Economy;
+            var world = GlobalManager.Instance.economy;
+
+            // Spending more than there is: the money stops at 0, the rest is borrowed.
+            int money = economy.Money.ParameterValue;
+            economy.Money.ParameterValue -= money + 150;
+            Assert.Equal(0, economy.Money.ParameterValue);
+            Assert.Equal(150, economy.Debt.ParameterValue);
+
+            // The loan packet is a tenth of the GDP, no more than the room left under the limit
+            // (GDP x limit x the system's deficit modifier x the country's own debt limit modifier).
+            int gdp = economy.GDP.ParameterValue;
+            Assert.Equal(Mathf.FloorToInt(gdp * world.loanPacketPercentOfGdp), economy.GetLoanPacket());
+            economy.Debt.DebtLimitMod = 0.25f;
+            int room = Mathf.FloorToInt(gdp * world.debtMaxPercentOfGdp * Human.PoliticSystem.possibleDeficitModifier * 0.25f) - 150;
+            Assert.Equal(room, economy.GetLoanPacket());
+            economy.Debt.ParameterValue += room;
+            Assert.Equal(0, economy.GetLoanPacket());
+
+            // Past the limit of its system an AI country goes bankrupt at once: the event's option is taken for it.
+            var cyrra = Country("CYR");
+            cyrra.Economy.Debt.ParameterValue = Mathf.CeilToInt(cyrra.Economy.GDP.ParameterValue * world.debtMaxPercentOfGdp * cyrra.PoliticSystem.possibleDeficitModifier) + 1;
+            Play.Do(host, "days 3");
+            Assert.Equal(0, cyrra.Economy.Debt.ParameterValue);
+            Assert.Contains(GlobalManager.Instance.notificationCenter.HintNotifications, n => n.NotificationTitle == "Cyrra has gone bankrupt");
+            Assert.False(UnityUiRoot.Instance.EventWindow.IsWindowVisible);
+        }
+
+        [Fact]
+        public void PayingDebtAndSettingTaxesKeepToWhatThePlayerHasAndMay()
+        {
+            Play.RunningGame();
+            var economy = Human.Economy;
+            economy.Debt.ParameterValue = 300;
+            economy.Money.ParameterValue = 200;
+
+            economy.Debt.PayDebt(250);
+            Assert.Equal(300, economy.Debt.ParameterValue);
+            Assert.Equal(200, economy.Money.ParameterValue);
+            Assert.Equal(200, economy.Debt.GetMaximumPay());
+            economy.Debt.PayDebt(200);
+            Assert.Equal(100, economy.Debt.ParameterValue);
+            Assert.Equal(0, economy.Money.ParameterValue);
+            economy.Money.ParameterValue = 500;
+            economy.Debt.PayDebt(150);
+            Assert.Equal(100, economy.Debt.ParameterValue);
+
+            var taxes = economy.TaxRate;
+            taxes.FloatValue = 0f;
+            Assert.Equal(taxes.MinTaxes, taxes.FloatValue);
+            taxes.FloatValue = 1f;
+            Assert.Equal(taxes.MaxTaxes, taxes.FloatValue);
+            Assert.True(taxes.GetIncome() > 0);
+        }
+
+        [Fact]
+        public void TheSystemDecidesWhichElectionResultsMayBeRevoked()
+        {
+            var host = Play.RunningGame();
+            var aldenia = Country("ALD");
+            var cyrra = Country("CYR");
+            Assert.Equal(PoliticSystem.Type.Democracy, aldenia.CurrentPoliticalSystem);
+            Assert.Equal(PoliticSystem.Type.Totalitarim, cyrra.CurrentPoliticalSystem);
+
+            // A democracy cannot revoke: every parameter moves towards its target.
+            aldenia.ApplyVotingResults(VotingRules.ParametersTypeForRevoke.EconomyControl);
+            Assert.Equal(new[] { 2, 2, 2 }, new[] { aldenia.EconomyControl.ParameterValue, aldenia.Control.ParameterValue, aldenia.Militarism.ParameterValue });
+
+            // An authoritarian system keeps one parameter, and its voters are angry.
+            Human.ApplyVotingResults(VotingRules.ParametersTypeForRevoke.Militarism);
+            Assert.Equal(new[] { 7, 6, 7 }, new[] { Human.EconomyControl.ParameterValue, Human.Control.ParameterValue, Human.Militarism.ParameterValue });
+            Play.Do(host, "frames 20");
+            Assert.Contains("The voters were ignored", host.Execute("show UiEventWindow"));
+
+            // A totalitarian system annuls the whole election; the AI takes the consequence itself.
+            float unhappy = cyrra.Provinces.Max(p => p.TotalUnhappyTarget);
+            cyrra.ApplyVotingResults(VotingRules.ParametersTypeForRevoke.All);
+            Assert.Equal(new[] { 15, 14, 14 }, new[] { cyrra.EconomyControl.ParameterValue, cyrra.Control.ParameterValue, cyrra.Militarism.ParameterValue });
+            Play.Do(host, "click UiEventOption", "days 3");
+            Assert.True(cyrra.Provinces.Max(p => p.TotalUnhappyTarget) > unhappy);
+            Assert.Equal(PoliticSystem.Type.Totalitarim, cyrra.CurrentPoliticalSystem);
+        }
+
+        [Fact]
+        public void SeparatismCalmingAndIndustryChangesCheckMoneyAndRequirements()
+        {
+            var host = Play.RunningGame();
+            var separatism = GlobalManager.Instance.Separatism;
+            var north = separatism.ProvinceSeparatismList[0];
+            Play.Do(host, "days 65");
+            Assert.Equal(2, north.CurrentSeparatismLevel.Index);
+            Assert.True(north.CurrentSeparatismLevel.IsLast);
+
+            // Calming down all provinces needs the money for it; the province's own button takes it anyway.
+            var economy = Human.Economy;
+            int money = separatism.GetCurrentTotalCost() - 1;
+            economy.Money.ParameterValue = money;
+            separatism.CalmDownAllSeparatisms();
+            Assert.Equal(2, north.CurrentSeparatismLevel.Index);
+            int total = north.GetMoneyCostTotal();
+            Assert.True(total > money);
+            north.CalmDownSeparatismTotal();
+            Assert.True(north.CurrentSeparatismLevel.IsFirst);
+            Assert.Equal(0, economy.Money.ParameterValue);
+            Assert.Equal(total - money, economy.Debt.ParameterValue);
+
+            // The next profile needs its resources and HDI: production may follow agriculture, services need an HDI of 2.
+            Assert.True(economy.CheckIfCanAdvanceToNextIndustrialLevel());
+            Assert.Equal(Program.ProgramType.industryToProduction, economy.GetNextIndustryLevelProgram().Type);
+            economy.SetIndustryLevel(IndustryLevel.Type.Mining_Production);
+            Assert.Equal(1, economy.HDI.HdiLevel);
+            Assert.False(economy.CheckIfCanAdvanceToNextIndustrialLevel());
         }
     }
 }
