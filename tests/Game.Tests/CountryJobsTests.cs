@@ -127,6 +127,12 @@ namespace Game.Tests
             Assert.Contains("The game is paused", host.Execute("days 40"));
             Assert.Equal(IndustryLevel.Type.Mining_Production, Human.Economy.CurrentIndustryLevel.type);
             Assert.Contains("Industry profile changed", host.Execute("show UiPopup"));
+
+            // Services come next now, but need an HDI of 2: they cannot be chosen yet; agriculture can.
+            Play.Do(host, "click yesButton");
+            Assert.Contains("is disabled", host.Execute("click UiIndustryProfileViewWithButton#3/activateButton"));
+            Assert.Contains("[button]", host.Execute("show UiIndustryProfileViewWithButton#1/activateButton"));
+            Assert.Empty(programs.RunningPrograms);
         }
 
         [Fact]
@@ -232,6 +238,11 @@ namespace Game.Tests
             Play.Do(host, "days 1");
             Assert.True(second < first);
             Assert.True(relations.GetPlayerRelation(Human, aldenia) < second);
+
+            // The same pair is not asked again within its cooldown: a year on, the elections come, not the event.
+            Fast(host, 400);
+            Assert.True(UnityUiRoot.Instance.VotingWindow.IsWindowVisible);
+            Assert.False(UnityUiRoot.Instance.EventWindow.IsWindowVisible);
         }
 
         // ---- the rules the jobs rest on ----

@@ -506,7 +506,7 @@ public class UiIndustryProfileView : UiBasicView
 			{
 				SetAsDisabled();
 			}
-			else if (CanImplementByAP())
+			else if (CanImplement())
 			{
 				SetAsAvailable();
 			}
