@@ -35,7 +35,8 @@ namespace Host
         }
 
         /// <summary>The country panel: economy (GDP growth, balance, taxes, debt, loan, unemployment, population,
-        /// HDI, ED level), the industry profiles (one view with its button per level) and politics.</summary>
+        /// HDI, ED level), the industry profiles (one view with its button per level) and politics (the system, the
+        /// next elections, the relations with the country selected on the map, the separatism button).</summary>
         static UiBaseWindow CountryPanel()
         {
             var panel = Views.NewTemplate<UiBaseWindow>("CountryPanel");
@@ -65,6 +66,7 @@ namespace Host
                 Views.Make<UiPoliticSystem>(politics, "PoliticSystem");
                 var election = Views.Make<UiNextElection>(politics, "NextElection");
                 Views.Button(election.transform, "showElection", election.ShowElectionWindow);
+                Views.Make<UiRelation>(politics, "RelationWithSelected");
                 var separatism = Views.Make<SeparatismWindowButton>(politics, "Separatism");
                 Views.Wire(separatism.gameObject.AddComponent<Button>(), separatism.ShowSeparatismWindow);
             }
