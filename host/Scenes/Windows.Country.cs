@@ -78,6 +78,8 @@ namespace Host
         static UiIndustryProfileViewWithButton IndustryProfileView()
         {
             var view = Views.Template<UiIndustryProfileViewWithButton>();
+            var button = Part<Button>(view, "activateButton");
+            if (button.targetGraphic != null) return view;
             using (Views.Editing())
             {
                 foreach (var field in Fields.Serialized(typeof(UiIndustryProfileView)))
@@ -88,7 +90,6 @@ namespace Host
                     iconObject.transform.SetParent(view.transform, false);
                     icon.Set("iconObject", iconObject).Set("label", Views.Plain<Text>(iconObject.transform, "label"));
                 }
-                var button = Part<Button>(view, "activateButton");
                 button.targetGraphic = button.gameObject.AddComponent<Image>();
                 Under(view, "buttonLabel", "activateButton");
                 WireOnce(button, view.OnButtonClick);
@@ -155,7 +156,7 @@ namespace Host
                 var convert = Part<Button>(row, "conversionButton");
                 if (convert.targetGraphic == null) convert.targetGraphic = convert.gameObject.AddComponent<Image>();
                 WireOnce(convert, row.ConvertCultureClick);
-                Views.Button(Panel(window), "closeButton", window.HideWindow);
+                if (Panel(window).Find("closeButton") == null) Views.Button(Panel(window), "closeButton", window.HideWindow);
             }
             return window;
         }
