@@ -79,7 +79,7 @@ namespace Host
         {
             var view = Views.Template<UiIndustryProfileViewWithButton>();
             var button = Part<Button>(view, "activateButton");
-            if (button.targetGraphic != null) return view;
+            if (button.onClick.GetPersistentEventCount() > 0) return view;
             using (Views.Editing())
             {
                 foreach (var field in Fields.Serialized(typeof(UiIndustryProfileView)))
@@ -90,7 +90,7 @@ namespace Host
                     iconObject.transform.SetParent(view.transform, false);
                     icon.Set("iconObject", iconObject).Set("label", Views.Plain<Text>(iconObject.transform, "label"));
                 }
-                button.targetGraphic = button.gameObject.AddComponent<Image>();
+                if (button.targetGraphic == null) button.targetGraphic = button.gameObject.AddComponent<Image>();
                 Under(view, "buttonLabel", "activateButton");
                 WireOnce(button, view.OnButtonClick);
             }
