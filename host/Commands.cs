@@ -125,7 +125,7 @@ namespace Host
             if (off != null && !off.enabled) return name + " is disabled: nothing happens.";
             var receiver = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target.gameObject);
             var selectable = receiver != null ? receiver.GetComponent<Selectable>() : null;
-            if (selectable != null && !selectable.IsInteractable()) return PathOf(receiver.transform) + " is disabled: nothing happens.";
+            if (selectable != null && (!selectable.IsInteractable() || !selectable.enabled)) return PathOf(receiver.transform) + " is disabled: nothing happens.";
             var es = EventSystem.current;
             if (es != null) es.pointerOverGameObject = target.gameObject;
             bool done = ExecuteEvents.ExecuteHierarchy(target.gameObject, new PointerEventData(es), ExecuteEvents.pointerClickHandler) != null
@@ -250,13 +250,14 @@ namespace Host
             var timer = gm.timer;
             int start = timer.CurrTime;
             int limit = (n + 1) * 40;
-            // A window that pauses the game (or the pause button) stops the days: wait a day's frames at most.
-            for (int i = 0, still = 0; i < limit && still < 40 && timer.CurrTime < start + n && !host.HasQuit; i++)
+            // A window that pauses the game (or the pause button) stops the days; a clock that stands otherwise is waited for a day's frames at most.
+            for (int i = 0, still = 0; i < limit && still < 40 && timer.CurrTime < start + n && !host.HasQuit && !timer.IsPaused; i++)
             {
                 int before = timer.CurrTime;
                 host.Frames(1);
                 still = timer.CurrTime == before ? still + 1 : 0;
             }
+            if (timer.IsPaused) host.Settle();
             int passed = timer.CurrTime - start;
             var sb = new StringBuilder(passed + (passed == 1 ? " day" : " days") + " passed; the date is " + timer.CurrentDateString + " (speed: " + timer.GetTimeSpeed() + ").");
             if (passed < n) sb.Append(timer.IsPaused ? " The game is paused." : " The clock stands.");

@@ -108,7 +108,6 @@ namespace Host
             yield return TopBar();
             yield return Window<UiCircleMenuRoot>(WindowsType.ElementOnScreen);
             yield return Window<UiPauseMenu>(WindowsType.MainWindow, Placement.DEFAULT, true);
-            yield return Window<UiVotingWindow>(WindowsType.ImportantMainWindow, Placement.DEFAULT, true);
             yield return Window<UiProjectsWindow>(WindowsType.MainWindow);
             yield return Window<UiChooseCountriesConfirm>(WindowsType.MainWindow);
             yield return Window<UiCountriesSelectorWindow>(WindowsType.MainWindow);
