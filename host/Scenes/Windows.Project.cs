@@ -1,6 +1,11 @@
-// The in-game windows of J37–J42: projects, buildings, events, missions, score, notifications.
+// The in-game windows of J37–J42: projects, buildings, events, missions, score, notifications. Each prefab's
+// buttons are wired to the handlers the editor wired them to; a label whose holder the view shows and hides
+// sits in a holder of its own, as in the prefabs.
 using System.Collections.Generic;
+using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.UI;
+using WindowsType = UiBaseWindow.WindowsType;
 
 namespace Host
 {
@@ -8,7 +13,254 @@ namespace Host
     {
         static IEnumerable<Component> ProjectWindows()
         {
-            yield break;
+            ProjectsWindow();
+            yield return GameMenu();
+            yield return SideBar();
+            yield return BuildingWindow();
+            yield return EventWindow();
+            yield return TaskWindow();
+            yield return TaskCompletePopup();
+            yield return RankingWindow();
+        }
+
+        // Marks a template as wired (templates live for the whole run; a scene may be built again).
+        class ProjectWired : MonoBehaviour { }
+
+        static bool Once(Component template)
+        {
+            if (template.GetComponent<ProjectWired>() != null) return false;
+            using (Views.Editing()) template.gameObject.AddComponent<ProjectWired>();
+            return true;
+        }
+
+        static Transform Of(Component view, string field)
+        {
+            var part = Fields.Get(view, field);
+            return part is GameObject go ? go.transform : ((Component)part).transform;
+        }
+
+        /// <summary>Puts the view's label (or other part) into a holder of its own under the given parent part (or the view).</summary>
+        static void Holder(Component view, string part, string parent, string holder = null)
+        {
+            var go = new GameObject(holder ?? part.Replace("Label", string.Empty));
+            go.transform.SetParent(parent != null ? Of(view, parent) : view.transform, false);
+            Of(view, part).SetParent(go.transform, false);
+        }
+
+        /// <summary>A fixed text the prefab carries, localized when shown.</summary>
+        static void Label(GameObject go, string key)
+        {
+            go.AddComponent<Text>();
+            go.AddComponent<UiLabelLocalization>().Set("localizationKey", key);
+        }
+
+        static void Close(UiBaseWindow window) { Views.Button(Panel(window), "closeButton", window.HideWindow); }
+
+        // ---- J37 projects ----
+
+        /// <summary>The projects window (Windows.cs yields it): its close button, the category toggle and slot templates.</summary>
+        static void ProjectsWindow()
+        {
+            var window = Views.Template<UiProjectsWindow>();
+            if (!Once(window)) return;
+            using (Views.Editing())
+            {
+                Close(window);
+                var toggle = Views.Template<UiProjectCategoryToggle>();
+                UnityEventTools.AddPersistentListener(toggle.gameObject.AddComponent<Toggle>().onValueChanged, toggle.StateChanged);
+                var slot = Views.Template<UiProjectSlotView>();
+                Views.Wire(slot.gameObject.AddComponent<Button>(), slot.SelectProjectClick);
+                // The list of the category's projects by name: rows of a set height in a viewport of three rows.
+                var hierarchy = Part<UiProjectsSimplifiedHierarchy>(window, "projectsHierarchyView");
+                var row = Views.Template<UiSimplifiedProjectView>();
+                ((RectTransform)row.transform).sizeDelta = new Vector2(200f, 30f);
+                hierarchy.Set("rowObjectPrefab", row.gameObject);
+                ((RectTransform)Of(hierarchy, "viewportObject")).sizeDelta = new Vector2(200f, 90f);
+            }
+        }
+
+        /// <summary>A category's page of the projects window, as laid out in the editor: a project view per project.</summary>
+        public static UiProjectCategoryLoader ProjectCategory(string categoryId, params string[] projectIds)
+        {
+            var loader = World.Prefab<UiProjectCategoryLoader>(categoryId);
+            loader.CategoryId = categoryId;
+            using (Views.Editing())
+                foreach (var id in projectIds)
+                    loader.ViewsList.Add(new UiProjectPosition { ProjectId = id, ProjectView = ProjectView(loader.transform, id) });
+            return loader;
+        }
+
+        static UiSingleProjectView ProjectView(Transform parent, string name)
+        {
+            var view = Views.Make<UiSingleProjectView>(parent, name);
+            Holder(view, "moneyCostLabel", "costsRegion");
+            Holder(view, "actionPointsCostLabel", "costsRegion");
+            Holder(view, "maintanceMoneyLabel", "maintanceRegion");
+            Holder(view, "maintanceApLabel", "maintanceRegion");
+            Holder(view, "resourcesCostLabel", "maintanceRegion");
+            Holder(view, "hdiRequiredLabel", "requirementsRegion");
+            Holder(view, "timeLabel", "timeRegion");
+            Label(Of(view, "uniqueProjectObject").gameObject, "Unique project");
+            view.Set("projectEffectPrefab", Views.Template<UiProjectEffectView>().gameObject).Set("isOnFullscreenMode", true);
+            Views.Wire(view.gameObject.AddComponent<Button>(), view.OnButtonClickAction);
+            return view;
+        }
+
+        // ---- the game's menu buttons and the side notification bars ----
+
+        /// <summary>The buttons that open the projects, the missions and the score ranking.</summary>
+        static UiBaseWindow GameMenu()
+        {
+            var menu = Views.NewTemplate<UiBaseWindow>("GameMenu");
+            var panel = Panel(menu);
+            using (Views.Editing())
+            {
+                var projects = Views.Plain<ProjectsWindowButton>(panel, "ProjectsButton");
+                Views.Wire(projects.gameObject.AddComponent<Button>(), projects.ShowProjectsWindow);
+                var tasks = Views.Make<TaskWindowButton>(panel, "MissionsButton").Set("alphaAnimation", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f)));
+                Views.Wire(tasks.gameObject.AddComponent<Button>(), tasks.ShowTaskWindow);
+                var rank = Views.Make<UiScoreRankView>(panel, "ScoreRank");
+                Views.Wire(rank.gameObject.AddComponent<Button>(), rank.OnScoreRankClick);
+            }
+            return menu;
+        }
+
+        /// <summary>A side notification bar per category: its button opens the row of icons.</summary>
+        static UiBaseWindow SideBar()
+        {
+            var bar = Views.NewTemplate<UiBaseWindow>("SideBar");
+            using (Views.Editing())
+                foreach (var category in new[] { GameNotificationCategory.INTERNAL_INFO, GameNotificationCategory.PROGRAM, GameNotificationCategory.DIPLOMATIC,
+                    GameNotificationCategory.WAR, GameNotificationCategory.POPUPS })
+                {
+                    var notifications = Views.Make<UiSideNotificationBar>(Panel(bar), category.ToString());
+                    notifications.Set("notificationCategory", category)
+                        .Set("alphaAnimation", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f)));
+                    Holder(notifications, "gridMask", "screenPositionObject", "icons");
+                    Of(notifications, "notificationsGrid").SetParent(Of(notifications, "gridMask"), false);
+                    Of(notifications, "unreadLabel").SetParent(Of(notifications, "unreadGameObject"), false);
+                    ((RectTransform)Of(notifications, "gridMask")).sizeDelta = new Vector2(600f, 60f);
+                    Views.Wire(notifications.gameObject.AddComponent<Button>(), notifications.OnMainButtonClick);
+                }
+            return bar;
+        }
+
+        /// <summary>A side bar icon's template: the icon's button runs its action.</summary>
+        public static GameObject NotificationIcon<T>(string name) where T : UiSideNotificationIcon
+        {
+            var icon = Views.NewTemplate<T>(name);
+            using (Views.Editing()) Views.Wire(icon.gameObject.AddComponent<Button>(), icon.NotificationAction);
+            return icon.gameObject;
+        }
+
+        // ---- J38 buildings ----
+
+        /// <summary>The button of a building in the province's circle menu.</summary>
+        public static UiCircleBuildingAtProvince BuildingButton()
+        {
+            var building = Views.Template<UiCircleBuildingAtProvince>();
+            if (!Once(building)) return building;
+            using (Views.Editing())
+            {
+                // The button is the menu entry itself (the view made one as a child: not in the prefab).
+                Object.DestroyImmediate(Part<Button>(building, "button").gameObject);
+                var button = building.gameObject.AddComponent<Button>();
+                button.targetGraphic = Fields.Get(building, "icon") as Image;
+                building.Set("button", button).Set("dateLabelTextKey", "BLD_DAYS_LEFT");
+                Label(Of(building, "alreadyCompleteMark").gameObject, "BLD_BUILT");
+                Label(Of(building, "missingProjectMark").gameObject, "MISSING_PROJECT_BUILDING");
+                Views.Wire(button, building.ButtonAction);
+            }
+            return building;
+        }
+
+        static UiProvinceBuildingWindow BuildingWindow()
+        {
+            var window = Window<UiProvinceBuildingWindow>(WindowsType.MainWindow);
+            if (!Once(window)) return window;
+            using (Views.Editing())
+            {
+                foreach (var cost in new[] { "moneyObject", "actionPointsObject", "resourcesObject", "timeObject" })
+                {
+                    var go = new GameObject(cost.Replace("Object", string.Empty));
+                    go.transform.SetParent(Panel(window), false);
+                    window.Set(cost, new UiProvinceBuildingWindow.CostSettings
+                        { currentGameObject = go, icon = Views.Plain<Image>(go.transform, "icon"), label = Views.Plain<Text>(go.transform, "label") });
+                }
+                window.Set("costsTextKey", "BLD_COSTS").Set("refundValuesKey", "BLD_REFUND");
+                Views.Wire(Part<Button>(window, "confirmButton"), window.ConfirmButton);
+                Views.Wire(Part<Button>(window, "refundButton"), window.ConfirmRefundButton);
+                Close(window);
+            }
+            return window;
+        }
+
+        // ---- J39 events ----
+
+        static UiEventWindow EventWindow()
+        {
+            var window = Window<UiEventWindow>(WindowsType.ImportantMainWindow, UiBaseWindow.CanvasPlacement.DEFAULT, true);
+            if (!Once(window)) return window;
+            using (Views.Editing())
+            {
+                Holder(window, "mainCountry", "mainPanel", "mainCountryRoot");
+                Of(window, "mainCountryFlag").SetParent(Of(window, "mainCountry").parent, false);
+                var option = Views.Template<UiEventOption>();
+                Views.Wire(option.gameObject.AddComponent<Button>(), option.SelectOption);
+            }
+            return window;
+        }
+
+        /// <summary>The map deal's mark on a province's name (the name's template is the map's): hidden until a deal
+        /// stands there.</summary>
+        public static void MapDealMark()
+        {
+            var deal = Part<UiProvinceDeal>(Views.Template<NewProvinceWidget>(), "mapDealObject");
+            if (!Once(deal)) return;
+            using (Views.Editing()) deal.ObjectToHide.SetActive(false);
+        }
+
+        // ---- J40 missions ----
+
+        static UiTaskWindow TaskWindow()
+        {
+            var window = Window<UiTaskWindow>(WindowsType.MainWindow);
+            if (!Once(window)) return window;
+            using (Views.Editing())
+            {
+                var view = Views.Template<UiActiveTaskView>();
+                Of(view, "scoreToWin").SetParent(Of(view, "scoreObject"), false);
+                Of(view, "moneyLabel").SetParent(Of(view, "moneyObject"), false);
+                Of(view, "apLabel").SetParent(Of(view, "apObject"), false);
+                Of(view, "warmongerLabel").SetParent(Of(view, "warmongerObject"), false);
+                Views.Wire(Of(view, "resignButton").gameObject.AddComponent<Button>(), view.ResignTask);
+                Label(Of(window, "noTaskElement").gameObject, "NO_TASK_AVAILABLE");
+                Close(window);
+            }
+            return window;
+        }
+
+        static UiPopupTaskComplete TaskCompletePopup()
+        {
+            var popup = Window<UiPopupTaskComplete>(WindowsType.ImportantMainWindow);
+            if (!Once(popup)) return popup;
+            using (Views.Editing())
+            {
+                foreach (var reward in new[] { "score", "money", "warmongerLabel", "actionPoints" })
+                    Holder(popup, reward, "mainPanel", reward.Replace("Label", string.Empty) + "Reward");
+                Views.Button(Panel(popup), "okButton", popup.ClickOK);
+            }
+            return popup;
+        }
+
+        // ---- J41 score ranking ----
+
+        static UiScoreRankingWindow RankingWindow()
+        {
+            var window = Window<UiScoreRankingWindow>(WindowsType.MainWindow);
+            if (!Once(window)) return window;
+            using (Views.Editing()) Close(window);
+            return window;
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Host
 
         static ParameterProvider Parameters()
         {
-            return Prefab<ParameterProvider>();
+            return EffectParameters(Prefab<ParameterProvider>());
         }
     }
 }

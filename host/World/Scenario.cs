@@ -27,9 +27,7 @@ namespace Host
             scenario.Set("choosenCountries", new List<string>(CountryIds));
             scenario.Set("scoreTimelineMultiplier", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
             scenario.Set("gameEndSettings", EndGame());
-            var projects = Prefab<ProjectsDataBase>("Projects");
-            projects.assetSavePath = ProjectsPath;
-            scenario.projectsAsset = projects;
+            scenario.projectsAsset = ProjectsAsset();
 
             scenario.Set("aiManager", AI().gameObject)
                 .Set("programProjectManger", Programs().gameObject)

@@ -92,6 +92,7 @@ namespace Host
             Part<IconNotificationSettings>(center, "iconSettings");
             Part<NotificationConditions>(center, "conditions").Set("currentNotificationCenter", center);
             Part<HintsLocalization>(center, "hintsLocalizationKeys");
+            NotificationSettings(center);
             return center;
         }
 
