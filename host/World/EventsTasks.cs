@@ -93,7 +93,7 @@ namespace Host
             return task;
         }
 
-        /// <summary>The score ranking contest: every 120 days the three best scores get money (200, 100, 50); the leader's
+        /// <summary>The score ranking contest: every 180 days the three best scores get money (200, 100, 50); the leader's
         /// score grows a fifth faster.</summary>
         static ScoreRankingManager Rankings(ScoreRankingManager manager)
         {
@@ -103,7 +103,7 @@ namespace Host
                 ranking.RewardsList.Add(new ScoreRankRewards { RewardsList = new List<EffectValue>
                     { Effect(ParameterProvider.ParameterMappingType.PLAYER_MONEY, "ParameterValue", money, EffectValue.EffBehaviour.applyOnce) } });
             manager.RankingsList = new List<ScoreRanking> { ranking };
-            return manager.Set("rankingInterval", 120).Set("progressPopupInterval", 120)
+            return manager.Set("rankingInterval", 180).Set("progressPopupInterval", 180)
                 .Set("infoWindowTitle", "SCORE_RANKING").Set("finalWindowTitle", "SCORE_RANKING_END")
                 .Set("scoreModifierByRank", Line(1f, 0.2f, 3f, 0f));
         }
