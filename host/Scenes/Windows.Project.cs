@@ -58,18 +58,27 @@ namespace Host
 
         // ---- J37 projects ----
 
-        /// <summary>The projects window (Windows.cs yields it): its close button, the category toggle and slot templates.</summary>
+        /// <summary>The projects window (Windows.cs yields it; the fullscreen details window is the same window with a
+        /// project's details, and is set up alike): its close button, the category toggle, slot and list row templates.</summary>
         static void ProjectsWindow()
         {
-            var window = Views.Template<UiProjectsWindow>();
-            if (!Once(window)) return;
+            ProjectsWindow(Views.Template<UiProjectsWindow>());
+            var details = Views.Template<UiProjectsWindowDetails>();
+            if (ProjectsWindow(details))
+                using (Views.Editing()) ProjectViewParts(Part<UiSingleProjectView>(details, "detailsView"));
+        }
+
+        static bool ProjectsWindow(UiProjectsWindow window)
+        {
+            if (!Once(window)) return false;
             using (Views.Editing())
             {
                 Close(window);
                 var toggle = Views.Template<UiProjectCategoryToggle>();
-                UnityEventTools.AddPersistentListener(toggle.gameObject.AddComponent<Toggle>().onValueChanged, toggle.StateChanged);
+                if (toggle.GetComponent<Toggle>() == null)
+                    UnityEventTools.AddPersistentListener(toggle.gameObject.AddComponent<Toggle>().onValueChanged, toggle.StateChanged);
                 var slot = Views.Template<UiProjectSlotView>();
-                Views.Wire(slot.gameObject.AddComponent<Button>(), slot.SelectProjectClick);
+                if (slot.GetComponent<Button>() == null) Views.Wire(slot.gameObject.AddComponent<Button>(), slot.SelectProjectClick);
                 // The list of the category's projects by name: rows of a set height in a viewport of three rows.
                 var hierarchy = Part<UiProjectsSimplifiedHierarchy>(window, "projectsHierarchyView");
                 var row = Views.Template<UiSimplifiedProjectView>();
@@ -77,6 +86,7 @@ namespace Host
                 hierarchy.Set("rowObjectPrefab", row.gameObject);
                 ((RectTransform)Of(hierarchy, "viewportObject")).sizeDelta = new Vector2(200f, 90f);
             }
+            return true;
         }
 
         /// <summary>A category's page of the projects window, as laid out in the editor: a project view per project.</summary>
@@ -93,6 +103,14 @@ namespace Host
         static UiSingleProjectView ProjectView(Transform parent, string name)
         {
             var view = Views.Make<UiSingleProjectView>(parent, name);
+            ProjectViewParts(view);
+            Views.Wire(view.gameObject.AddComponent<Button>(), view.OnButtonClickAction);
+            return view;
+        }
+
+        // A project view's labels in the holders it shows and hides, its effect rows, the unique project's mark.
+        static void ProjectViewParts(UiSingleProjectView view)
+        {
             Holder(view, "moneyCostLabel", "costsRegion");
             Holder(view, "actionPointsCostLabel", "costsRegion");
             Holder(view, "maintanceMoneyLabel", "maintanceRegion");
@@ -102,8 +120,6 @@ namespace Host
             Holder(view, "timeLabel", "timeRegion");
             Label(Of(view, "uniqueProjectObject").gameObject, "Unique project");
             view.Set("projectEffectPrefab", Views.Template<UiProjectEffectView>().gameObject).Set("isOnFullscreenMode", true);
-            Views.Wire(view.gameObject.AddComponent<Button>(), view.OnButtonClickAction);
-            return view;
         }
 
         // ---- the game's menu buttons and the side notification bars ----
@@ -125,13 +141,13 @@ namespace Host
             return menu;
         }
 
-        /// <summary>A side notification bar per category: its button opens the row of icons.</summary>
+        /// <summary>The side notification bars of the country's own matters, its projects and programs, and its wars
+        /// (the diplomatic and popup bars are the diplomacy area's): a bar's button opens its row of icons.</summary>
         static UiBaseWindow SideBar()
         {
             var bar = Views.NewTemplate<UiBaseWindow>("SideBar");
             using (Views.Editing())
-                foreach (var category in new[] { GameNotificationCategory.INTERNAL_INFO, GameNotificationCategory.PROGRAM, GameNotificationCategory.DIPLOMATIC,
-                    GameNotificationCategory.WAR, GameNotificationCategory.POPUPS })
+                foreach (var category in new[] { GameNotificationCategory.INTERNAL_INFO, GameNotificationCategory.PROGRAM, GameNotificationCategory.WAR })
                 {
                     var notifications = Views.Make<UiSideNotificationBar>(Panel(bar), category.ToString());
                     notifications.Set("notificationCategory", category)
@@ -197,16 +213,20 @@ namespace Host
 
         // ---- J39 events ----
 
+        // The event window (the country area's bankruptcy event shows in it too): a button per option; the main
+        // country's name and flag in the group the window shows only for another country's event.
         static UiEventWindow EventWindow()
         {
             var window = Window<UiEventWindow>(WindowsType.ImportantMainWindow, UiBaseWindow.CanvasPlacement.DEFAULT, true);
-            if (!Once(window)) return window;
             using (Views.Editing())
             {
-                Holder(window, "mainCountry", "mainPanel", "mainCountryRoot");
-                Of(window, "mainCountryFlag").SetParent(Of(window, "mainCountry").parent, false);
                 var option = Views.Template<UiEventOption>();
-                Views.Wire(option.gameObject.AddComponent<Button>(), option.SelectOption);
+                if (option.GetComponent<Button>() == null) Views.Wire(option.gameObject.AddComponent<Button>(), option.SelectOption);
+                if (Of(window, "mainCountry").parent == Panel(window))
+                {
+                    Holder(window, "mainCountry", "mainPanel", "mainCountryRoot");
+                    Of(window, "mainCountryFlag").SetParent(Of(window, "mainCountry").parent, false);
+                }
             }
             return window;
         }

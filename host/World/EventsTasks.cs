@@ -108,20 +108,19 @@ namespace Host
                 .Set("scoreModifierByRank", Line(1f, 0.2f, 3f, 0f));
         }
 
-        /// <summary>The side bar icons (the default one, and the icons of empty project slots, buildings, running programs
-        /// and projects, info notifications and popups) and the info notifications effects can trigger.</summary>
+        /// <summary>The side bar icons (the default one if none is set yet, and the icons of empty project slots, buildings,
+        /// running programs and projects, info notifications and popups; the first setting of a kind counts) and the info
+        /// notifications effects can trigger.</summary>
         static void NotificationSettings(NotificationCenter center)
         {
-            center.GetComponent<IconNotificationSettings>()
-                .Set("defaultIconPrefab", Windows.NotificationIcon<UiSideNotificationIcon>("NotificationIcon"))
-                .Set("notificationIconSettings", new List<IconNotificationSettings.SingleIconSettings>
-                {
-                    Icon(IconNotificationType.EMPTY_PROJECT_SLOT, "NOTIFY_EMPTY_PROJECT_SLOT", Windows.NotificationIcon<UiEmptyProjectSlot>("EmptyProjectSlotIcon")),
-                    Icon(IconNotificationType.PROVINCE_BUILDING, "NOTIFY_PROVINCE_BUILDING", Windows.NotificationIcon<UiProvinceBuildingNotificationIcon>("BuildingIcon")),
-                    Icon(IconNotificationType.PROGRAM_PROCESS, "NOTIFY_PROGRAM", Windows.NotificationIcon<UiProgramNotificationIcon>("ProgramIcon")),
-                    Icon(IconNotificationType.TRIGGERED_INFO, "NOTIFY_INFO", Windows.NotificationIcon<UiTriggeredInfoNotificationIcon>("InfoIcon")),
-                    Icon(IconNotificationType.NEW_POPUP, "NOTIFY_POPUP", Windows.NotificationIcon<UiPopupNotificationIcon>("PopupIcon")),
-                });
+            var settings = center.GetComponent<IconNotificationSettings>();
+            if (settings.DefaultIconPrefab == null) settings.Set("defaultIconPrefab", Windows.NotificationIcon<UiSideNotificationIcon>("NotificationIcon"));
+            var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
+            icons.Add(Icon(IconNotificationType.EMPTY_PROJECT_SLOT, "NOTIFY_EMPTY_PROJECT_SLOT", Windows.NotificationIcon<UiEmptyProjectSlot>("EmptyProjectSlotIcon")));
+            icons.Add(Icon(IconNotificationType.PROVINCE_BUILDING, "NOTIFY_PROVINCE_BUILDING", Windows.NotificationIcon<UiProvinceBuildingNotificationIcon>("BuildingIcon")));
+            icons.Add(Icon(IconNotificationType.PROGRAM_PROCESS, "NOTIFY_PROGRAM", Windows.NotificationIcon<UiProgramNotificationIcon>("ProgramIcon")));
+            icons.Add(Icon(IconNotificationType.TRIGGERED_INFO, "NOTIFY_INFO", Windows.NotificationIcon<UiTriggeredInfoNotificationIcon>("InfoIcon")));
+            icons.Add(Icon(IconNotificationType.NEW_POPUP, "NOTIFY_POPUP", Windows.NotificationIcon<UiPopupNotificationIcon>("PopupIcon")));
             center.Set("triggeredInfoNotifications", new List<InfoNotificationSetting>
             {
                 new InfoNotificationSetting().Set("category", GameNotificationCategory.INTERNAL_INFO).Set("id", "INFO_TOLLS")

@@ -190,9 +190,9 @@ namespace Game.Tests
             Play.Do(host, "click closeButton");
 
             // An empty bar has nothing to open.
-            Play.Do(host, "click DIPLOMATIC");
-            var diplomatic = UnityEngine.Object.FindObjectsOfType<UiSideNotificationBar>().Single(b => b.name.StartsWith("DIPLOMATIC"));
-            Assert.False(diplomatic.IsGridVisible);
+            Play.Do(host, "click WAR");
+            var war = UnityEngine.Object.FindObjectsOfType<UiSideNotificationBar>().Single(b => b.name.StartsWith("WAR"));
+            Assert.False(war.IsGridVisible);
         }
 
         // ---- the rules the jobs rest on ----
@@ -377,17 +377,18 @@ namespace Game.Tests
             host.Execute("frames 2");
             Assert.DoesNotContain(info, center.SideNotifications);
 
-            var plain = new GameNotification(GameNotificationType.SIDE_NOTIFICATION, GameNotificationCategory.POPUPS, IconNotificationType.NONE);
-            var critical = new GameNotification(GameNotificationType.SIDE_NOTIFICATION, GameNotificationCategory.POPUPS, IconNotificationType.NONE) { IsCritical = true };
-            var timed = new GameNotification(GameNotificationType.SIDE_NOTIFICATION, GameNotificationCategory.POPUPS, IconNotificationType.NONE) { HasTimeDuration = true, TimeDuration = 2 };
+            var plain = new GameNotification(GameNotificationType.SIDE_NOTIFICATION, GameNotificationCategory.WAR, IconNotificationType.NONE);
+            var critical = new GameNotification(GameNotificationType.SIDE_NOTIFICATION, GameNotificationCategory.WAR, IconNotificationType.NONE) { IsCritical = true };
+            var timed = new GameNotification(GameNotificationType.SIDE_NOTIFICATION, GameNotificationCategory.WAR, IconNotificationType.NONE) { HasTimeDuration = true, TimeDuration = 2 };
             center.PushNotification(plain);
             center.PushNotification(critical);
             center.PushNotification(timed);
             Assert.Equal(new[] { critical, timed, plain }, center.SideNotifications.Take(3));
-            Assert.Contains("POPUPS  [button]", host.Execute("show SideBar"));
+            Assert.Equal(3, Play.Do(host, "frames 1", "show WAR").Split("NotificationIcon").Length - 1);
             Play.Do(host, "days 3");
             Assert.DoesNotContain(timed, center.SideNotifications);
             Assert.Contains(plain, center.SideNotifications);
+            Assert.Equal(2, host.Execute("show WAR").Split("NotificationIcon").Length - 1);
         }
     }
 }
