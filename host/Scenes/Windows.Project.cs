@@ -279,7 +279,14 @@ namespace Host
         {
             var window = Window<UiScoreRankingWindow>(WindowsType.MainWindow);
             if (!Once(window)) return window;
-            using (Views.Editing()) Close(window);
+            using (Views.Editing())
+            {
+                // The contest's progress is in the info panel (hidden when the window shows the results), the last
+                // contest's rewards in their own group.
+                Of(window, "intervalView").SetParent(Of(window, "infoPanel"), false);
+                Of(window, "previousRewards").SetParent(Of(window, "previousRewardsObject"), false);
+                Close(window);
+            }
             return window;
         }
     }

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Days pass one at a time while the player answers the messages the game shows (OK popups, finished missions).</summary>
-    static class Answering
+    static class ProjectsPlay
     {
         public static void Until(GameHost host, Func<bool> done, int maxDays = 90)
         {
@@ -44,7 +44,7 @@ namespace Game.Tests
         public void J37_ImplementProjectsIntoFreeSlotsEndOneAndAUniqueOne()
         {
             var host = Play.RunningGame();
-            var programs = Answering.Human.Programs;
+            var programs = ProjectsPlay.Human.Programs;
             Assert.Contains("Satellite programme", host.Execute("click ProjectsButton") + host.Execute("show PRJ_SATELLITE"));
             Play.Do(host, "click PRJ_ROADS", "click yesButton", "click PRJ_SATELLITE", "click yesButton");
             Assert.Equal(Program.ProgramState.Inplementing, programs.GetProject("PRJ_ROADS").State);
@@ -55,28 +55,28 @@ namespace Game.Tests
             Play.Do(host, "click yesButton", "click closeButton");
             Assert.Equal(Program.ProgramState.Ready, programs.GetProject("PRJ_HOSPITALS").State);
 
-            Answering.Until(host, () => programs.IsProjectActive("PRJ_ROADS"));
-            Assert.Equal(0.01f, Answering.Human.Economy.GDP.GDPGrowMod, 4);
-            Answering.Until(host, () => UnityUiRoot.Instance.EventWindow.IsWindowVisible);
+            ProjectsPlay.Until(host, () => programs.IsProjectActive("PRJ_ROADS"));
+            Assert.Equal(0.01f, ProjectsPlay.Human.Economy.GDP.GDPGrowMod, 4);
+            ProjectsPlay.Until(host, () => UnityUiRoot.Instance.EventWindow.IsWindowVisible);
             Play.Do(host, "click UiEventOption#1");
-            Answering.Until(host, () => programs.IsProjectActive("PRJ_SATELLITE"));
-            Answering.Answer(host);
+            ProjectsPlay.Until(host, () => programs.IsProjectActive("PRJ_SATELLITE"));
+            ProjectsPlay.Answer(host);
             var satellite = programs.GetProject("PRJ_SATELLITE");
-            Assert.Same(Answering.Human, GlobalManager.Instance.programs.UniqueProjects[satellite.Definition]);
+            Assert.Same(ProjectsPlay.Human, GlobalManager.Instance.programs.UniqueProjects[satellite.Definition]);
             var other = GlobalManager.Instance.Countries.GetPlayerFromCountryId("ALD");
             Assert.False(other.Programs.GetProject("PRJ_SATELLITE").IsUniqueProjectAvailable());
 
             Assert.Contains("End this project?", Play.Do(host, "click ProjectsButton", "click PRJ_ROADS", "show UiPopup"));
             Play.Do(host, "click yesButton");
             Assert.False(programs.IsProjectActive("PRJ_ROADS"));
-            Assert.Equal(0f, Answering.Human.Economy.GDP.GDPGrowMod, 4);
+            Assert.Equal(0f, ProjectsPlay.Human.Economy.GDP.GDPGrowMod, 4);
         }
 
         [Fact]
         public void J38_BuildAFactoryCancelItWithRefundThenLetItStand()
         {
             var host = Play.RunningGame();
-            var province = Answering.Human.GetProvince("BOR_1");
+            var province = ProjectsPlay.Human.GetProvince("BOR_1");
 
             // The university needs the roads: the window names the missing project and cannot be confirmed.
             var window = Play.Do(host, "rclick BOR_1", "click UiCircleBuildingAtProvince#2", "show UiProvinceBuildingWindow");
@@ -86,20 +86,20 @@ namespace Game.Tests
             Play.Do(host, "click confirmButton", "click closeButton");
             Assert.Empty(province.BuildingProcessList);
 
-            int money = Answering.Money;
+            int money = ProjectsPlay.Money;
             Play.Do(host, "rclick BOR_1", "click UiCircleBuildingAtProvince#1", "click confirmButton");
             Assert.Equal("BLD_FACTORY", province.BuildingProcessList.Single().BuildingDefinition.BuildingId);
-            Assert.Equal(money - 100, Answering.Money);
+            Assert.Equal(money - 100, ProjectsPlay.Money);
             Assert.Contains("Refund", Play.Do(host, "click BuildingIcon", "show UiProvinceBuildingWindow"));
             Play.Do(host, "click refundButton");
             Assert.Empty(province.BuildingProcessList);
-            Assert.Equal(money, Answering.Money);
+            Assert.Equal(money, ProjectsPlay.Money);
 
             Play.Do(host, "rclick BOR_1", "click UiCircleBuildingAtProvince#1", "click confirmButton");
             float gdp = province.GDP;
             Play.Do(host, "days 3");
             Assert.InRange(province.BuildingProcessList.Single().Percentage, 0.05f, 0.3f);
-            Answering.Until(host, () => province.IsBuildingActive("BLD_FACTORY"), 40);
+            ProjectsPlay.Until(host, () => province.IsBuildingActive("BLD_FACTORY"), 40);
             Assert.InRange(province.GDP / gdp, 1.45f, 1.6f);
             Assert.Empty(province.BuildingProcessList);
         }
@@ -108,15 +108,15 @@ namespace Game.Tests
         public void J39_TheRoadsEventAndAMapDeal()
         {
             var host = Play.RunningGame();
-            Answering.BuildRoads(host);
+            ProjectsPlay.BuildRoads(host);
             Assert.Contains("The new roads open", host.Execute("show UiEventWindow"));
             // While the event waits for an answer the clock cannot be started.
             Play.Do(host, "key Space", "click normalSpeedButton");
             Assert.True(GlobalManager.Instance.timer.IsPaused);
 
-            int money = Answering.Money;
+            int money = ProjectsPlay.Money;
             Play.Do(host, "click UiEventOption#1");
-            Answering.Until(host, () => Answering.Money > money + 150, 3);
+            ProjectsPlay.Until(host, () => ProjectsPlay.Money > money + 150, 3);
             Assert.Contains("Tolls are collected", Play.Do(host, "click InfoIcon", "show UiPopup"));
             Play.Do(host, "click yesButton");
 
@@ -125,9 +125,9 @@ namespace Game.Tests
             var mark = Commands.PathOf(deal.PlayerProvince.MapProvinceName.transform) + "/mapDealObject";
             Assert.Contains("Trade offer", Play.Do(host, "click " + mark, "show UiEventWindow"));
             Assert.Empty(deals.ActiveDealsList);
-            money = Answering.Money;
+            money = ProjectsPlay.Money;
             Play.Do(host, "click UiEventOption#1", "days 2");
-            Assert.InRange(Answering.Money - money, 80, 90);
+            Assert.InRange(ProjectsPlay.Money - money, 80, 90);
         }
 
         [Fact]
@@ -142,14 +142,14 @@ namespace Game.Tests
             Assert.True(tasks.GetTaskById("TSK_RAILWAYS").DayWhenBeAviable > GlobalManager.Instance.timer.GetCurentTime());
             Play.Do(host, "click closeButton");
 
-            Answering.BuildRoads(host);
+            ProjectsPlay.BuildRoads(host);
             Play.Do(host, "click UiEventOption#2");
             Assert.Contains("Build a road network", host.Execute("show UiPopupTaskComplete"));
-            int money = Answering.Money, score = Answering.Human.ScorePoints.ParameterValue, ap = Answering.Human.ActionPoints.ParameterValue;
+            int money = ProjectsPlay.Money, score = ProjectsPlay.Human.ScorePoints.ParameterValue, ap = ProjectsPlay.Human.ActionPoints.ParameterValue;
             Play.Do(host, "click okButton");
-            Assert.Equal(money + 150, Answering.Money);
-            Assert.Equal(score + 10, Answering.Human.ScorePoints.ParameterValue);
-            Assert.Equal(ap + 5, Answering.Human.ActionPoints.ParameterValue);
+            Assert.Equal(money + 150, ProjectsPlay.Money);
+            Assert.Equal(score + 10, ProjectsPlay.Human.ScorePoints.ParameterValue);
+            Assert.Equal(ap + 5, ProjectsPlay.Human.ActionPoints.ParameterValue);
             Assert.True(tasks.WasTaskCompleted("TSK_ROADS"));
         }
 
@@ -159,20 +159,20 @@ namespace Game.Tests
             var host = Play.RunningGame();
             var ranking = GlobalManager.Instance.RankingManager;
             Play.Do(host, "days 62");
-            Assert.True(Answering.Human.ScorePoints.ParameterValue > 0);
+            Assert.True(ProjectsPlay.Human.ScorePoints.ParameterValue > 0);
             var window = Play.Do(host, "click ScoreRank", "show UiScoreRankingWindow");
             Assert.Contains("Score contest", window);
-            Assert.Contains("rankingLabel  \"#" + Answering.Human.CurrentScoreRank + "\"", window);
+            Assert.Contains("rankingLabel  \"#" + ProjectsPlay.Human.CurrentScoreRank + "\"", window);
             Play.Do(host, "click ScoreRank");
             Assert.True(UnityUiRoot.Instance.RankingWindow.IsWindowVisible);
             Play.Do(host, "click closeButton");
 
-            Answering.Until(host, () => ranking.PreviousRanking != null, 130);
+            ProjectsPlay.Until(host, () => ranking.PreviousRanking != null, 130);
             host.Execute("frames 2");
             Assert.Contains("Score contest results", host.Execute("show UiScoreRankingWindow"));
             var winners = ranking.PreviousRanking.WinnersDictionary;
             Assert.Equal(new[] { 0, 1, 2 }, winners.Values.Select(w => w.Rank).OrderBy(r => r));
-            var human = winners[Answering.Human];
+            var human = winners[ProjectsPlay.Human];
             Assert.Equal(new[] { 200f, 100f, 50f }[human.Rank], human.RewardsList.Single().Value);
         }
 
@@ -201,19 +201,19 @@ namespace Game.Tests
         public void ProjectRules_ParentFirstHalfRefundWhenDismissedAndUniqueProjectsTakenFromOthers()
         {
             var host = Play.RunningGame();
-            var programs = Answering.Human.Programs;
+            var programs = ProjectsPlay.Human.Programs;
             var roads = programs.GetProject("PRJ_ROADS");
-            int money = Answering.Money, ap = Answering.Human.ActionPoints.ParameterValue;
+            int money = ProjectsPlay.Money, ap = ProjectsPlay.Human.ActionPoints.ParameterValue;
             Assert.False(programs.StartProject(programs.GetProject("PRJ_RAILWAYS")));
             Assert.True(programs.StartProject(roads));
             Assert.Equal(1, programs.ProjectImplementationSlotsInUse);
-            Assert.Equal(money - 100, Answering.Money);
+            Assert.Equal(money - 100, ProjectsPlay.Money);
 
             programs.DismistProgram(roads, null);
             Assert.Equal(0, programs.ProjectImplementationSlotsInUse);
             Assert.Equal(Program.ProgramState.Ready, roads.State);
-            Assert.Equal(money - 50, Answering.Money);
-            Assert.Equal(ap - 3, Answering.Human.ActionPoints.ParameterValue);
+            Assert.Equal(money - 50, ProjectsPlay.Money);
+            Assert.Equal(ap - 3, ProjectsPlay.Human.ActionPoints.ParameterValue);
 
             // The human's satellite is done first: the other country's satellite in progress is dismissed.
             Assert.True(programs.StartProject(programs.GetProject("PRJ_SATELLITE")));
@@ -221,7 +221,7 @@ namespace Game.Tests
             var other = GlobalManager.Instance.Countries.GetPlayerFromCountryId("ALD").Programs;
             var othersSatellite = other.GetProject("PRJ_SATELLITE");
             Assert.True(other.StartProject(othersSatellite));
-            Answering.Until(host, () => programs.IsProjectActive("PRJ_SATELLITE"));
+            ProjectsPlay.Until(host, () => programs.IsProjectActive("PRJ_SATELLITE"));
             Assert.Equal(Program.ProgramState.Ready, othersSatellite.State);
             Assert.Equal(0, other.ProjectImplementationSlotsInUse);
             Assert.False(othersSatellite.IsUniqueProjectAvailable());
@@ -231,7 +231,7 @@ namespace Game.Tests
         public void BuildingRules_OneAtATimeRefundOnCancelAndOneCompletion()
         {
             var host = Play.RunningGame();
-            var human = Answering.Human;
+            var human = ProjectsPlay.Human;
             var buildings = GlobalManager.Instance.Buildings;
             var factory = buildings.GetBuilding("BLD_FACTORY");
             var capital = human.GetProvince("BOR_1");
@@ -241,7 +241,7 @@ namespace Game.Tests
             Assert.Equal("PRJ_ROADS", university.GetMissingProject(human).Name);
 
             int resources = human.Economy.NaturalResources.ResourcesInUseByBuildings;
-            int money = Answering.Money, ap = human.ActionPoints.ParameterValue;
+            int money = ProjectsPlay.Money, ap = human.ActionPoints.ParameterValue;
             human.Buildings.StartBuilding(factory, capital);
             human.Buildings.StartBuilding(factory, capital);
             Assert.Single(capital.BuildingProcessList);
@@ -249,7 +249,7 @@ namespace Game.Tests
             Assert.Equal(ap - 5, human.ActionPoints.ParameterValue);
             capital.BuildingProcessList[0].Cancel();
             Assert.Empty(capital.BuildingProcessList);
-            Assert.Equal(money, Answering.Money);
+            Assert.Equal(money, ProjectsPlay.Money);
             Assert.Equal(ap - 5, human.ActionPoints.ParameterValue);
             Assert.Equal(resources, human.Economy.NaturalResources.ResourcesInUseByBuildings);
 
@@ -280,7 +280,7 @@ namespace Game.Tests
         {
             var host = Play.RunningGame();
             var events = GlobalManager.Instance.events;
-            var gdp = Answering.Human.Economy.GDP;
+            var gdp = ProjectsPlay.Human.Economy.GDP;
             var template = events.GetEventWithId("EVT_ROADS_OPENING");
             events.TriggerEvent("EVT_ROADS_OPENING", "BOR", -1, true);
             host.Execute("frames 12");
@@ -290,9 +290,9 @@ namespace Game.Tests
             Assert.Same(template.options[1].effects[0], template.options[1].GetCopyWithReferences().effects[0]);
 
             // An answer to an event that is not the one shown is ignored.
-            events.SelectEventOption(template, template.options[1], Answering.Human);
+            events.SelectEventOption(template, template.options[1], ProjectsPlay.Human);
             Play.Do(host, "click UiEventOption#2");
-            Answering.Until(host, () => gdp.GDPGrowMod > 0f, 3);
+            ProjectsPlay.Until(host, () => gdp.GDPGrowMod > 0f, 3);
             Assert.Equal(0.005f, gdp.GDPGrowMod, 4);
             Play.Do(host, "key Alpha3", "days 85");
             Assert.Equal(0.005f, gdp.GDPGrowMod, 4);
@@ -305,7 +305,7 @@ namespace Game.Tests
         {
             var host = Play.RunningGame();
             var tasks = GlobalManager.Instance.tasks;
-            var human = Answering.Human;
+            var human = ProjectsPlay.Human;
             Play.Do(host, "days 2");
             var railways = tasks.GetTaskById("TSK_RAILWAYS");
             human.ScorePoints.ParameterValue = 10;
@@ -333,11 +333,11 @@ namespace Game.Tests
             human.Programs.UnlockProjectOnStart("PRJ_RAILWAYS");
             Play.Do(host, "key Alpha3", "days 20");
             Assert.False(railways.TaskAlreadyCompleted);
-            int money = Answering.Money;
+            int money = ProjectsPlay.Money;
             Play.Do(host, "days 12");
             Assert.True(railways.TaskAlreadyCompleted);
             Assert.False(railways.IsActive);
-            Assert.InRange(Answering.Money - money, 300, 300 + 220);
+            Assert.InRange(ProjectsPlay.Money - money, 300, 300 + 220);
             Assert.False(UnityUiRoot.Instance.TaskCompletPopup.IsWindowVisible);
         }
 
