@@ -82,9 +82,10 @@ namespace Host
                 if (effectNames.TryGetValue(type, out var names))
                     foreach (var name in names)
                         definition.Visualisations.Add(new BaseParameter.ElementsVisualisation(name) { LocalizationKey = "EFFECT_" + name, IconSprite = Views.BlankSprite, FloatPrecision = 2 });
+                definition.IconSprite = Views.BlankSprite;
                 provider.Parameters.Add(definition);
             }
-            return provider;
+            return EffectParameters(provider);
         }
     }
 }
