@@ -17,7 +17,9 @@ namespace Host
         public static readonly string Help =
             "Commands:\n" +
             "  show [path]          the texts, buttons, toggles and sliders of the active windows (under path)\n" +
-            "  click <path>         click the button, toggle or pointer handler on that object (or its nearest parent)\n" +
+            "  click <path>         click the button, toggle or pointer handler on that object (or its nearest parent);\n" +
+            "                       on a map object (a province) the mouse clicks it on screen; rclick: the right button\n" +
+            "  hover <path>         move the mouse over that object (its tooltip shows; show UiTooltip)\n" +
             "  set <path> <value>   set a slider, scrollbar, toggle (on/off), input field or dropdown (index or text)\n" +
             "  key <KeyCode>        press a key for one frame (Space, Escape, 1, 2, 3, F6, ...)\n" +
             "  frames <n>           run n frames (" + GameHost.FrameStep + " s each)\n" +
@@ -42,6 +44,8 @@ namespace Host
                     return "Bye.";
                 case "show": return Show(rest);
                 case "click": return Click(host, rest);
+                case "rclick": return MouseClick(host, rest, KeyCode.Mouse1);
+                case "hover": return Hover(host, rest);
                 case "set": return Set(host, rest);
                 case "key": return Key(host, rest);
                 case "frames": return RunFrames(host, rest);
@@ -121,14 +125,57 @@ namespace Host
             var receiver = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target.gameObject);
             var selectable = receiver != null ? receiver.GetComponent<Selectable>() : null;
             if (selectable != null && !selectable.IsInteractable()) return PathOf(receiver.transform) + " is disabled: nothing happens.";
+            Leave();
             var es = EventSystem.current;
             if (es != null) es.pointerOverGameObject = target.gameObject;
             bool done = ExecuteEvents.ExecuteHierarchy(target.gameObject, new PointerEventData(es), ExecuteEvents.pointerClickHandler) != null
                 || NguiClick(target);
             if (es != null) es.pointerOverGameObject = null;
-            if (!done) return "Nothing to click at " + name + ".";
+            if (!done) return MouseClick(host, path, KeyCode.Mouse0);
             host.Settle();
             return "Clicked " + name + ".";
+        }
+
+        // A map object is clicked with the mouse: the pointer over its collider on the main camera's screen,
+        // the button down for a frame and up the next; the game's own raycasts find what is under it.
+        static string MouseClick(GameHost host, string path, KeyCode button)
+        {
+            var target = Find(path, out var error);
+            if (target == null) return error;
+            var name = PathOf(target);
+            var collider = target.GetComponentInParent<Collider>();
+            var cam = Camera.main;
+            if (collider == null || cam == null) return "Nothing to click at " + name + ".";
+            Leave();
+            Input.mousePosition = cam.WorldToScreenPoint(collider.bounds.center);
+            Input.PressKey(button);
+            host.Settle();
+            return (button == KeyCode.Mouse1 ? "Right-clicked " : "Clicked ") + name + ".";
+        }
+
+        // The mouse over a UI object: it stays there (over the UI) until the mouse moves to another object or the map.
+        static GameObject hovered;
+
+        static string Hover(GameHost host, string path)
+        {
+            var target = Find(path, out var error);
+            if (target == null) return error;
+            Leave();
+            var es = EventSystem.current;
+            if (ExecuteEvents.ExecuteHierarchy(target.gameObject, new PointerEventData(es), ExecuteEvents.pointerEnterHandler) == null)
+                return "Nothing reacts to the mouse at " + PathOf(target) + ".";
+            hovered = target.gameObject;
+            if (es != null) es.pointerOverGameObject = hovered;
+            host.Settle();
+            return "The mouse is over " + PathOf(target) + ".";
+        }
+
+        static void Leave()
+        {
+            var es = EventSystem.current;
+            if (hovered != null) ExecuteEvents.ExecuteHierarchy(hovered, new PointerEventData(es), ExecuteEvents.pointerExitHandler);
+            if (es != null && es.pointerOverGameObject == hovered) es.pointerOverGameObject = null;
+            hovered = null;
         }
 
         // NGUI sends OnClick to the object under the mouse, or the nearest parent that takes it.

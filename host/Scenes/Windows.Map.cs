@@ -1,6 +1,14 @@
 // The in-game windows of J43–J48: AI, map modes and selection, statistics, top bar.
+// The map modes' bar (UIContextViewMenu, a tab a mode), the statistics window (UiStatisticsWindow with its
+// four scrolling lists, their rows and sortable column headers), the top bar's elements (action points,
+// GDP growth, HDI, score, resources, the country, the statistics button) with their tooltips' lines,
+// and the "automatic" toggle of the war theatre (UiPlayerAiSettings: the AI plays the player's country).
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using ContexView = MapContextView.ContexView;
+using WindowsType = UiBaseWindow.WindowsType;
 
 namespace Host
 {
@@ -8,7 +16,140 @@ namespace Host
     {
         static IEnumerable<Component> MapWindows()
         {
-            yield break;
+            yield return ContextViewMenu();
+            yield return StatisticsWindow();
+        }
+
+        // ---- J45: map modes ----
+
+        static UIContextViewMenu ContextViewMenu()
+        {
+            var menu = Window<UIContextViewMenu>(WindowsType.ElementOnScreen);
+            if (menu.categories.Length > 0) return menu;
+            var panel = Panel(menu);
+            using (Views.Editing())
+            {
+                Into(menu, "contexRelationBar", "contexRelationRoot");
+                Into(menu, "contexRelationLabel", "contexRelationRoot");
+                Into(menu, "contexTraceLabel", "contexTradeRoot");
+                Into(menu, "contexSocialBar", "contexSocialRoot");
+                Into(menu, "contexSocialLabel", "contexSocialRoot");
+                menu.categories = new[]
+                {
+                    Mode(panel, ContexView.POLITIC, "Politic", menu.ContexMapPolitic),
+                    Mode(panel, ContexView.TERRAIN, "Terrain", menu.ContexMapTerrain),
+                    Mode(panel, ContexView.RELATION, "Relations", menu.ContexMapRelation),
+                    Mode(panel, ContexView.SOCIETY, "Society", menu.ContexMapSociety),
+                    Mode(panel, ContexView.COMERCE, "Commerce", menu.ContexMapComerce),
+                    Mode(panel, ContexView.SCORE, "Score", menu.ContexMapScore),
+                };
+            }
+            return menu;
+        }
+
+        // Moves a bound part under a bound object (as the prefab nests them).
+        static void Into(Component view, string part, string root)
+        {
+            Part<Component>(view, part).transform.SetParent(((GameObject)Fields.Get(view, root)).transform, false);
+        }
+
+        // A mode's tab: its button wired to the menu's handler, its name, and the highlight of the active tab.
+        static UIContextViewMenu.ContexCategory Mode(Transform panel, ContexView type, string name, UnityAction action)
+        {
+            var tab = Views.Make<UITabButton>(panel, name);
+            Views.Wire(tab.GetComponent<Button>(), action);
+            Label(tab.transform, name);
+            Label(tab.activateBackground.transform, null).text = "[selected]";
+            return new UIContextViewMenu.ContexCategory { type = type, UITabButton = tab };
+        }
+
+        static Text Label(Transform parent, string text)
+        {
+            var label = parent.GetComponent<Text>() ?? parent.gameObject.AddComponent<Text>();
+            if (text != null) label.text = text;
+            return label;
+        }
+
+        // ---- J47: the top bar ----
+
+        /// <summary>The top bar's elements beside date, money, GDP and time (called from TopBar), and each
+        /// element's tooltip: a title and a line per item its class lists (GetEnum), keys TOP_&lt;ELEMENT&gt;[_&lt;ITEM&gt;].</summary>
+        static void TopBarElements(Transform panel)
+        {
+            Views.Make<UpperMenuCountryFlag>(panel, "Country");
+            Views.Make<UpperMenuActionPoints>(panel, "ActionPoints");
+            Views.Make<UpperMenuGdpGrow>(panel, "GdpGrow");
+            Views.Make<UpperMenuHdi>(panel, "Hdi");
+            Views.Make<UpperMenuScore>(panel, "Score");
+            Views.Make<UpperMenuResources>(panel, "Resources");
+            var statistics = Views.Make<StatisticWindowButton>(panel, "Statistics");
+            Views.Wire(statistics.gameObject.AddComponent<Button>(), statistics.ShowStatisticsWindow);
+            Label(statistics.transform, "Statistics");
+            foreach (var element in panel.GetComponentsInChildren<UiBasicView>(true))
+            {
+                var key = "TOP_" + element.name.ToUpperInvariant();
+                if (!(element is UpperMenuElement upper)) { if (element is UiGdpSize) element.Set("tooltipKey", key); continue; }
+                upper.categoryNameKey = key;
+                var items = upper.GetEnum() ?? new string[0];
+                for (int i = 0; i < items.Length; i++)
+                    upper.iconsKeys.Add(new UpperMenuElement.TooltipLineIconKey { type = i, locKey = key + "_" + items[i].ToUpperInvariant(), icon = Views.BlankSprite });
+            }
+        }
+
+        // ---- J46: statistics ----
+
+        static UiStatisticsWindow StatisticsWindow()
+        {
+            var window = Window<UiStatisticsWindow>(WindowsType.MainWindow);
+            if (Part<Component>(window, "countriesList").GetComponentInChildren<UiStatisticsColumnButton>(true) != null) return window;
+            using (Views.Editing())
+            {
+                Views.Button(Panel(window), "closeButton", window.HideWindow);
+                StatisticsList<UiCountryStatisticsRow>(window, "countriesList", "Country", "Score", "Money", "Provinces", "GDP", "Army", "Population", "System", "Warmonger", "Transport");
+                StatisticsList<UiActiveProjectStatisticsRow>(window, "projectsList", "Project", "Money", "AP", "Resources");
+                StatisticsList<UiProvinceStatisticsRow>(window, "provoncePlayerList", "Province", "GDP", "Population", "Culture", "Score", "Unhappiness", "Resources", "Country");
+                StatisticsList<UiProvinceStatisticsRow>(window, "provinceStatisticsList", "Province", "GDP", "Population", "Culture", "Score", "Unhappiness", "Resources", "Country");
+            }
+            return window;
+        }
+
+        // A scrolling list: its row prefab (a row is clicked to go to its country or project), a viewport
+        // of ten rows, and a header button per column that sorts by it (the first sorts when first shown).
+        static void StatisticsList<TRow>(UiStatisticsWindow window, string field, params string[] columns) where TRow : Component
+        {
+            const float rowHeight = 30f;
+            var list = Part<Component>(window, field);
+            var row = Views.Template<TRow>();
+            if (row.GetComponent<Button>() == null) Views.Wire(row.gameObject.AddComponent<Button>(), Clicker(row));
+            ((RectTransform)row.transform).sizeDelta = new Vector2(600f, rowHeight);
+            list.Set("rowObjectPrefab", row.gameObject);
+            ((RectTransform)Fields.Get(list, "viewportObject")).sizeDelta = new Vector2(600f, rowHeight * 10);
+            var header = new GameObject("Columns").transform;
+            header.SetParent(list.transform.parent, false);
+            header.SetSiblingIndex(list.transform.GetSiblingIndex());
+            var buttons = new List<UiStatisticsColumnButton>();
+            for (int i = 0; i < columns.Length; i++)
+            {
+                var column = Views.Make<UiStatisticsColumnButton>(header, columns[i]);
+                column.Set("columnToSort", i).Set("sortOnEnable", i == 0);
+                Views.Wire(column.gameObject.AddComponent<Button>(), column.ButtonClick);
+                Label(column.transform, columns[i]);
+                Label(((GameObject)Fields.Get(column, "ascendingArrow")).transform, "^");
+                Label(((GameObject)Fields.Get(column, "descendingArrow")).transform, "v");
+                buttons.Add(column);
+            }
+            list.Set("buttonsList", buttons);
+        }
+
+        static UnityAction Clicker(Component row)
+        {
+            switch (row)
+            {
+                case UiCountryStatisticsRow country: return country.ClickOn;
+                case UiActiveProjectStatisticsRow project: return project.ClickOn;
+                case UiProvinceStatisticsRow province: return province.ClickOn;
+                default: return null;
+            }
         }
     }
 }

@@ -153,6 +153,7 @@ namespace Host
                 Views.Wire(time.PauseButton.GetComponent<Button>(), time.PauseGame);
                 Views.Wire(Part<UITabButton>(time, "normalSpeedButton").GetComponent<Button>(), time.RunNormalSpeed);
                 Views.Wire(Part<UITabButton>(time, "highSpeedButton").GetComponent<Button>(), time.RunHighSpeed);
+                TopBarElements(panel);
             }
             return bar;
         }

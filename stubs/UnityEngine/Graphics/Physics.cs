@@ -1,5 +1,6 @@
-// Stand-in for Unity's physics: Ray, Plane (real math), RaycastHit, Physics (nothing is drawn or simulated,
-// so a cast hits nothing), Rigidbody and the Collider components as holders.
+// Stand-in for Unity's physics: Ray, Plane (real math), RaycastHit, Physics (nothing is simulated; a ray or
+// sphere cast hits the nearest enabled collider of an active object on the mask's layers, each taken as its
+// world-space box), Rigidbody and the Collider components (box, mesh) with their world bounds.
 using System;
 using System.Globalization;
 
@@ -54,13 +55,44 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
-        /// <summary>Nothing is drawn or simulated here, so there is no geometry for the ray to hit.</summary>
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(ray, 0f, out hitInfo, maxDistance, layerMask); }
 
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo) { return SphereCast(ray, radius, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance) { return SphereCast(ray, radius, out hitInfo, maxDistance, DefaultRaycastLayers); }
-        /// <summary>Nothing is drawn or simulated here, so there is no geometry for the sphere to hit.</summary>
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(ray, radius, out hitInfo, maxDistance, layerMask); }
+
+        // The first collider along the ray: its bounds grown by the radius, entered at the smallest distance.
+        static bool Cast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            bool found = false;
+            foreach (var collider in Object.FindObjectsOfType<Collider>())
+            {
+                if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0) continue;
+                var box = collider.bounds;
+                box.extents += Vector3.one * radius;
+                if (!Enter(ray, box, out var distance) || distance > maxDistance || (found && distance >= hitInfo.distance)) continue;
+                hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = -ray.direction, distance = distance, collider = collider };
+                found = true;
+            }
+            return found;
+        }
+
+        // Slab test: the distance at which the ray enters the box (0 when it starts inside).
+        static bool Enter(Ray ray, Bounds box, out float distance)
+        {
+            float near = 0f, far = float.PositiveInfinity;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float o = ray.origin[axis], d = ray.direction[axis], lo = box.min[axis], hi = box.max[axis];
+                if (Mathf.Approximately(d, 0f)) { if (o < lo || o > hi) { distance = 0f; return false; } continue; }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+            }
+            distance = near;
+            return near <= far;
+        }
     }
 
     public sealed class Rigidbody : Component
@@ -74,6 +106,21 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+
+        /// <summary>The world-space box around the collider's shape.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                var local = LocalBounds();
+                Vector3 min = local.min, max = local.max;
+                var result = new Bounds(transform.TransformPoint(min), Vector3.zero);
+                for (int i = 1; i < 8; i++)
+                    result.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+                return result;
+            }
+        }
+        internal virtual Bounds LocalBounds() { return new Bounds(); }
     }
 
     public sealed class BoxCollider : Collider
@@ -83,6 +130,7 @@ namespace UnityEngine
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+        internal override Bounds LocalBounds() { return new Bounds(m_Center, m_Size); }
     }
 
     public sealed class MeshCollider : Collider
@@ -92,5 +140,11 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
         public bool convex { get { return m_Convex; } set { m_Convex = value; } }
+        // Unity gives a mesh collider added beside a MeshFilter that filter's mesh.
+        internal override Bounds LocalBounds()
+        {
+            var mesh = m_Mesh != null ? m_Mesh : GetComponent<MeshFilter>()?.sharedMesh;
+            return mesh != null ? mesh.bounds : new Bounds();
+        }
     }
 }
