@@ -99,6 +99,9 @@ namespace Host
             return made;
         }
 
+        /// <summary>Whether the view's template (Template&lt;T&gt;) has been made in this run.</summary>
+        public static bool Built(Type type) { return templates.TryGetValue(type, out var made) && made != null; }
+
         /// <summary>A template of its own, for variants of a type (e.g. two managers set differently).</summary>
         public static T NewTemplate<T>(string name) where T : Component { return (T)NewTemplate(typeof(T), name); }
         static Component NewTemplate(Type type, string name)
@@ -149,6 +152,7 @@ namespace Host
             foreach (var field in Fields.Serialized(type))
             {
                 if (field.GetValue(component) is object current && !(current is UnityEngine.Object o && o == null)) continue;
+                if (field.FieldType == typeof(ToggleGroup) && component is Toggle) continue; // a toggle is in a group only where the editor puts it
                 var value = ValueFor(field, owner, path);
                 if (value != null) field.SetValue(component, value);
             }

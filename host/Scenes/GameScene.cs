@@ -22,6 +22,18 @@ namespace Host
             foreach (var country in World.CountryIds)
                 foreach (var id in World.ProvincesOf(country))
                     Province(main.worldRoot, id, mesh);
+            LandNeighbours(main.worldRoot);
+        }
+
+        // The provinces lie in a row, west to east: each borders the next by land (ProvinceOnMap's landNeigbors, as the editor sets them).
+        static void LandNeighbours(Transform world)
+        {
+            var row = world.GetComponentsInChildren<ProvinceOnMap>(true);
+            for (int i = 0; i + 1 < row.Length; i++)
+            {
+                row[i].AddNeigbors(row[i + 1]);
+                row[i + 1].AddNeigbors(row[i]);
+            }
         }
 
         static void Borders()

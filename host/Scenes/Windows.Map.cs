@@ -18,6 +18,8 @@ namespace Host
         {
             yield return ContextViewMenu();
             yield return StatisticsWindow();
+            foreach (var window in TheatreWindows()) yield return window;
+            PlayerAiSettings();
         }
 
         // ---- J45: map modes ----
@@ -139,6 +141,62 @@ namespace Host
                 buttons.Add(column);
             }
             list.Set("buttonsList", buttons);
+        }
+
+        // ---- J44: the AI plays the player's country ----
+
+        // The war theatre's windows hold J44's toggle: the war area builds them (WarWindows, before these);
+        // where it has not, the plainest ones: the theatre to accept, and the running theatre.
+        static IEnumerable<Component> TheatreWindows()
+        {
+            if (!Views.Built(typeof(UiCreateTheatreWindow)))
+            {
+                var create = Window<UiCreateTheatreWindow>(WindowsType.MainWindow, UiBaseWindow.CanvasPlacement.DEFAULT, true);
+                using (Views.Editing())
+                {
+                    Views.Wire(Part<Button>(create, "acceptButton"), create.TheatreAccept);
+                    ArmyViews(create);
+                }
+                yield return create;
+            }
+            if (!Views.Built(typeof(UiRunningTheatreView)))
+            {
+                var running = Window<UiRunningTheatreView>(WindowsType.MainWindow);
+                using (Views.Editing())
+                {
+                    ArmyViews(running);
+                    var nuke = (GameObject)Fields.Get(running, "nukeAttackButton");
+                    nuke.AddComponent<Button>().targetGraphic = nuke.AddComponent<Image>();
+                    nuke.AddComponent<UiViewWithTooltip>();
+                    Part<Image>(running, "peacePropouseButtonImg").gameObject.AddComponent<Button>();
+                }
+                yield return running;
+            }
+        }
+
+        // The theatre's army views: their buttons (the view listens to them itself).
+        static void ArmyViews(UiBaseWindow window)
+        {
+            foreach (var army in window.GetComponentsInChildren<UiTheatreArmyView>(true))
+                Part<Component>(army, "supportRiotersButton").gameObject.AddComponent<Button>();
+        }
+
+        // The running theatre's "automatic" switch (UiPlayerAiSettings on its humanAiToggle): the switch, the
+        // automatic/manual label, and a toggle per behaviour the player may hand their country to (AIManager.PlayerAi).
+        static void PlayerAiSettings()
+        {
+            var theatre = Views.Template<UiRunningTheatreView>();
+            var holder = (GameObject)Fields.Get(theatre, "humanAiToggle");
+            if (holder.GetComponentInChildren<UiPlayerAiSettings>(true) != null) return;
+            using (Views.Editing())
+            {
+                var settings = Views.Make<UiPlayerAiSettings>(holder.transform, "AiSettings");
+                var automatic = Part<Toggle>(settings, "currentToggle");
+                Views.Wire(automatic, settings.OnValueChange);
+                var choice = Views.Template<UiPlayerAiToggle>();
+                if (choice.GetComponent<Toggle>() == null) Views.Wire(choice.gameObject.AddComponent<Toggle>(), choice.OnValueChange);
+                settings.Set("togglePrefab", choice);
+            }
         }
 
         static UnityAction Clicker(Component row)

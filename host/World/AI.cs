@@ -16,7 +16,7 @@ namespace Host
         public const int AIInterval = 30;
 
         /// <summary>The AI: a default behaviour for every AI country, the behaviour the player may hand their
-        /// country to (J44), and the rioters' and terrorists' behaviours.</summary>
+        /// country's war to (J44: the theatre's automatic mode), and the rioters' and terrorists' behaviours.</summary>
         static AIManager AI()
         {
             var ai = Manager<AIManager>();
@@ -34,7 +34,6 @@ namespace Host
             var playerAI = Behaviour(ai, "PlayerAI");
             playerAI.TooltipKey = "AI_PLAYER_AUTOMATIC";
             playerAI.IconSprite = Views.BlankSprite;
-            Handlers(playerAI, playerAI.normalBehaviour, empty, HandlerType.TaxHandler, HandlerType.DebtHandler, HandlerType.UnitHandlerPeaceDefault);
             Handlers(playerAI, playerAI.warBehaviour, empty, HandlerType.UnitHandlerWarDefault, HandlerType.OperationHandlerNeutral);
 
             var riotAI = Behaviour(ai, "RiotAI");
@@ -99,7 +98,7 @@ namespace Host
                         {
                             InitiatorSystem = system, OperationType = GameProgram.ProgramType.spyCreateDissent, ActionCooldown = 90,
                             OpponentSystemPoints = new List<AISpySettings.SystemPoints> { new AISpySettings.SystemPoints { SystemType = system, Points = 30f } },
-                            RelationPoints = Line(-100f, 40f, 100f, 0f), AdditionalRandomRange = 10f,
+                            RelationPoints = Line(0f, 40f, 100f, 0f), AdditionalRandomRange = 10f, PointsForHumanPlayer = -15f,
                         });
                     break;
                 case StockExchangeHandler stock: stock.handlerInterval = AIInterval; break;
@@ -116,15 +115,17 @@ namespace Host
                     blocks.daysBetweenMemberActions = AIInterval;
                     blocks.additionalRandomDaysBetweenMemberActions = 10;
                     blocks.topEconomyListLimit = CountryIds.Length;
-                    blocks.minimumRelationsToConsiderCalculations = -100f;
+                    blocks.minimumRelationsToConsiderCalculations = 0f;
                     blocks.pointsForDistanceBetweenCapitals = Line(0f, 10f, 100f, 0f);
                     break;
                 case WarDeclarationHandler war:
                     war.daysBetweenHandle = AIInterval;
                     war.additionalRandomDaysBetweenHandle = 30;
                     war.startDelayRandomRange = 30;
-                    war.relationPoints = Line(-100f, 20f, 100f, 0f);
-                    war.armyRatioPoints = Line(0f, 10f, 200f, 0f);
+                    // Points (a chance in 100 a check) only against a country it is on bad terms with (relations run 0..100).
+                    war.relationPoints = Line(0f, 60f, 25f, 0f);
+                    war.notAdjacentCountry = 0f;
+                    war.strangerIsInWar = 0f;
                     war.warReasonSettings = new List<WarDeclarationHandler.WarReasonSettings>();
                     foreach (PoliticSystem.Type system in System.Enum.GetValues(typeof(PoliticSystem.Type)))
                         war.warReasonSettings.Add(new WarDeclarationHandler.WarReasonSettings
