@@ -58,7 +58,7 @@ namespace Host
         // A mode's tab: its button wired to the menu's handler, its name, and the highlight of the active tab.
         static UIContextViewMenu.ContexCategory Mode(Transform panel, ContexView type, string name, UnityAction action)
         {
-            var tab = Views.Make<UITabButton>(panel, name);
+            var tab = Views.Make<UITabButton>(panel, name + "Map");
             Views.Wire(tab.GetComponent<Button>(), action);
             Label(tab.transform, name);
             Label(tab.activateBackground.transform, null).text = "[selected]";
@@ -74,8 +74,8 @@ namespace Host
 
         // ---- J47: the top bar ----
 
-        /// <summary>The top bar's elements beside date, money, GDP and time (called from TopBar), and each
-        /// element's tooltip: a title and a line per item its class lists (GetEnum), keys TOP_&lt;ELEMENT&gt;[_&lt;ITEM&gt;].</summary>
+        /// <summary>The top bar's elements beside date, money, GDP and time (called from TopBar), and each upper
+        /// menu element's tooltip: a title and a line per item its class lists (GetEnum), keys TOP_&lt;ELEMENT&gt;[_&lt;ITEM&gt;].</summary>
         static void TopBarElements(Transform panel)
         {
             Views.Make<UpperMenuCountryFlag>(panel, "Country");
@@ -90,7 +90,7 @@ namespace Host
             foreach (var element in panel.GetComponentsInChildren<UiBasicView>(true))
             {
                 var key = "TOP_" + element.name.ToUpperInvariant();
-                if (!(element is UpperMenuElement upper)) { if (element is UiGdpSize) element.Set("tooltipKey", key); continue; }
+                if (!(element is UpperMenuElement upper)) continue;
                 upper.categoryNameKey = key;
                 var items = upper.GetEnum() ?? new string[0];
                 for (int i = 0; i < items.Length; i++)

@@ -102,7 +102,12 @@ namespace Host
                         });
                     break;
                 case StockExchangeHandler stock: stock.handlerInterval = AIInterval; break;
-                case FundingHandler funding: funding.handlerInterval = AIInterval; funding.onlyIfTopEconomy = CountryIds.Length; break;
+                case FundingHandler funding:
+                    funding.handlerInterval = AIInterval;
+                    funding.onlyIfTopEconomy = CountryIds.Length;
+                    funding.startMinProbabilit = 100;
+                    funding.startMaxProbabilit = 100;
+                    break;
                 case ElectionsHandler elections:
                     elections.revokeParameterProbability = Flat(0.5f);
                     elections.revokeAllParametersProbability = Flat(0.25f);
