@@ -146,33 +146,45 @@ namespace Host
         // ---- J44: the AI plays the player's country ----
 
         // The war theatre's windows hold J44's toggle: the war area builds them (WarWindows, before these);
-        // where it has not, the plainest ones: the theatre to accept, and the running theatre.
+        // where it has not, the plainest ones (marked PlainTheatre): the theatre to accept, and the running theatre.
         static IEnumerable<Component> TheatreWindows()
         {
-            if (!Views.Built(typeof(UiCreateTheatreWindow)))
+            if (Plain<UiCreateTheatreWindow>())
             {
                 var create = Window<UiCreateTheatreWindow>(WindowsType.MainWindow, UiBaseWindow.CanvasPlacement.DEFAULT, true);
-                using (Views.Editing())
-                {
-                    Views.Wire(Part<Button>(create, "acceptButton"), create.TheatreAccept);
-                    ArmyViews(create);
-                }
+                if (create.GetComponent<PlainTheatre>() == null)
+                    using (Views.Editing())
+                    {
+                        create.gameObject.AddComponent<PlainTheatre>();
+                        Views.Wire(Part<Button>(create, "acceptButton"), create.TheatreAccept);
+                        ArmyViews(create);
+                    }
                 yield return create;
             }
-            if (!Views.Built(typeof(UiRunningTheatreView)))
+            if (Plain<UiRunningTheatreView>())
             {
                 var running = Window<UiRunningTheatreView>(WindowsType.MainWindow);
-                using (Views.Editing())
-                {
-                    ArmyViews(running);
-                    var nuke = (GameObject)Fields.Get(running, "nukeAttackButton");
-                    nuke.AddComponent<Button>().targetGraphic = nuke.AddComponent<Image>();
-                    nuke.AddComponent<UiViewWithTooltip>();
-                    Part<Image>(running, "peacePropouseButtonImg").gameObject.AddComponent<Button>();
-                }
+                if (running.GetComponent<PlainTheatre>() == null)
+                    using (Views.Editing())
+                    {
+                        running.gameObject.AddComponent<PlainTheatre>();
+                        ArmyViews(running);
+                        var nuke = (GameObject)Fields.Get(running, "nukeAttackButton");
+                        nuke.AddComponent<Button>().targetGraphic = nuke.AddComponent<Image>();
+                        nuke.AddComponent<UiViewWithTooltip>();
+                        Part<Image>(running, "peacePropouseButtonImg").gameObject.AddComponent<Button>();
+                    }
                 yield return running;
             }
         }
+
+        // Whether the window is to come from here: nobody built it yet, or it is the plain one built here before.
+        static bool Plain<T>() where T : Component
+        {
+            return !Views.Built(typeof(T)) || Views.Template<T>().GetComponent<PlainTheatre>() != null;
+        }
+
+        class PlainTheatre : MonoBehaviour { }
 
         // The theatre's army views: their buttons (the view listens to them itself).
         static void ArmyViews(UiBaseWindow window)

@@ -127,8 +127,10 @@ namespace Host
                     war.daysBetweenHandle = AIInterval;
                     war.additionalRandomDaysBetweenHandle = 30;
                     war.startDelayRandomRange = 30;
-                    // Points (a chance in 100 a check) only against a country it is on bad terms with (relations run 0..100).
+                    // Points (a chance in 100 a check) only against a country it is on bad terms with (relations run 0..100)...
                     war.relationPoints = Line(0f, 60f, 25f, 0f);
+                    // ... or against a neighbour whose army is under 60% of its own (the ratio in %).
+                    war.armyRatioPoints = Line(0f, 40f, 60f, 0f);
                     war.notAdjacentCountry = 0f;
                     war.strangerIsInWar = 0f;
                     war.warReasonSettings = new List<WarDeclarationHandler.WarReasonSettings>();

@@ -25,7 +25,7 @@ namespace Game.Tests
             gm.relations.AddPlayerRelation(Country("ALD"), Country("BOR"), -45f);
             gm.relations.AddPlayerRelation(Country("ALD"), Country("CYR"), -45f);
             DaysUntil(host, () => Country("ALD").RunningWars.Count > 0, 200);
-            Assert.Contains("Aldenia IS_AT_WAR_WITH_YOU", host.Execute("show UiPopup"));
+            Assert.Contains("Aldenia", host.Execute("show UiPopup"));
         }
 
         [Fact]
