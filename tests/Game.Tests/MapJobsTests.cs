@@ -147,6 +147,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J45_ASpecialMapContextLocksModesCircleMenuAndStatistics()
+        {
+            var host = Play.RunningGame();
+            host.Execute("days 3");
+            var map = GlobalManager.Instance.WorldData.MapContextView;
+            // The mode a spy operation's province choice puts the map in (J24).
+            map.SetContext(MapContextView.ContexView.MAKE_CORE_PROVINCE);
+            Play.Do(host, "click TerrainMap", "rclick ALD_1", "click Statistics");
+            Assert.Equal(MapContextView.ContexView.MAKE_CORE_PROVINCE, map.CurrentContex);
+            Assert.True((bool)Fields.Get(UnityUiRoot.Instance.StartCircleMenu, "isHidden"));
+            Assert.False(UnityUiRoot.Instance.WindowStatistics.IsWindowVisible);
+
+            map.SetContext(MapContextView.ContexView.POLITIC);
+            Play.Do(host, "click TerrainMap", "rclick ALD_1");
+            Assert.Equal(MapContextView.ContexView.TERRAIN, map.CurrentContex);
+            Assert.False((bool)Fields.Get(UnityUiRoot.Instance.StartCircleMenu, "isHidden"));
+        }
+
+        [Fact]
         public void J46_StatisticsWindowListsAndSorts()
         {
             var host = Play.RunningGame();
