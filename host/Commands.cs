@@ -17,7 +17,9 @@ namespace Host
         public static readonly string Help =
             "Commands:\n" +
             "  show [path]          the texts, buttons, toggles and sliders of the active windows (under path)\n" +
-            "  click <path>         click the button, toggle or pointer handler on that object (or its nearest parent)\n" +
+            "  click <path>         click the button, toggle or pointer handler on that object (or its nearest parent);\n" +
+            "                       on a map object (a province) the mouse's left button clicks it\n" +
+            "  rclick <path>        the mouse's right button clicks that map object (a province: selects it, opens the circle menu)\n" +
             "  set <path> <value>   set a slider, scrollbar, toggle (on/off), input field or dropdown (index or text)\n" +
             "  key <KeyCode>        press a key for one frame (Space, Escape, 1, 2, 3, F6, ...)\n" +
             "  frames <n>           run n frames (" + GameHost.FrameStep + " s each)\n" +
@@ -42,6 +44,7 @@ namespace Host
                     return "Bye.";
                 case "show": return Show(rest);
                 case "click": return Click(host, rest);
+                case "rclick": return MouseClick(host, rest, KeyCode.Mouse1);
                 case "set": return Set(host, rest);
                 case "key": return Key(host, rest);
                 case "frames": return RunFrames(host, rest);
@@ -126,9 +129,37 @@ namespace Host
             bool done = ExecuteEvents.ExecuteHierarchy(target.gameObject, new PointerEventData(es), ExecuteEvents.pointerClickHandler) != null
                 || NguiClick(target);
             if (es != null) es.pointerOverGameObject = null;
+            if (!done && WorldCollider(target) != null) return MouseClick(host, path, KeyCode.Mouse0);
             if (!done) return "Nothing to click at " + name + ".";
             host.Settle();
             return "Clicked " + name + ".";
+        }
+
+        // A map object: the mouse, over its collider, presses and releases the button (the game casts from the pointer).
+        static string MouseClick(GameHost host, string path, KeyCode button)
+        {
+            var target = Find(path, out var error);
+            if (target == null) return error;
+            var collider = WorldCollider(target);
+            if (collider == null) return "Nothing on the map at " + PathOf(target) + ".";
+            Physics.PointerCollider = collider;
+            try
+            {
+                Input.PressKey(button);
+                host.Settle();
+            }
+            finally { Physics.PointerCollider = null; }
+            return (button == KeyCode.Mouse1 ? "Right-clicked " : "Clicked ") + PathOf(target) + ".";
+        }
+
+        static Collider WorldCollider(Transform target)
+        {
+            for (var t = target; t != null; t = t.parent)
+            {
+                var c = t.GetComponent<Collider>();
+                if (c != null && c.enabled) return c;
+            }
+            return null;
         }
 
         // NGUI sends OnClick to the object under the mouse, or the nearest parent that takes it.

@@ -19,9 +19,15 @@ namespace Host
             GameUiRoot();
             var mesh = new Mesh { name = "Province" };
             mesh.bounds = new Bounds(Vector3.zero, new Vector3(6f, 0f, 6f));
+            ProvinceOnMap west = null;
             foreach (var country in World.CountryIds)
                 foreach (var id in World.ProvincesOf(country))
-                    Province(main.worldRoot, id, mesh);
+                {
+                    // The provinces lie side by side, west to east: each borders the ones beside it (set in the scene).
+                    var province = Province(main.worldRoot, id, mesh);
+                    if (west != null) { west.LandNeigbors.Add(province); province.LandNeigbors.Add(west); }
+                    west = province;
+                }
         }
 
         static void Borders()
@@ -53,7 +59,7 @@ namespace Host
                 .Set("startCameraPosition", new Vector3(0f, 3f, 0f));
         }
 
-        static void Province(Transform world, string id, Mesh mesh)
+        static ProvinceOnMap Province(Transform world, string id, Mesh mesh)
         {
             var go = new GameObject(id);
             go.transform.SetParent(world, false);
@@ -64,7 +70,9 @@ namespace Host
             border.transform.SetParent(go.transform, false);
             border.AddComponent<MeshFilter>().sharedMesh = mesh;
             border.AddComponent<MeshRenderer>().sharedMaterial = Views.BlankMaterial;
-            go.AddComponent<ProvinceOnMap>().Id = id;
+            var province = go.AddComponent<ProvinceOnMap>();
+            province.Id = id;
+            return province;
         }
 
         // UnityUiRoot: the main canvas (windows of both stages, the spawner of the choose-country and

@@ -57,6 +57,7 @@ namespace Host
                 Under(popup, "otherButtonLabel", "otherButton");
                 Views.Wire(Part<Button>(popup, "yesButton"), popup.ClickOk);
                 Views.Wire(Part<Button>(popup, "noButton"), popup.ClickNo);
+                Views.Wire(Part<Button>(popup, "otherButton"), popup.ClickNo);
             }
             return popup;
         }

@@ -53,7 +53,9 @@ namespace Host
 
         static ParameterProvider Parameters()
         {
-            return Prefab<ParameterProvider>();
+            var provider = Prefab<ParameterProvider>();
+            DiplomacyParameters(provider);
+            return provider;
         }
     }
 }

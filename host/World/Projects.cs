@@ -22,8 +22,8 @@ namespace Host
             foreach (GameProgram.ProgramType type in Enum.GetValues(typeof(GameProgram.ProgramType)))
             {
                 if (type == GameProgram.ProgramType.none_is_project) continue;
-                if (type.ToString().StartsWith("spy")) spyOperations.Add(ProgramOf(new SpyOperation(), type, 20));
-                else programs.Add(ProgramOf(new GameProgram(), type, 0));
+                if (type.ToString().StartsWith("spy")) spyOperations.Add(Diplomatic(ProgramOf(new SpyOperation(), type, 20)));
+                else programs.Add(Diplomatic(ProgramOf(new GameProgram(), type, 0)));
             }
             manager.Set("programs", programs).Set("spyOperations", spyOperations);
             return manager;

@@ -89,7 +89,7 @@ namespace Host
         static NotificationCenter Notifications()
         {
             var center = Manager<NotificationCenter>();
-            Part<IconNotificationSettings>(center, "iconSettings");
+            Windows.DiplomacyNotificationIcons(Part<IconNotificationSettings>(center, "iconSettings"));
             Part<NotificationConditions>(center, "conditions").Set("currentNotificationCenter", center);
             Part<HintsLocalization>(center, "hintsLocalizationKeys");
             return center;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics: Ray, Plane (real math), RaycastHit, Physics (nothing is drawn or simulated,
-// so a cast hits nothing), Rigidbody and the Collider components as holders.
+// so a cast hits only the collider the host puts under the pointer), Rigidbody and the Collider components as holders.
 using System;
 using System.Globalization;
 
@@ -54,13 +54,26 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
-        /// <summary>Nothing is drawn or simulated here, so there is no geometry for the ray to hit.</summary>
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        /// <summary>Nothing is drawn or simulated here, so there is no geometry for the ray to hit but the collider under the pointer.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return HitUnderPointer(out hitInfo, layerMask); }
 
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo) { return SphereCast(ray, radius, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance) { return SphereCast(ray, radius, out hitInfo, maxDistance, DefaultRaycastLayers); }
-        /// <summary>Nothing is drawn or simulated here, so there is no geometry for the sphere to hit.</summary>
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        /// <summary>Nothing is drawn or simulated here, so there is no geometry for the sphere to hit but the collider under the pointer.</summary>
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) { return HitUnderPointer(out hitInfo, layerMask); }
+
+        /// <summary>The collider the host's input puts under the mouse pointer (the game's casts all start at the pointer):
+        /// a cast hits it while it is active, enabled and on a layer in the mask.</summary>
+        public static Collider PointerCollider { get; set; }
+
+        static bool HitUnderPointer(out RaycastHit hitInfo, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            var c = PointerCollider;
+            if (c == null || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) return false;
+            hitInfo = new RaycastHit { collider = c, point = c.transform.position };
+            return true;
+        }
     }
 
     public sealed class Rigidbody : Component
