@@ -78,7 +78,7 @@ namespace Host
                     Hidden(program, 0).Set("stayForever", true).Effects.Add(Effect(relation, PlayerRelation.ADD_RELATION_EFFECT, -10f, EffectValue.EffBehaviour.resetOnEnd));
                     break;
                 // Spy operations: creating dissent always works, breaking an army's morale never does,
-                // making a core province fails one time in five (one in ten in a province of the spy's culture).
+                // making a core province fails one time in ten (never in a province of the spy's culture).
                 case ProgramType.spyCreateDissent:
                     program.Set("chanceToFail", 0).Effects.Add(Effect(ParameterProvider.ParameterMappingType.PLAYER_UNHAPPY, "AddDissentToCountry", 0.1f, EffectValue.EffBehaviour.applyOnce, EffectValue.TargetIdSource.SelectedCountry));
                     break;
@@ -86,7 +86,7 @@ namespace Host
                     program.Set("chanceToFail", 100).Set("loseRelationAfterFail", -15f).Set("badBoyAfterFail", 5);
                     break;
                 case ProgramType.spyMakeCoreProvince:
-                    program.Set("chanceToFail", 20).Set("loseRelationAfterFail", -10f).Set("badBoyAfterFail", 5)
+                    program.Set("chanceToFail", 10).Set("loseRelationAfterFail", -10f).Set("badBoyAfterFail", 5)
                         .Effects.Add(Effect(ParameterProvider.ParameterMappingType.PLAYER_CUSTOM_SETTINGS, "AddProvinceToCoreBySpy", 1f, EffectValue.EffBehaviour.applyOnce, EffectValue.TargetIdSource.SelectedProvince));
                     break;
             }
@@ -103,15 +103,16 @@ namespace Host
         // as the effect icons of the program, bloc and funding windows read them; the template of a new country's flag.
         static void DiplomacyParameters(ParameterProvider provider)
         {
-            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_RELATION, "PARAM_PLAYER_RELATION", PlayerRelation.ADD_RELATION_EFFECT);
-            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_UNHAPPY, "PARAM_PLAYER_UNHAPPY", "AddDissentToCountry");
-            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_CUSTOM_SETTINGS, "PARAM_PLAYER_CUSTOM_SETTINGS", "AddProvinceToCoreBySpy");
-            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_MONEY, "PARAM_PLAYER_MONEY");
+            var asIs = BaseParameter.VisializeFormat.AsIs;
+            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_RELATION, "PARAM_PLAYER_RELATION", asIs, PlayerRelation.ADD_RELATION_EFFECT);
+            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_UNHAPPY, "PARAM_PLAYER_UNHAPPY", BaseParameter.VisializeFormat.AsPercent, "AddDissentToCountry");
+            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_CUSTOM_SETTINGS, "PARAM_PLAYER_CUSTOM_SETTINGS", BaseParameter.VisializeFormat.DontShowValue, "AddProvinceToCoreBySpy");
+            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_MONEY, "PARAM_PLAYER_MONEY", asIs);
             // The flag a liberated country's flag is painted from.
             if (provider.FlagTemplatesForNewCountry.Count == 0) provider.FlagTemplatesForNewCountry.Add(Views.BlankTexture);
         }
 
-        static void Definition(ParameterProvider provider, ParameterProvider.ParameterMappingType mapping, string key, params string[] elements)
+        static void Definition(ParameterProvider provider, ParameterProvider.ParameterMappingType mapping, string key, BaseParameter.VisializeFormat format, params string[] elements)
         {
             var definition = provider.GetParameterDefinition(mapping);
             if (definition == null)
@@ -123,7 +124,7 @@ namespace Host
             }
             foreach (var element in elements)
                 if (definition.GetElementVisualisation(element) == null)
-                    definition.Visualisations.Add(new BaseParameter.ElementsVisualisation(element) { LocalizationKey = "EFFECT_" + element, IconSprite = Views.BlankSprite });
+                    definition.Visualisations.Add(new BaseParameter.ElementsVisualisation(element) { LocalizationKey = "EFFECT_" + element, IconSprite = Views.BlankSprite, VizualizationFormat = format });
         }
 
         // The United Nations: the three countries sit in it (the top three economies), a proposal costs
