@@ -121,6 +121,8 @@ namespace Host
             var target = Find(path, out var error);
             if (target == null) return error;
             var name = PathOf(target);
+            var off = target.GetComponent<Selectable>();
+            if (off != null && !off.enabled) return name + " is disabled: nothing happens.";
             var receiver = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target.gameObject);
             var selectable = receiver != null ? receiver.GetComponent<Selectable>() : null;
             if (selectable != null && !selectable.IsInteractable()) return PathOf(receiver.transform) + " is disabled: nothing happens.";

@@ -149,6 +149,7 @@ namespace Host
             foreach (var field in Fields.Serialized(type))
             {
                 if (field.GetValue(component) is object current && !(current is UnityEngine.Object o && o == null)) continue;
+                if (field.FieldType == typeof(ToggleGroup) && component is Toggle) continue; // a toggle is in a group only where the editor puts it
                 var value = ValueFor(field, owner, path);
                 if (value != null) field.SetValue(component, value);
             }

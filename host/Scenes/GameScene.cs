@@ -19,15 +19,21 @@ namespace Host
             GameUiRoot();
             var mesh = new Mesh { name = "Province" };
             mesh.bounds = new Bounds(Vector3.zero, new Vector3(6f, 0f, 6f));
-            ProvinceOnMap west = null;
             foreach (var country in World.CountryIds)
                 foreach (var id in World.ProvincesOf(country))
-                {
-                    // The provinces lie side by side, west to east: each borders the ones beside it (set in the scene).
-                    var province = Province(main.worldRoot, id, mesh);
-                    if (west != null) { west.LandNeigbors.Add(province); province.LandNeigbors.Add(west); }
-                    west = province;
-                }
+                    Province(main.worldRoot, id, mesh);
+            LandNeighbours(main.worldRoot);
+        }
+
+        // The provinces lie in a row, west to east: each borders the next by land (ProvinceOnMap's landNeigbors, as the editor sets them).
+        static void LandNeighbours(Transform world)
+        {
+            var row = world.GetComponentsInChildren<ProvinceOnMap>(true);
+            for (int i = 0; i + 1 < row.Length; i++)
+            {
+                row[i].AddNeigbors(row[i + 1]);
+                row[i + 1].AddNeigbors(row[i]);
+            }
         }
 
         static void Borders()
@@ -59,7 +65,7 @@ namespace Host
                 .Set("startCameraPosition", new Vector3(0f, 3f, 0f));
         }
 
-        static ProvinceOnMap Province(Transform world, string id, Mesh mesh)
+        static void Province(Transform world, string id, Mesh mesh)
         {
             var go = new GameObject(id);
             go.transform.SetParent(world, false);
@@ -70,9 +76,7 @@ namespace Host
             border.transform.SetParent(go.transform, false);
             border.AddComponent<MeshFilter>().sharedMesh = mesh;
             border.AddComponent<MeshRenderer>().sharedMaterial = Views.BlankMaterial;
-            var province = go.AddComponent<ProvinceOnMap>();
-            province.Id = id;
-            return province;
+            go.AddComponent<ProvinceOnMap>().Id = id;
         }
 
         // UnityUiRoot: the main canvas (windows of both stages, the spawner of the choose-country and

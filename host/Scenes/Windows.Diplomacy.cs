@@ -232,10 +232,7 @@ namespace Host
         {
             Views.Button(Panel(window), "closeButton", window.HideWindow);
             var voting = Views.Template<UiUNVotingResolutionView>();
-            var vote = Part<Toggle>(voting, "aproveVoting");
-            Object.DestroyImmediate(vote.group.gameObject);
-            vote.group = null;
-            UnityEditor.Events.UnityEventTools.AddPersistentListener(vote.onValueChanged, voting.ApproveWidgetHandle);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(Part<Toggle>(voting, "aproveVoting").onValueChanged, voting.ApproveWidgetHandle);
             var rows = new Dictionary<UiUnBasicList, UiUNBasicView>
             {
                 { window.AviableList, Views.Template<UiUNAviableResolutionView>() },

@@ -116,5 +116,65 @@ namespace Game.Tests
             Assert.True(Me.Country.ProvinceInCountryCore("ALD_2"));
             Assert.False(Me.Country.ProvinceInCountryCore("ALD_1"));
         }
+
+        [Fact]
+        public void J25_BlocCreatedInvitesRefusedThenJoinedIntegratorSwitchedMemberExpelled()
+        {
+            var host = Play.RunningGame();
+            var blocks = GlobalManager.Instance.blocks;
+
+            // The mistake: relations of 50 where the bloc needs 75; the window says so and its button is off.
+            Circle(host, "ALD", "Bloc");
+            string window = host.Execute("show UiBlockJoinWindow");
+            Assert.Contains("relation  \"50/75\"", window);
+            Assert.Contains("yesButton  [button, disabled]", window);
+            Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton", "click UiBlockJoinWindow/mainPanel/noButton");
+            Assert.Null(Me.MemberOfBlock);
+
+            // Better relations with both first, then a bloc with Aldenia.
+            Circle(host, "ALD", "ImproveRelations");
+            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Circle(host, "CYR", "ImproveRelations");
+            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Days(host, 31);
+            int money = Money, ap = ActionPoints;
+            Circle(host, "ALD", "Bloc");
+            Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");
+            var bloc = Me.MemberOfBlock;
+            Assert.NotNull(bloc);
+            Assert.Same(Me, bloc.Leader);
+            Assert.Same(bloc, Country("ALD").MemberOfBlock);
+            Assert.Equal(money - 100, Money);
+            Assert.Equal(ap - 10, ActionPoints);
+
+            // A bloc that just took a member waits 30 days before the next invitation.
+            Circle(host, "CYR", "Bloc");
+            window = host.Execute("show UiBlockJoinWindow");
+            Assert.Contains("dateWhenJoiningBeAviable", window);
+            Assert.Contains("yesButton  [button, disabled]", window);
+            Play.Do(host, "click UiBlockJoinWindow/mainPanel/noButton");
+
+            // Meanwhile the bloc window: the common market integrator, implemented in 30 days.
+            Play.Do(host, "click BlocButton");
+            Assert.Contains("Common market", host.Execute("show UiBlockIntegrationWindow"));
+            Play.Do(host, "click UiBlockIntegrationWindow/mainPanel/activateButton");
+            var integrator = blocks.Integrators[0];
+            Assert.Equal(BlockIntergrator.State.inplementing, integrator.CurrState);
+            Play.Do(host, "click UiBlockIntegrationWindow/mainPanel/closeButton");
+            Assert.Contains("Integrator in force:", Days(host, 31));
+            Assert.Equal(BlockIntergrator.State.active, integrator.CurrState);
+
+            // Cyrra joins, then is expelled: the bloc goes on with Aldenia.
+            Circle(host, "CYR", "Bloc");
+            Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");
+            Assert.Same(bloc, Country("CYR").MemberOfBlock);
+            Assert.Equal(3, bloc.PlayersInBlock.Count);
+            Days(host, 1);
+            Circle(host, "CYR", "Bloc");
+            Assert.Contains("Cyrra leaves Bloc of Borea", host.Execute("show UiBlockJoinWindow"));
+            Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");
+            Assert.Null(Country("CYR").MemberOfBlock);
+            Assert.Equal(2, bloc.PlayersInBlock.Count);
+        }
     }
 }
