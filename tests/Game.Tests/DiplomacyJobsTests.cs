@@ -30,7 +30,14 @@ namespace Game.Tests
             return texts;
         }
 
-        /// <summary>Lets n days pass, reading the popups that pause the game on the way; returns their texts.</summary>
+        /// <summary>Reads a funding's results when they show; returns their texts.</summary>
+        static string ReadFundingResults(GameHost host)
+        {
+            var window = UnityUiRoot.Instance.FundingWindow;
+            return window.IsWindowVisible && window.IsResultMode ? Play.Do(host, "show UiFundingWindow", "click UiFundingWindow/mainPanel/closeButton") : string.Empty;
+        }
+
+        /// <summary>Lets n days pass, reading the popups and funding results that pause the game on the way; returns their texts.</summary>
         static string Days(GameHost host, int n)
         {
             var timer = GlobalManager.Instance.timer;
@@ -39,7 +46,7 @@ namespace Game.Tests
             for (int i = 0; i < 20 && timer.CurrTime < end; i++)
             {
                 Play.Do(host, "days " + (end - timer.CurrTime));
-                texts += ReadPopups(host);
+                texts += ReadPopups(host) + ReadFundingResults(host);
             }
             return texts;
         }
@@ -175,6 +182,190 @@ namespace Game.Tests
             Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");
             Assert.Null(Country("CYR").MemberOfBlock);
             Assert.Equal(2, bloc.PlayersInBlock.Count);
+        }
+
+        [Fact]
+        public void J26_UnResolutionProposedVotedPassedWithItsEffectAndExpiredAndOneTheAiProposes()
+        {
+            var host = Play.RunningGame();
+            var un = GlobalManager.Instance.resolutionsManager;
+            Days(host, 1);
+            Assert.True(un.IsMember(Me));
+            Play.Do(host, "click UnitedNationsButton");
+
+            // The mistake: disarmament needs a target picked on the map (Borea itself is none).
+            Play.Do(host, "click UiUNAviableResolutionView#2");
+            Assert.Contains("targetName  \"-\"", host.Execute("show currentResolutionView"));
+            Assert.Contains("is disabled", host.Execute("click proposeButton"));
+            Assert.Empty(un.CurrentPropositions);
+
+            int money = Money, ap = ActionPoints;
+            Play.Do(host, "click UiUNAviableResolutionView#1", "click proposeButton");
+            Assert.Contains("World science fund", host.Execute("show UiResolutionConfirmPopup"));
+            Play.Do(host, "click UiResolutionConfirmPopup/mainPanel/confirmButton");
+            var proposal = un.GetPropositionFromPlayer(Me);
+            Assert.Equal("RES_SCIENCE_FUND", proposal.ResolutionId);
+            Assert.Equal(money - 100, Money);
+            Assert.Equal(ap - 5, ActionPoints);
+            Assert.Contains("100% / 50%", host.Execute("show votingList"));
+            Play.Do(host, "click UiUnitedNationWindow/mainPanel/closeButton");
+
+            // Ten days of voting: it passes, and its effect starts the science funding.
+            Assert.Contains("The UN passed: World science fund.", Days(host, 11));
+            Assert.Contains(proposal, un.ApprovedResolutions);
+            Assert.InRange(proposal.TimeDuration, 50, 60);
+            Assert.Contains(GlobalManager.Instance.FundingManager.FundingList, f => f.UniqueId == "FUND_SCIENCE");
+            Assert.Contains("Science fund", host.Execute("show UiFundingWindow"));
+            Play.Do(host, "click UiFundingWindow/mainPanel/closeButton");
+
+            // The AI proposes aid; the player reads the news and votes for it, which carries it.
+            for (int i = 0; i < 60 && un.CurrentPropositions.Count == 0; i++) Days(host, 1);
+            var aid = un.CurrentPropositions.Values.Single();
+            Assert.Equal("RES_AID", aid.ResolutionId);
+            Assert.False(aid.Proposer.IsHumanPlayer);
+            Play.Do(host, "click PopupIcon");
+            Assert.Contains("proposes: Aid for the poor.", host.Execute("show UiPopup"));
+            Play.Do(host, "click UiPopup/mainPanel/otherButton");
+            Assert.Contains("33% / 50%", host.Execute("show votingList"));
+            Play.Do(host, "set aproveVoting on");
+            Assert.Contains(Me, aid.SupportersList);
+            Play.Do(host, "click UiUnitedNationWindow/mainPanel/closeButton");
+            Days(host, 11);
+            Assert.Contains(aid, un.ApprovedResolutions);
+            Play.Do(host, "click PopupIcon");
+            Assert.Contains("The UN passed: Aid for the poor.", host.Execute("show UiPopup"));
+            Play.Do(host, "click UiPopup/mainPanel/yesButton");
+
+            // Sixty days after passing, the science fund expires.
+            int left = proposal.TimeDuration, day = GlobalManager.Instance.timer.CurrTime;
+            for (int i = 0; i < 40 && un.ApprovedResolutions.Contains(proposal); i++) Days(host, 1);
+            Assert.DoesNotContain(proposal, un.ApprovedResolutions);
+            Assert.InRange(GlobalManager.Instance.timer.CurrTime - day, left - 1, left + 2);
+        }
+
+        [Fact]
+        public void J27_GlobalFundingFundedRankedAndRewarded()
+        {
+            var host = Play.RunningGame();
+            Days(host, 1);
+            Play.Do(host, "click UnitedNationsButton", "click UiUNAviableResolutionView#1", "click proposeButton",
+                "click UiResolutionConfirmPopup/mainPanel/confirmButton", "click UiUnitedNationWindow/mainPanel/closeButton");
+            Days(host, 11);
+            var funding = GlobalManager.Instance.FundingManager.FundingList.Single(f => f.UniqueId == "FUND_SCIENCE");
+            Assert.True(UnityUiRoot.Instance.FundingWindow.IsWindowVisible);
+
+            int money = Money, ap = ActionPoints;
+            Play.Do(host, "click FundingButton");
+            var funder = funding.GetFunder(Me);
+            Assert.Equal(1, funder.TimesFunded);
+            Assert.Equal(money - 50, Money);
+            Assert.Equal(ap - 2, ActionPoints);
+            Assert.Contains("participationLabel  \"100%\"", host.Execute("show UiFundingWindow"));
+
+            // The mistake: funding again the same day; the funder is on cooldown and nothing is paid.
+            Play.Do(host, "click FundingButton");
+            Assert.Equal(1, funder.TimesFunded);
+            Assert.Equal(money - 50, Money);
+            Assert.Contains("cooldownLabel", host.Execute("show UiFundingWindow"));
+
+            // Ten days later once more, from the funding's side icon.
+            Play.Do(host, "click UiFundingWindow/mainPanel/closeButton");
+            Days(host, 10);
+            Play.Do(host, "click FundingIcon", "click FundingButton");
+            Assert.Equal(2, funder.TimesFunded);
+            Play.Do(host, "click UiFundingWindow/mainPanel/closeButton");
+
+            // At the end the ranking: Borea first, rewarded with the first place's 200.
+            string results = Days(host, 30);
+            Assert.True(funding.FundingFinished);
+            Assert.Equal(1, funder.FinalPosition);
+            Assert.Same(funding.RewardEffects[0], funder.Rewards);
+            Assert.Contains(funder, funding.WinnersList);
+            Assert.Contains("Global funding: results", results);
+            Assert.Contains("countryNameLabel  \"Borea\"", results);
+            Assert.Contains("positionLabel  \"#1\"", results);
+        }
+
+        [Fact]
+        public void J28_StockExchangeOpenedMembersInvitedUpgradedDegradedIncomePaidClosed()
+        {
+            var host = Play.RunningGame();
+            var stock = Me.Economy.StockExchange;
+            int money = Money, ap = ActionPoints;
+
+            Play.Do(host, "click StockExchangeButton", "click openStockButton");
+            Assert.Contains("Open the stock exchange?", host.Execute("show UiPopup"));
+            Play.Do(host, "click UiPopup/mainPanel/yesButton");
+            Assert.True(stock.IsStockExchangeOpen);
+            Assert.Equal(money - 200, Money);
+            Assert.Equal(ap - 10, ActionPoints);
+
+            // Inviting on the map: Borea itself is no choice (the mistake), Aldenia and Cyrra are.
+            Play.Do(host, "click UiStockExchangeEmptySlotView#1");
+            Assert.True(UnityUiRoot.Instance.StockExchangeSelectCountry.IsWindowVisible);
+            Play.Do(host, "click BOR_2");
+            Assert.Contains("0 / 2", host.Execute("show UiStockExchangedCountrySelectView"));
+            Play.Do(host, "click ALD_1", "click CYR_1");
+            Assert.Contains("2 / 2", host.Execute("show UiStockExchangedCountrySelectView"));
+            Play.Do(host, "click UiStockExchangedCountrySelectView/mainPanel/confirmButton");
+            Assert.NotNull(stock.GetMember(Country("ALD")));
+            Assert.NotNull(stock.GetMember(Country("CYR")));
+            Assert.Equal(ap - 14, ActionPoints);
+            Assert.NotNull(Me.Programs.GetRunningProgram(ProgramType.stockExchangeMemberProgram, Country("ALD")));
+
+            // Aldenia's rating up, and down again; one step is all the rating takes, then its button goes.
+            var aldenia = stock.GetMember(Country("ALD"));
+            Play.Do(host, "click UiStockExchangeMemberSlotView#1/ratingRoot/upgradeButton");
+            Assert.Contains("Raise the rating of Aldenia?", host.Execute("show UiPopup"));
+            Play.Do(host, "click UiPopup/mainPanel/yesButton");
+            Assert.Equal(1, aldenia.UpgradeLevel);
+            Assert.Equal(ap - 16, ActionPoints);
+            Assert.DoesNotContain("upgradeButton", host.Execute("show UiStockExchangeMemberSlotView#1"));
+            Play.Do(host, "click UiStockExchangeMemberSlotView#1/ratingRoot/degradeButton", "click UiPopup/mainPanel/yesButton");
+            Assert.Equal(0, aldenia.UpgradeLevel);
+            Play.Do(host, "click UiStockExchangeWindow/mainPanel/closeButton");
+
+            // The month's last day pays the exchange's income to its owner and members.
+            int income = stock.EstimatedMoneyIncome;
+            Assert.True(income > 0);
+            money = Money;
+            int aldeniaMoney = Country("ALD").Economy.Money.ParameterValue;
+            Days(host, 31);
+            Assert.True(Money - money >= income);
+            Assert.True(Country("ALD").Economy.Money.ParameterValue - aldeniaMoney >= stock.EstimatedMoneyIncomeForMember);
+
+            Play.Do(host, "click StockExchangeButton", "click closeStockButton", "click UiPopup/mainPanel/yesButton");
+            Assert.False(stock.IsStockExchangeOpen);
+            Assert.Empty(stock.Members);
+            Assert.Contains("openStockButton", host.Execute("show UiStockExchangeWindow"));
+        }
+
+        [Fact]
+        public void J29_ProvinceLiberatedAsANewCountry()
+        {
+            var host = Play.RunningGame();
+            var countries = GlobalManager.Instance.Countries;
+            int players = countries.Gplayers.Count;
+
+            Play.Do(host, "click LiberateProvinces");
+            Assert.True(UnityUiRoot.Instance.ProvinceLiberation.IsWindowVisible);
+            Assert.True(GlobalManager.Instance.timer.IsPaused);
+
+            // The mistakes: the capital and a foreign province cannot be liberated; nothing is selected.
+            Play.Do(host, "click BOR_1", "click ALD_2");
+            Assert.DoesNotContain("confirmButton", host.Execute("show UiProvinceLiberationWindow"));
+            Play.Do(host, "click BOR_2");
+            Assert.Contains("Warmonger change : -1", host.Execute("show UiProvinceLiberationWindow"));
+            Play.Do(host, "click UiProvinceLiberationWindow/mainPanel/confirmButton");
+
+            Assert.Equal(players + 1, countries.Gplayers.Count);
+            var liberated = GlobalManager.Instance.WorldData.GetProvince("BOR_2").ProvinceContainer.Owner;
+            Assert.NotSame(Me, liberated);
+            Assert.Equal("North Reach", liberated.Country.interialName);
+            Assert.Same(Me, liberated.PlayerLiberator);
+            Assert.Single(Me.Provinces);
+            Assert.False(GlobalManager.Instance.timer.IsPaused);
+            Assert.Contains("North Reach", host.Execute("show North Reach"));
         }
     }
 }
