@@ -23,6 +23,7 @@ namespace Host
             yield return Window<UiBlockIntegrationWindow>(WindowsType.MainWindow).Wired(BlockWindow);
             yield return Window<UiUnitedNationWindow>(WindowsType.MainWindow).Wired(UnitedNationsWindow);
             yield return Window<UiResolutionConfirmPopup>(WindowsType.InfoPopup).Wired(ResolutionConfirm);
+            yield return Window<UiLobbingResultWindow>(WindowsType.MainWindow).Wired(LobbyResults);
             yield return Window<UiFundingWindow>(WindowsType.MainWindow).Wired(FundingWindow);
             yield return Window<UiStockExchangeWindow>(WindowsType.MainWindow).Wired(StockExchangeWindow);
         }
@@ -253,6 +254,13 @@ namespace Host
             Move(current, "durationTime", "durationObject");
             var proposal = Part<UiUNCurrentAviableResolution>(window.AviableList, "currentResolutionView");
             Move(proposal, "targetName", "targetObject");
+        }
+
+        // What the lobbying of the members got (over the UN window).
+        static void LobbyResults(UiLobbingResultWindow window)
+        {
+            window.Set("alowToShowAsSecondWindow", true);
+            Views.Button(Panel(window), "closeButton", window.HideWindow);
         }
 
         static void ResolutionConfirm(UiResolutionConfirmPopup popup)

@@ -367,5 +367,83 @@ namespace Game.Tests
             Assert.False(GlobalManager.Instance.timer.IsPaused);
             Assert.Contains("North Reach", host.Execute("show North Reach"));
         }
+
+        [Fact]
+        public void UnResolutionOnlyItsProposerBacksIsRejectedThenCarriedByLobbying()
+        {
+            var host = Play.RunningGame();
+            var un = GlobalManager.Instance.resolutionsManager;
+            var cyrra = Country("CYR");
+            Days(host, 1);
+
+            // Disarmament of Cyrra, picked on the map while the UN window is open: no member but Borea backs it.
+            Play.Do(host, "click UnitedNationsButton", "click UiUNAviableResolutionView#2", "click CYR_1");
+            Assert.Contains("targetName  \"Cyrra\"", host.Execute("show currentResolutionView"));
+            Play.Do(host, "click proposeButton", "click UiResolutionConfirmPopup/mainPanel/confirmButton", "click UiUnitedNationWindow/mainPanel/closeButton");
+            var proposal = un.GetPropositionFromPlayer(Me);
+            Assert.Contains(cyrra, proposal.DefinedTargetPlayers);
+            Assert.Contains("The UN rejected: Disarmament.", Days(host, 11));
+            Assert.DoesNotContain(proposal, un.ApprovedResolutions);
+            Assert.Equal(0, cyrra.Army.ArmyPower.ArmyDemilitarisationLose);
+
+            // The proposer waits ten days before the next proposal.
+            Play.Do(host, "click UnitedNationsButton");
+            Assert.True(un.GetProposerCooldown(Me) > 0);
+            Assert.Contains("Next proposal in", host.Execute("show aviableList"));
+            Play.Do(host, "click UiUnitedNationWindow/mainPanel/closeButton");
+            Days(host, 11);
+
+            // Again, lobbying the members this time: they vote for it and Cyrra's army limit drops.
+            int money = Money;
+            Play.Do(host, "click UnitedNationsButton", "click UiUNAviableResolutionView#2", "click CYR_1", "click proposeButton",
+                "click UiResolutionConfirmPopup/mainPanel/confirmButton", "click lobbyButton");
+            Assert.Contains("votingChange  \"+10%\"", host.Execute("show UiLobbingResultWindow"));
+            Assert.Equal(money - 100 - 100, Money);
+            Play.Do(host, "click UiLobbingResultWindow/mainPanel/closeButton");
+            Assert.Contains("100% / 50%", host.Execute("show votingList"));
+            Play.Do(host, "click UiUnitedNationWindow/mainPanel/closeButton");
+            Assert.Contains("The UN passed: Disarmament.", Days(host, 11));
+            Assert.True(cyrra.Army.ArmyPower.ArmyDemilitarisationLose < 0);
+        }
+
+        [Fact]
+        public void BlocRefusesAFourthMemberAndBreaksUpWhenItsLastMemberIsExpelled()
+        {
+            var host = Play.RunningGame();
+            var blocks = GlobalManager.Instance.blocks;
+            Play.Do(host, "click LiberateProvinces", "click BOR_2", "click UiProvinceLiberationWindow/mainPanel/confirmButton");
+            foreach (var province in new[] { "ALD_1", "CYR_1", "BOR_2" })
+                Play.Do(host, "rclick " + province, "click ImproveRelations", "click UiProgramInplementWindow/mainPanel/yesButton");
+            Days(host, 31);
+
+            Circle(host, "ALD", "Bloc");
+            Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");
+            var bloc = Me.MemberOfBlock;
+            Days(host, 31);
+            Circle(host, "CYR", "Bloc");
+            Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");
+            Assert.Equal(3, bloc.PlayersInBlock.Count);
+            Play.Do(host, "click BlocButton", "click UiBlockIntegrationWindow/mainPanel/activateButton", "click UiBlockIntegrationWindow/mainPanel/closeButton");
+            Days(host, 31);
+
+            // A fourth member: the odds fall to nothing at three members; North Reach refuses and the bloc waits 30 days.
+            var northReach = GlobalManager.Instance.WorldData.GetProvince("BOR_2").ProvinceContainer.Owner;
+            Assert.Equal(0f, blocks.GetSuccessProbability(Me, northReach));
+            Play.Do(host, "rclick BOR_2", "click Bloc", "click UiBlockJoinWindow/mainPanel/yesButton");
+            Assert.Contains("North Reach refuses to join our bloc.", ReadPopups(host));
+            Assert.Null(northReach.MemberOfBlock);
+            Assert.False(Me.IsJoiningToBlockAvailable());
+
+            // Expelling Cyrra, then Aldenia: with one country left the bloc breaks up and its integrator stops.
+            Assert.Equal(BlockIntergrator.State.active, blocks.Integrators[0].CurrState);
+            Play.Do(host, "rclick CYR_1", "click Bloc", "click UiBlockJoinWindow/mainPanel/yesButton");
+            Days(host, 1);
+            Play.Do(host, "rclick ALD_1", "click Bloc", "click UiBlockJoinWindow/mainPanel/yesButton");
+            Assert.Contains("Bloc of Borea has broken up", ReadPopups(host));
+            Assert.Null(Me.MemberOfBlock);
+            Assert.Null(Country("ALD").MemberOfBlock);
+            Assert.DoesNotContain(bloc, blocks.Blocks);
+            Assert.Equal(BlockIntergrator.State.ready, blocks.Integrators[0].CurrState);
+        }
     }
 }
