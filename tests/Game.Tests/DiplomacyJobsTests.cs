@@ -445,5 +445,59 @@ namespace Game.Tests
             Assert.DoesNotContain(bloc, blocks.Blocks);
             Assert.Equal(BlockIntergrator.State.ready, blocks.Integrators[0].CurrState);
         }
+
+        [Fact]
+        public void J25_InvitedByAnAiBlocThePlayerJoinsThenLeaves()
+        {
+            var host = Play.RunningGame();
+            var blocks = GlobalManager.Instance.blocks;
+            // What the AI's BlockBehaviour does (J43): Cyrra forms a bloc with Aldenia, then invites Borea.
+            blocks.AddPlayerToBlock(Country("CYR"), Country("ALD"));
+            var bloc = Country("CYR").MemberOfBlock;
+            Assert.NotNull(bloc);
+            Days(host, 31);
+            blocks.AddPlayerToBlock(Country("CYR"), Me);
+            Play.Do(host, "frames 2");
+            Assert.Contains("invites us to its bloc. Join?", host.Execute("show UiPopup"));
+            Play.Do(host, "click UiPopup/mainPanel/yesButton");
+            Assert.Same(bloc, Me.MemberOfBlock);
+            Assert.Equal(3, bloc.PlayersInBlock.Count);
+
+            // The member leaves from the leader's circle menu: the bloc goes on without Borea.
+            Circle(host, "CYR", "Bloc");
+            Assert.Contains("Leave the bloc Bloc of Cyrra", host.Execute("show UiBlockJoinWindow"));
+            Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");
+            Assert.Null(Me.MemberOfBlock);
+            Assert.Equal(2, bloc.PlayersInBlock.Count);
+            Assert.Contains(bloc, blocks.Blocks);
+        }
+
+        [Fact]
+        public void J28_EmbargoOnAnAiStockExchangeTakesThePlayerOutAndIsLifted()
+        {
+            var host = Play.RunningGame();
+            var cyrra = Country("CYR").Economy.StockExchange;
+            // What the AI's StockExchangeHandler does (J43): Cyrra opens its exchange and invites Borea.
+            cyrra.OpenStockExchange(true, false);
+            cyrra.AddMember(Me);
+            Assert.NotNull(cyrra.GetMember(Me));
+            float relation = Relation("CYR");
+
+            Play.Do(host, "click StockExchangeButton");
+            Assert.Contains("issueEmbargoButton", host.Execute("show UiStockExchangeStockSlot"));
+            Play.Do(host, "click issueEmbargoButton");
+            Assert.Contains("Leave the stock exchange of Cyrra and ban it?", host.Execute("show UiPopup"));
+            Play.Do(host, "click UiPopup/mainPanel/yesButton");
+            Assert.Null(cyrra.GetMember(Me));
+            Assert.True(Me.Economy.StockExchange.IsEmbargoActive(cyrra));
+            Assert.NotNull(Me.Programs.GetRunningProgram(ProgramType.issueEmbargoProgram, Country("CYR")));
+            Assert.True(Relation("CYR") < relation);
+
+            // Lifting the embargo ends the embargo program.
+            Play.Do(host, "click removeEmbargoButton", "click UiPopup/mainPanel/yesButton");
+            Assert.False(Me.Economy.StockExchange.IsEmbargoActive(cyrra));
+            Days(host, 1);
+            Assert.Null(Me.Programs.GetRunningProgram(ProgramType.issueEmbargoProgram, Country("CYR")));
+        }
     }
 }
