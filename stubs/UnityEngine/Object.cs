@@ -25,7 +25,8 @@ namespace UnityEngine
         {
             if (other == null) return IsNull(this);
             var obj = other as Object;
-            return obj != null && this == obj;
+            // As in Unity, a destroyed object still equals itself (so lists and the hierarchy can drop it).
+            return !ReferenceEquals(obj, null) && this == obj;
         }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
