@@ -139,13 +139,14 @@ namespace Host
             return bar;
         }
 
-        /// <summary>The side icons of the diplomatic notifications, as IconNotificationSettings holds them: a button calling
-        /// the notification's action (cancel a program, show a funding, open a popup, show the UN members).</summary>
+        /// <summary>The side icons of the diplomatic notifications, as IconNotificationSettings holds them (the first setting
+        /// of a kind counts): a button calling the notification's action (cancel a program, show a funding, open a popup,
+        /// show the UN members).</summary>
         public static void DiplomacyNotificationIcons(IconNotificationSettings settings)
         {
             using (Views.Editing())
             {
-                settings.Set("defaultIconPrefab", Icon<UiSideNotificationIcon>("NotificationIcon").gameObject);
+                if (settings.DefaultIconPrefab == null) settings.Set("defaultIconPrefab", Icon<UiSideNotificationIcon>("NotificationIcon").gameObject);
                 var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
                 void Add(IconNotificationType type, Component icon, string key)
                 {

@@ -15,6 +15,9 @@ namespace Game.Tests
         static int Money { get { return Me.Economy.Money.ParameterValue; } }
         static int ActionPoints { get { return Me.ActionPoints.ParameterValue; } }
 
+        /// <summary>The program window's accept button (wherever its prefab puts it).</summary>
+        static string Accept { get { return "click " + Commands.PathOf(UnityUiRoot.Instance.ProgramWindow.yesButton.transform); } }
+
         /// <summary>Right-clicks a country's capital and clicks a button of its circle menu.</summary>
         static string Circle(GameHost host, string country, string button)
         {
@@ -60,7 +63,7 @@ namespace Game.Tests
 
             Circle(host, "ALD", "ImproveRelations");
             Assert.Contains("Improve relations", host.Execute("show UiProgramInplementWindow"));
-            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Play.Do(host, Accept);
             Assert.NotNull(Me.Programs.GetRunningProgram(ProgramType.diplRelationAdd, Country("ALD")));
             Assert.Equal(money - 50, Money);
             Assert.Equal(ap - 5, ActionPoints);
@@ -72,13 +75,13 @@ namespace Game.Tests
 
             // A second one against Cyrra, cancelled from its side icon: half the costs come back.
             Circle(host, "CYR", "ImproveRelations");
-            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Play.Do(host, Accept);
             money = Money;
             ap = ActionPoints;
             Assert.Contains("ProgramIcon#2", host.Execute("show DiplomaticNotifications"));
             Play.Do(host, "click ProgramIcon#2");
             Assert.Contains("Cancel it", host.Execute("show UiProgramInplementWindow"));
-            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Play.Do(host, Accept);
             Assert.Null(Me.Programs.GetRunningProgram(ProgramType.diplRelationAdd, Country("CYR")));
             Assert.Equal(money + 25, Money);
             Assert.Equal(ap + 2, ActionPoints);
@@ -98,9 +101,9 @@ namespace Game.Tests
             // Dissent (never fails) and the army's morale (always fails) against Aldenia.
             Circle(host, "ALD", "CreateDissent");
             Assert.Contains("Spy operation", host.Execute("show UiProgramInplementWindow"));
-            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Play.Do(host, Accept);
             Circle(host, "ALD", "BreakMorale");
-            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Play.Do(host, Accept);
 
             // Make-core mode: a province away from the border is no choice (the mistake), the neighbouring one is.
             Circle(host, "ALD", "MakeCore");
@@ -111,7 +114,7 @@ namespace Game.Tests
             Assert.Contains("Marsh", host.Execute("show UiChooseCountriesConfirm"));
             Play.Do(host, "click confirmButton");
             Assert.Contains("Marsh", host.Execute("show UiProgramInplementWindow"));
-            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Play.Do(host, Accept);
             Assert.False(Me.Country.ProvinceInCountryCore("ALD_2"));
 
             string popups = Days(host, 31);
@@ -140,9 +143,9 @@ namespace Game.Tests
 
             // Better relations with both first, then a bloc with Aldenia.
             Circle(host, "ALD", "ImproveRelations");
-            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Play.Do(host, Accept);
             Circle(host, "CYR", "ImproveRelations");
-            Play.Do(host, "click UiProgramInplementWindow/mainPanel/yesButton");
+            Play.Do(host, Accept);
             Days(host, 31);
             int money = Money, ap = ActionPoints;
             Circle(host, "ALD", "Bloc");
@@ -413,7 +416,7 @@ namespace Game.Tests
             var blocks = GlobalManager.Instance.blocks;
             Play.Do(host, "click LiberateProvinces", "click BOR_2", "click UiProvinceLiberationWindow/mainPanel/confirmButton");
             foreach (var province in new[] { "ALD_1", "CYR_1", "BOR_2" })
-                Play.Do(host, "rclick " + province, "click ImproveRelations", "click UiProgramInplementWindow/mainPanel/yesButton");
+                Play.Do(host, "rclick " + province, "click ImproveRelations", Accept);
             Days(host, 31);
 
             Circle(host, "ALD", "Bloc");
