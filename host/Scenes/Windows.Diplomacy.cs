@@ -12,24 +12,24 @@ namespace Host
         static IEnumerable<Component> DiplomacyWindows()
         {
             CircleMenuDiplomacy();
-            Views.Template<UiChooseCountriesConfirm>().Wired(ChooseProvinceConfirm);
-            Views.Template<UiProvinceLiberationWindow>().Wired(LiberationWindow);
-            Views.Template<UiStockExchangedCountrySelectView>().Wired(StockSelection);
+            Views.Template<UiChooseCountriesConfirm>().WireOnce(ChooseProvinceConfirm);
+            Views.Template<UiProvinceLiberationWindow>().WireOnce(LiberationWindow);
+            Views.Template<UiStockExchangedCountrySelectView>().WireOnce(StockSelection);
             yield return DiplomacyBar();
             yield return NotificationBar("DiplomaticNotifications", GameNotificationCategory.DIPLOMATIC);
             yield return NotificationBar("PopupNotifications", GameNotificationCategory.POPUPS);
-            yield return Window<UiProgramInplementWindow>(WindowsType.MainWindow).Wired(ProgramWindow);
-            yield return Window<UiBlockJoinWindow>(WindowsType.MainWindow).Wired(BlockJoinWindow);
-            yield return Window<UiBlockIntegrationWindow>(WindowsType.MainWindow).Wired(BlockWindow);
-            yield return Window<UiUnitedNationWindow>(WindowsType.MainWindow).Wired(UnitedNationsWindow);
-            yield return Window<UiResolutionConfirmPopup>(WindowsType.InfoPopup).Wired(ResolutionConfirm);
-            yield return Window<UiLobbingResultWindow>(WindowsType.MainWindow).Wired(LobbyResults);
-            yield return Window<UiFundingWindow>(WindowsType.MainWindow).Wired(FundingWindow);
-            yield return Window<UiStockExchangeWindow>(WindowsType.MainWindow).Wired(StockExchangeWindow);
+            yield return Window<UiProgramInplementWindow>(WindowsType.MainWindow).WireOnce(ProgramWindowParts);
+            yield return Window<UiBlockJoinWindow>(WindowsType.MainWindow).WireOnce(BlockJoinWindow);
+            yield return Window<UiBlockIntegrationWindow>(WindowsType.MainWindow).WireOnce(BlockWindow);
+            yield return Window<UiUnitedNationWindow>(WindowsType.MainWindow).WireOnce(UnitedNationsWindow);
+            yield return Window<UiResolutionConfirmPopup>(WindowsType.InfoPopup).WireOnce(ResolutionConfirm);
+            yield return Window<UiLobbingResultWindow>(WindowsType.MainWindow).WireOnce(LobbyResults);
+            yield return Window<UiFundingWindow>(WindowsType.MainWindow).WireOnce(FundingWindow);
+            yield return Window<UiStockExchangeWindow>(WindowsType.MainWindow).WireOnce(StockExchangeWindow);
         }
 
         /// <summary>Wires a window's template once: a type's template is shared by every game scene the host builds.</summary>
-        static T Wired<T>(this T window, System.Action<T> wire) where T : Component
+        static T WireOnce<T>(this T window, System.Action<T> wire) where T : Component
         {
             if (window.GetComponent<Wiring>() != null) return window;
             using (Views.Editing())
@@ -69,20 +69,20 @@ namespace Host
         static void CircleMenuDiplomacy()
         {
             var menu = Part<UiCircleMenu>(Views.Template<UiCircleMenuRoot>(), "startMenu");
-            menu.Wired(m =>
+            menu.WireOnce(m =>
             {
                 m.Set("radiusAnimationCurve", Line(0f, 50f, 10f, 120f));
-                CircleButton<UiCircleStartProgram>(m, "ImproveRelations").Set("programToStart", ProgramType.diplRelationAdd);
-                CircleButton<UiCircleStartSpyOperation>(m, "CreateDissent").Set("programToStart", ProgramType.spyCreateDissent);
-                CircleButton<UiCircleStartSpyOperation>(m, "BreakMorale").Set("programToStart", ProgramType.spyLoseArmyMorale);
-                CircleButton<UiCircleStartSpyOperation>(m, "MakeCore").Set("programToStart", ProgramType.spyMakeCoreProvince);
-                CircleButton<UiCircleBlock>(m, "Bloc");
+                DiplomacyCircleButton<UiCircleStartProgram>(m, "ImproveRelations").Set("programToStart", ProgramType.diplRelationAdd);
+                DiplomacyCircleButton<UiCircleStartSpyOperation>(m, "CreateDissent").Set("programToStart", ProgramType.spyCreateDissent);
+                DiplomacyCircleButton<UiCircleStartSpyOperation>(m, "BreakMorale").Set("programToStart", ProgramType.spyLoseArmyMorale);
+                DiplomacyCircleButton<UiCircleStartSpyOperation>(m, "MakeCore").Set("programToStart", ProgramType.spyMakeCoreProvince);
+                DiplomacyCircleButton<UiCircleBlock>(m, "Bloc");
             });
         }
 
         /// <summary>A circle menu button as its prefab holds it: the button on the button's own object, starting hidden
         /// (the menu shows its buttons), clicking it calls ButtonAction.</summary>
-        static T CircleButton<T>(UiCircleMenu menu, string name) where T : UiCircleMenuButton
+        static T DiplomacyCircleButton<T>(UiCircleMenu menu, string name) where T : UiCircleMenuButton
         {
             var view = Views.Make<T>(menu.transform, name);
             var made = Part<Button>(view, "button");
@@ -169,7 +169,7 @@ namespace Host
 
         // ---- programs and spy operations ----
 
-        static void ProgramWindow(UiProgramInplementWindow window)
+        static void ProgramWindowParts(UiProgramInplementWindow window)
         {
             window.programWindowKey = "PROGRAM_WINDOW_TITLE";
             window.spyWindowKey = "SPY_WINDOW_TITLE";

@@ -133,10 +133,11 @@ namespace Game.Tests
             var host = Play.RunningGame();
             var blocks = GlobalManager.Instance.blocks;
 
-            // The mistake: relations of 50 where the bloc needs 75; the window says so and its button is off.
+            // The mistake: relations below the 75 the bloc needs; the window says so and its button is off.
+            Assert.True(Relation("ALD") < 75f);
             Circle(host, "ALD", "Bloc");
             string window = host.Execute("show UiBlockJoinWindow");
-            Assert.Contains("relation  \"50/75\"", window);
+            Assert.Contains("relation  \"" + (int)Relation("ALD") + "/75\"", window);
             Assert.Contains("yesButton  [button, disabled]", window);
             Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton", "click UiBlockJoinWindow/mainPanel/noButton");
             Assert.Null(Me.MemberOfBlock);
