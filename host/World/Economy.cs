@@ -85,6 +85,7 @@ namespace Host
                 definition.IconSprite = Views.BlankSprite;
                 provider.Parameters.Add(definition);
             }
+            DiplomacyParameters(provider);
             return EffectParameters(provider);
         }
     }

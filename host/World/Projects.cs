@@ -22,8 +22,8 @@ namespace Host
             foreach (GameProgram.ProgramType type in Enum.GetValues(typeof(GameProgram.ProgramType)))
             {
                 if (type == GameProgram.ProgramType.none_is_project) continue;
-                if (type.ToString().StartsWith("spy")) spyOperations.Add(ProgramOf(new SpyOperation(), type, 20));
-                else programs.Add(ProgramOf(new GameProgram(), type, 0));
+                if (type.ToString().StartsWith("spy")) spyOperations.Add(Diplomatic(ProgramOf(new SpyOperation(), type, 20)));
+                else programs.Add(Diplomatic(ProgramOf(new GameProgram(), type, 0)));
             }
             manager.Set("programs", programs).Set("spyOperations", spyOperations);
             return manager;
@@ -95,7 +95,7 @@ namespace Host
             string stringValue = "", EffectValue.TargetIdSource target = EffectValue.TargetIdSource.FromEditor)
         {
             return new EffectValue { ParameterMapping = mapping, ParameterToModify = field, Value = value, Behaviour = behaviour,
-                StringValue = stringValue, TargetId = string.Empty, TargetIdFieldSource = target };
+                StringValue = stringValue, TargetId = string.Empty, TargetIdFieldSource = target, SpriteValue = Views.BlankSprite };
         }
 
         /// <summary>The parameter definitions the effect views read (name, value format) for the effects of the projects,
