@@ -180,7 +180,7 @@ namespace Host
             window.revertYesButtonKey = "REVERT";
             window.revertNoButtonKey = "CANCEL";
             window.yesButtonText.transform.SetParent(window.yesButton.transform, false);
-            Views.Wire(window.yesButton, window.AcceptEvent);
+            if (window.yesButton.onClick.GetPersistentEventCount() == 0) Views.Wire(window.yesButton, window.AcceptEvent);
             var no = Views.Button(Panel(window), "noButton", window.RefuseEvent);
             window.noButtonText.transform.SetParent(no.transform, false);
             // The parts under their roots as the prefab holds them (the time in a row a project's refund hides).

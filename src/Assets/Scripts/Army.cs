@@ -348,8 +348,8 @@ public class Army : iSaver, ISerializable
         var task = runingBuildTasks.Find(bt => bt.unitDeff.id == munit.id);
         if (task != null)
         {
-            task.number--;
-            PlayerOwner.Economy.NaturalResources.AddResourcesUsedByUnits(-task.unitDeff.resourcesCost);
+            PlayerOwner.Economy.NaturalResources.AddResourcesUsedByUnits(-task.unitDeff.resourcesCost * task.number);
+            task.number = 0;
 
             if (task.number <= 0)
             {
