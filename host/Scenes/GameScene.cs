@@ -13,6 +13,7 @@ namespace Host
             Borders();
             Camera();
             Root<GameLayout>();
+            Root<ParticleManager>();
             var main = Root<MainMenu>();
             main.worldRoot = new GameObject("World").transform;
             main.worldRoot.SetParent(main.transform, false);

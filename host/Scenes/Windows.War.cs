@@ -29,13 +29,15 @@ namespace Host
             yield return CreateTheatreWindow();
             yield return RunningTheatreWindow();
             yield return PeaceWindow();
+            yield return PeaceProvinceMenu();
+            yield return SideMenu();
             yield return ArmyPanel();
             yield return Window<UiMilitaryUnitWindow>(WindowsType.MainWindow).Rows("moneyCost", "resourcesCost", "apCost", "timeToImpl", "moneyMaintence")
                 .Wire("buyButton", "ClickBuy").Wire("discardButton", "ClickDiscard").Closer();
             yield return Window<UiMilitaryUnitBuyWindow>(WindowsType.MainWindow).Rows("timeCost")
                 .Wire("uslider", "SetSliderValue").WireNamed("acceptButton", "AcceptTransaction").Closer();
             yield return NuclearWindow();
-            yield return Window<UiNuclearAttackResultWindow>(WindowsType.MainWindow).Closer();
+            yield return NuclearResultWindow();
         }
 
         // ---- wiring as the editor does ----
@@ -51,7 +53,9 @@ namespace Host
                 var slider = go.GetComponent<Slider>();
                 if (slider != null)
                 {
-                    UnityEditor.Events.UnityEventTools.AddPersistentListener(slider.onValueChanged, (UnityAction<float>)System.Delegate.CreateDelegate(typeof(UnityAction<float>), target, method));
+                    if (target.GetType().GetMethod(method).GetParameters().Length == 0)
+                        UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(slider.onValueChanged, (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), target, method));
+                    else UnityEditor.Events.UnityEventTools.AddPersistentListener(slider.onValueChanged, (UnityAction<float>)System.Delegate.CreateDelegate(typeof(UnityAction<float>), target, method));
                     return view;
                 }
                 var button = go.GetComponent<Button>() ?? go.AddComponent<Button>();
@@ -239,6 +243,61 @@ namespace Host
             window.Set(field, category);
         }
 
+        // The province choosing mode of a peace proposition: the provinces chosen on the map, confirm and cancel.
+        static UiPeaceNegotiationProvinceMenu PeaceProvinceMenu()
+        {
+            var menu = Window<UiPeaceNegotiationProvinceMenu>(WindowsType.MainWindow);
+            if (Part<Button>(menu, "confirmButton").onClick.GetPersistentEventCount() > 0) return menu;
+            using (Views.Editing())
+            {
+                Views.Wire(Part<Button>(menu, "confirmButton"), menu.ProvincAccept);
+                Views.Button(Panel(menu), "cancelButton", menu.ProvincCancel);
+            }
+            return menu;
+        }
+
+        // The side menu (ImSideMenu) with the player's provinces list, which a peace proposition taking provinces opens.
+        static UiBaseWindow SideMenu()
+        {
+            var holder = Views.NewTemplate<UiBaseWindow>("SideMenu");
+            holder.Set("windowType", WindowsType.ElementOnScreen);
+            using (Views.Editing())
+            {
+                var side = Views.Make<ImSideMenu>(Panel(holder), "ImSideMenu");
+                var list = Views.Make<UiProvincesList>(side.transform, "Provinces");
+                Views.Wire(list.ShowProvincesToggle, list.OnChangeShowProvincesToggle);
+            }
+            return holder;
+        }
+
+        // The strike's result: the attack, both sides with their effects (two rows each), the environment's damage.
+        static UiNuclearAttackResultWindow NuclearResultWindow()
+        {
+            var window = Window<UiNuclearAttackResultWindow>(WindowsType.MainWindow);
+            using (Views.Editing())
+            {
+                window.Set("attackerEffects", EffectRows(window, "attackerEffectsRoot")).Set("defenderEffects", EffectRows(window, "defenderEffectsRoot"));
+                window.Wire("focusButton", "ScrollToTarget");
+            }
+            return window.Closer();
+        }
+
+        static UiNuclearAttackResultWindow.EffectRow[] EffectRows(Component window, string root)
+        {
+            var rows = new UiNuclearAttackResultWindow.EffectRow[2];
+            for (int i = 0; i < rows.Length; i++)
+            {
+                var row = new GameObject("effect" + (i + 1));
+                row.transform.SetParent(PartOf(window, root), false);
+                rows[i] = new UiNuclearAttackResultWindow.EffectRow
+                {
+                    root = row, effectIcon = Views.Plain<Image>(row.transform, "icon"),
+                    effectName = Views.Plain<Text>(row.transform, "name"), effectValue = Views.Plain<Text>(row.transform, "value"),
+                };
+            }
+            return rows;
+        }
+
         // ---- J34 army: the units panel (a unit's icon opens its window), the builds in progress ----
 
         static UiBaseWindow ArmyPanel()
@@ -253,6 +312,8 @@ namespace Host
                 ((GameObject)Fields.Get(icon, "lockSprite")).SetActive(false);
                 Views.Wire(icon.gameObject.AddComponent<Button>(), icon.ButtonAction);
                 units.unitIconPrefab = icon.gameObject;
+                var nuclear = Views.Make<NuclearWarheadsButton>(Panel(panel), "NuclearButton");
+                Views.Wire(nuclear.gameObject.AddComponent<Button>(), nuclear.ShowNuclearWindow);
                 var tasks = Views.Make<UiUnitBuildTasksView>(Panel(panel), "UnitBuilds");
                 var task = Views.Template<UiUnitBuildTaskProgressView>();
                 Views.Wire(task.gameObject.AddComponent<Button>(), task.StopBuildingUnit);
@@ -263,9 +324,64 @@ namespace Host
 
         // ---- J35 nuclear weapons ----
 
+        // The nuclear window: the missing requirements, the atomic powers and the arsenal (build and scrap warheads)
+        // side by side with the strikes on the enemies at war and the environment's damage.
         static UiBaseWindow NuclearWindow()
         {
-            return Window<UiNuclearWindow>(WindowsType.MainWindow).Closer();
+            var window = Window<UiNuclearWindow>(WindowsType.MainWindow);
+            using (Views.Editing())
+            {
+                var requirements = Views.Template<UiNuclearMissingRequirementsPanel>();
+                var selector = Views.Template<UiProjectSelector>();
+                Views.Wire(selector.gameObject.AddComponent<Button>(), selector.OnClick);
+                requirements.Set("projectPrefab", selector);
+                var powers = Views.Template<UiNuclearPotentialListView>();
+                window.Set("viewsToSpawn", new List<GameObject> { requirements.gameObject, powers.gameObject, Arsenal().gameObject });
+                window.Set("viewsToSpawnSecond", new List<GameObject> { Strikes().gameObject, EnvironmentView().gameObject });
+            }
+            return window.Closer();
+        }
+
+        static UiNuclearArsenalPanel Arsenal()
+        {
+            var arsenal = Views.Template<UiNuclearArsenalPanel>();
+            Views.Button(arsenal.transform, "buildWarheads", arsenal.AddWarheadsButtonClick);
+            Views.Button(arsenal.transform, "scrapWarheads", arsenal.RemoveWarheadsButtonClick);
+            var task = Views.Template<UiWarheadTaskView>();
+            Views.Button(task.transform, "cancelButton", task.OnRemoveButtonClick);
+            arsenal.Set("warheadBuildingTaskPrefab", task.gameObject);
+            var management = Window<UiWarheadsManagementWindow>(WindowsType.MainWindow);
+            management.Set("addTitleKey", "WARHEADS_BUILD").Set("removeTitleKey", "WARHEADS_SCRAP").Set("alowToShowAsSecondWindow", true);
+            foreach (var label in new[] { "resourcesLabel", "maintenanceLabel", "costLabel" }) Inside(management, label, "costRoot");
+            Inside(management, "timeLabel", "timeObject");
+            management.Wire("valueSlider", "OnSliderValueChange").WireNamed("acceptButton", "OnButtonClick").Closer();
+            arsenal.Set("managementWindowPrefab", management);
+            return arsenal;
+        }
+
+        // The strikes: an enemy at war per view, an attack type per strike (its button asks to confirm).
+        static UiNuclearAttackPanel Strikes()
+        {
+            var panel = Views.Template<UiNuclearAttackPanel>();
+            panel.Set("cooldownTextKey", "NUCLEAR_COOLDOWN").Set("preparationTextKey", "NUCLEAR_PREPARATION");
+            Inside(panel, "cooldownSlider", "cooldownPanel");
+            Inside(panel, "cooldownLabel", "cooldownPanel");
+            Inside(panel, "preparationSlider", "preparationPanel");
+            Inside(panel, "preparationLabel", "preparationPanel");
+            PartOf(panel, "cooldownPanel").gameObject.SetActive(false);
+            PartOf(panel, "preparationPanel").gameObject.SetActive(false);
+            var attack = Views.Template<UiNuclearAttackType>();
+            attack.Set("probabilityTextKey", "NUCLEAR_PROBABILITY").Set("warmongerTextKey", "NUCLEAR_WARMONGER");
+            attack.Wire("attackButton", "ActivateAttack");
+            Views.Template<UiNuclearAttackOpponentView>().Set("attackTypePrefab", attack);
+            return panel;
+        }
+
+        static UiEnvironmentView EnvironmentView()
+        {
+            var view = Views.Template<UiEnvironmentView>();
+            view.Set("effectPrefab", Views.Template<UiProjectEffectView>().gameObject);
+            return view;
         }
     }
 }

@@ -75,7 +75,7 @@ namespace Host
             switch (handler)
             {
                 case UnitHandlerBase units:
-                    units.unitSettings = new List<FloatValue> { new FloatValue(UnitIds[0], 0.8f), new FloatValue(UnitIds[1], 0.2f) };
+                    units.unitSettings = new List<FloatValue> { new FloatValue(UnitIds[0], 0.8f), new FloatValue(UnitIds[1], 0.2f), new FloatValue("UNIT_TRANSPORT", 0f) };
                     units.unitsPriority = new List<IntValue> { new IntValue(UnitIds[0], 0), new IntValue(UnitIds[1], 1) };
                     units.basicUnitsNumber = new List<IntValue> { new IntValue(UnitIds[0], 5), new IntValue(UnitIds[1], 0) };
                     units.maxArmyLimit = 1000;
@@ -147,6 +147,8 @@ namespace Host
                 case PeaceNegotiationsHandler negotiations:
                     negotiations.daysBetweenHandle = 7;
                     negotiations.whitePeaceAfterDays = 120;
+                    // A point a day of war towards accepting the opponent's terms (compared with their needed war score).
+                    negotiations.warDurationPoints = Line(0f, 0f, 100f, 100f);
                     break;
                 case OperationHandlerNeutral operations: operations.startOperationProbability = Flat(0.5f); break;
             }

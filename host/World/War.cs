@@ -21,6 +21,11 @@ namespace Host
             war.operationFinalAttackState = 50f;
             war.WarExhaustionToUnhappy = Flat(0f);
             war.badBoyPointFromWarWithoutCasusBeli = Flat(3f);
+            // Peace: a refused proposal waits 10 days (the AI's 30); a treaty lasts 30 days.
+            war.cooldownAfterHummanPeacePropose = 10;
+            war.cooldownAfterAIPeacePropose = 30;
+            war.maxPeaceDuration = 30;
+            war.lackOfTransportUnits = "LACK_OF_TRANSPORT";
             war.operations = new List<Operation> { Assault(), Offensive(), Defence() };
             war.proposesOfPeace = new List<ProposeOfPeace>
             {
@@ -120,10 +125,35 @@ namespace Host
             return units;
         }
 
+        // Warheads: 20 money, 1 resource and 10 days each, 1 money a month to keep; only a country with the
+        // satellite programme has a nuclear potential. A strike: 3 days to prepare, 30 days between strikes,
+        // 2% of environment damage a warhead (at most 10% a strike).
         static NuclearWarheadsManager Warheads()
         {
-            return Manager<NuclearWarheadsManager>();
+            var warheads = Manager<NuclearWarheadsManager>();
+            warheads.Set("moneyToBuildWarhead", 20).Set("timeToBuildWarhead", 10).Set("moneyMaintenancePerWarhead", 1).Set("resourcesPerWarhead", 1)
+                .Set("requiredProjects", new List<string> { "PRJ_SATELLITE" })
+                .Set("cooldownBetweenAttacks", 30).Set("environmentalDamagePerWarhead", 0.02f).Set("maxDamagePerAttack", 0.1f)
+                .Set("nuclearAttacks", new List<NuclearAttackBase> { Strike<NuclearAttackArmy>("NUKE_ARMY", 0.1f), Strike<NuclearAttackCivil>("NUKE_CIVIL", 0.001f) });
+            return warheads;
         }
+
+        // A strike on the army in the theatre (a warhead per 10 units) or on the cities (a warhead per 1000 people and per province).
+        static T Strike<T>(string key, float warheadsPerUnit) where T : NuclearAttackBase
+        {
+            var strike = Prefab<T>(key);
+            strike.Set("uniqueID", key).Set("nuclearAttackNameKey", key).Set("nuclearAttackDescriptionKey", key + "_DESC")
+                .Set("atomicExplosionSprite", Views.BlankSprite).Set("nuclearAttackSprite", Views.BlankSprite)
+                .Set("baseSuccessProbability", 0.8f).Set("warheadsPerUnitModifier", warheadsPerUnit).Set("baseWarmongerAfterAttack", 5)
+                .Set("preparationTime", 3).Set("deleayBeforeShowSuccessWindow", 0.1f)
+                .Set("attackeEffects", new[] { Described("NUKE_EFFECT_WARMONGER") });
+            if (strike is NuclearAttackCivil)
+                strike.Set("warheadsPerProvince", 1f).Set("targetEffects", new[] { Described("NUKE_EFFECT_POPULATION"), Described("NUKE_EFFECT_GDP") });
+            else strike.Set("targetEffects", new[] { Described("NUKE_EFFECT_UNITS") });
+            return strike;
+        }
+
+        static NuclearAttackBase.EffectDescription Described(string key) { return new NuclearAttackBase.EffectDescription { nameKey = key, icon = Views.BlankSprite }; }
 
         static TerrorismManager Terrorism()
         {
@@ -136,11 +166,14 @@ namespace Host
         static EnvironmentManager Environment()
         {
             var environment = Manager<EnvironmentManager>();
-            environment.Set("decreaseDamageInterval", 30).Set("decreaseDamageValue", 1f);
+            // The damage (0 to 1) heals by 1% every 30 days; from 5% every country's GDP grows 0.5% less.
+            environment.Set("decreaseDamageInterval", 30).Set("decreaseDamageValue", 0.01f);
+            var damaged = new EnvironmentState().Set("damageValueToActivate", 0.05f).Set("stateNameKey", "ENV_DAMAGED").Set("stateIcon", Views.BlankSprite);
+            damaged.Effects.Add(Effect(ParameterProvider.ParameterMappingType.PLAYER_GDP, "GDPGrowMod", -0.005f, EffectValue.EffBehaviour.resetOnEnd));
             environment.Set("environmentStateLevels", new List<EnvironmentState>
             {
                 new EnvironmentState().Set("damageValueToActivate", 0f).Set("stateNameKey", "ENV_CLEAN").Set("stateIcon", Views.BlankSprite).Set("hideMarker", true),
-                new EnvironmentState().Set("damageValueToActivate", 50f).Set("stateNameKey", "ENV_DAMAGED").Set("stateIcon", Views.BlankSprite),
+                damaged,
             });
             return environment;
         }
