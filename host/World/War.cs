@@ -110,7 +110,7 @@ namespace Host
                 foreach (var other in UnitIds)
                 {
                     unit.battleModyfier.Add(new MilitaryUnit.UnitVersusBattleModifier { unitID = other, offensive = 10 + 10 * i });
-                    unit.attackPriorities.Add(new MilitaryUnit.AttackPriorities { unitID = other, priority = 1 });
+                    unit.attackPriorities.Add(new MilitaryUnit.AttackPriorities { unitID = other, priority = 100 });
                 }
                 units.Add(unit);
             }
@@ -157,10 +157,65 @@ namespace Host
 
         static TerrorismManager Terrorism()
         {
+            // A threat to Aldenia only, from February 2000: accepted, terrorists are found every 20 days in one of its
+            // provinces; their attack comes 50 days later (2% a day) unless the player beats them in a theatre first.
             var terrorism = Manager<TerrorismManager>();
             terrorism.UniqueId = "TERROR_1";
-            terrorism.Set("startYear", 2001).Set("startMonth", 1).Set("startDay", 1);
+            terrorism.Set("startYear", 2000).Set("startMonth", 2).Set("startDay", 1).Set("onlyForCountries", new List<string> { "ALD" });
+            terrorism.triggerOnce = true;
+            terrorism.terrorTriggerProbability = 100;
+            terrorism.triggerCheckTime = 10;
+            terrorism.triggerDuration = 120;
+            terrorism.terroristAttackProbability = 100;
+            terrorism.timeBetweenAttacks = 20;
+            terrorism.maximumProvinceED = EDlevel.Type.Hight;
+            terrorism.percentIteration = 2f;
+            terrorism.Set("howToTargetProvinces", TerrorismManager.ProvinceTargetType.RANDOM_PLAYER_PROVINCE);
+            terrorism.availableUnits = new List<TerrorismManager.TerroristsUnit> { new TerrorismManager.TerroristsUnit { unitId = "UNIT_INFANTRY", unitMinAmount = 3, unitMaxAmount = 6 } };
+            terrorism.terroristFightIconSprite = Views.BlankSprite;
+            terrorism.TextureOnTeroristsFound = Views.BlankTexture;
+            terrorism.TitleOnWarOnTerror = "TERROR_WAR_TITLE";
+            terrorism.TextOnWarOnTerror = "TERROR_WAR_TEXT";
+            terrorism.TextOnWarOnTerrorEnd = "TERROR_END";
+            terrorism.TitleOnTerroristsFound = "TERROR_FOUND_TITLE";
+            terrorism.TextOnTerroristsFound = "TERROR_FOUND";
+            terrorism.TextOnConfirmTerroristsFoundButton = "TERROR_FOUND_OK";
+            terrorism.Set("triggerNotificationSprite", Views.BlankSprite).Set("preparationNotificationSprite", Views.BlankSprite)
+                .Set("terroristNameKey", "TERRORISTS").Set("textOnWarNotificationKey", "TERROR_WAR_NOTIFICATION").Set("notificationTextKey", "TERROR_NOTIFICATION")
+                .Set("preparationNotificationKey", "TERROR_PREPARATION");
+            terrorism.whatAfterAcceptWarOnTerror = TerrorOption("TERROR_ACCEPT", null, 0);
+            terrorism.whatAfterIgnoreWarOnTerror = TerrorOption("TERROR_IGNORE", null, 0);
+            terrorism.whatAfterTerroristsAttack = TerrorOption("TERROR_ATTACK", Effect(ParameterProvider.ParameterMappingType.PLAYER_MONEY, "ParameterValue", -100f, EffectValue.EffBehaviour.applyOnce), 0);
+            terrorism.whatAfterWinWithTerrorists = TerrorOption("TERROR_WIN", Effect(ParameterProvider.ParameterMappingType.PLAYER_MONEY, "ParameterValue", 50f, EffectValue.EffBehaviour.applyOnce), 0);
             return terrorism;
+        }
+
+        /// <summary>The side bar's war icons (the default icon with their texts): wars, peace talks, war exhaustion,
+        /// warheads being built, environment damage, the terrorist threat and terrorists found.</summary>
+        static void WarNotificationIcons(IconNotificationSettings settings)
+        {
+            var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
+            var prefab = Windows.NotificationIcon<UiSideNotificationIcon>("NotificationIcon");
+            icons.Add(Icon(IconNotificationType.WAR_ICON, "NOTIFY_WAR", prefab));
+            icons.Add(Icon(IconNotificationType.PEACE_IN_PROGRESS, "NOTIFY_PEACE", prefab));
+            icons.Add(Icon(IconNotificationType.WAR_EXHAUSTION, "NOTIFY_WAR_EXHAUSTION", prefab));
+            icons.Add(Icon(IconNotificationType.WARHEAD_BUILDING, "NOTIFY_WARHEADS", prefab));
+            icons.Add(Icon(IconNotificationType.ENVIROMENT_NUKE_DAMAGE, "NOTIFY_ENVIRONMENT", prefab));
+            icons.Add(Icon(IconNotificationType.TERRORISTS_TRIGGER, "NOTIFY_TERROR", prefab));
+            icons.Add(Icon(IconNotificationType.FOUND_TERROISTS, "NOTIFY_TERRORISTS_FOUND", prefab));
+        }
+
+        // An event of the terrorism: its title, text and button (KEY, KEY_TEXT, KEY_OK) and its effect.
+        static TerrorismManager.TerroristEventOption TerrorOption(string key, EffectValue effect, int days)
+        {
+            var option = new TerrorismManager.TerroristEventOption
+            {
+                eventTitle = key, eventTitleKey = key, eventContentText = key + "_TEXT", eventContentTextKey = key + "_TEXT",
+                confirmButtonText = key + "_OK", confirmButtonTextKey = key + "_OK", eventTexture = Views.BlankTexture, modifierIcon = Views.BlankTexture,
+                modifierSprite = Views.BlankSprite, effectsDuration = days, eventEffects = new List<EffectValue>(),
+            };
+            if (effect != null) option.eventEffects.Add(effect);
+            return option;
         }
 
         static EnvironmentManager Environment()

@@ -93,6 +93,7 @@ namespace Host
             Part<NotificationConditions>(center, "conditions").Set("currentNotificationCenter", center);
             Part<HintsLocalization>(center, "hintsLocalizationKeys");
             NotificationSettings(center);
+            WarNotificationIcons(center.GetComponent<IconNotificationSettings>());
             return center;
         }
 
