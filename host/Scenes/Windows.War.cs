@@ -107,6 +107,7 @@ namespace Host
             {
                 CircleButton(Views.Make<UiCircleDeclarateWar>(root.startMenu.transform, "DeclareWar"));
                 CircleButton(Views.Make<UiCirclePeaceNegotiation>(root.startMenu.transform, "PeaceNegotiation"));
+                CircleButton(Views.Make<UiCircleStartSpyOperation>(root.startMenu.transform, "SupportRioters").Set("programToStart", global::Program.ProgramType.spySupportRiot));
             }
         }
 

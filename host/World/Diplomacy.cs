@@ -74,6 +74,12 @@ namespace Host
                 case ProgramType.spyCreateDissent:
                     program.Set("chanceToFail", 0).Effects.Add(Effect(ParameterProvider.ParameterMappingType.PLAYER_UNHAPPY, "AddDissentToCountry", 0.1f, EffectValue.EffBehaviour.applyOnce, target: EffectValue.TargetIdSource.SelectedCountry));
                     break;
+                // Supporting a country's rioters always works, in 5 days: the player then leads them, with half their army again.
+                case ProgramType.spySupportRiot:
+                    var support = Effect(ParameterProvider.ParameterMappingType.PLAYER_CUSTOM_SETTINGS, PlayerCustomSettings.SPY_SUPPORT_RIOT, 0.5f, EffectValue.EffBehaviour.applyOnce);
+                    support.ToOtherPlayer = true;
+                    program.Set("chanceToFail", 0).Set("inplementationTime", 5).Effects.Add(support);
+                    break;
                 case ProgramType.spyLoseArmyMorale:
                     program.Set("chanceToFail", 100).Set("loseRelationAfterFail", -15f).Set("badBoyAfterFail", 5);
                     break;

@@ -197,6 +197,7 @@ public class UiRunningTheatreView : UiBaseWindow
         HandleFinishedTheatre(this.curTheatre);
 
         leftSideArmy.UpdateRiotButton();
+        rightSideArmy.UpdateRiotButton();
 
         humanAiToggle.SetActive(this.CurTheatre.War.IsPlayerWar && HumanPlayer.AiControllersList.Count > 0);
         this.HandlePeaceButton();
