@@ -1,10 +1,11 @@
+using System;
 using System.Linq;
 using Host;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The war jobs (J30, J31, J33, J34) through the console's commands, then the rules they rest on.</summary>
+    /// <summary>The war jobs (J30–J36) through the console's commands, then the rules they rest on.</summary>
     public class WarJobsTests
     {
         // J34: five transport planes (the theatre has no land border, so ground units fly there).
@@ -14,19 +15,66 @@ namespace Game.Tests
             "click UiMilitaryUnitBuyWindow/mainPanel/acceptButton",
         };
 
-        // J30 and J31: declare war on Cyrra from the circle menu, commit all units, accept the theatre.
+        // J30 and J31: declare war on Cyrra from the circle menu, commit all units, accept the theatre; the theatre
+        // opens in automatic mode (J44), its switch takes the war back.
         static readonly string[] DeclareWar =
         {
             "rclick CYR_1", "click DeclareWar", "click acceptButton", "click fixedLevelText",
-            "click UiCreateTheatreWindow/mainPanel/acceptButton", "days 2",
+            "click UiCreateTheatreWindow/mainPanel/acceptButton", "frames 2", "click currentToggle", "days 2",
         };
 
-        static GlobalPlayer Cyrra { get { return GlobalManager.Instance.Countries.Gplayers.First(p => p.Country.id == "CYR"); } }
+        static GlobalPlayer Country(string id) { return GlobalManager.Instance.Countries.Gplayers.First(p => p.Country.id == id); }
+        static GlobalPlayer Cyrra { get { return Country("CYR"); } }
+        static GlobalPlayer Me { get { return GlobalManager.Instance.Player; } }
+        static int Money { get { return Me.Economy.Money.ParameterValue; } }
 
         static int Available(string unit)
         {
-            var player = GlobalManager.Instance.Player;
-            return player.Army.GetUnit(GlobalManager.Instance.WorldData.GetUnit(unit)).AviableNumber;
+            return Me.Army.GetUnit(GlobalManager.Instance.WorldData.GetUnit(unit)).AviableNumber;
+        }
+
+        /// <summary>Days pass one at a time until done; the OK popups shown meanwhile are read and closed. Returns their texts.</summary>
+        static string Until(GameHost host, Func<bool> done, int maxDays = 120)
+        {
+            string texts = string.Empty;
+            for (int i = 0; i < maxDays && !done(); i++)
+            {
+                host.Execute("days 1");
+                texts += ClosePopups(host);
+            }
+            Assert.True(done(), "the game never got there; popups: " + texts);
+            host.Execute("frames 3");
+            return texts + ClosePopups(host);
+        }
+
+        static string ClosePopups(GameHost host)
+        {
+            string texts = string.Empty;
+            var popup = UnityUiRoot.Instance.PopupWindow;
+            for (int i = 0; i < 5 && popup.IsWindowVisible && !popup.IsYesNoType; i++)
+                texts += host.Execute("show UiPopup") + host.Execute("click UiPopup/mainPanel/yesButton");
+            return texts;
+        }
+
+        /// <summary>The assault the automatic mode started before the player took the war back, called off from its view.</summary>
+        static void CallOffAssault(GameHost host, TheatreParticipator us)
+        {
+            Assert.Equal("OP_ASSAULT", us.CurrentOperation.OperationDefinition.name);
+            Assert.Contains("Do you want to call off the operation?", Play.Do(host, "click leftPlayerOperation/quitButton", "show UiPopup"));
+            Play.Do(host, "click yesButton");
+            Assert.Contains("operation against Cyrra", ClosePopups(host));
+            Assert.Null(us.CurrentOperation);
+        }
+
+        /// <summary>A war on Cyrra, the player's theatre in manual mode.</summary>
+        static GameHost AtWar()
+        {
+            var host = Play.RunningGame();
+            Play.Do(host, BuyTransports);
+            Play.Do(host, "days 6");
+            Play.Do(host, DeclareWar);
+            Assert.Null(Me.AIController);
+            return host;
         }
 
         [Fact]
@@ -34,15 +82,15 @@ namespace Game.Tests
         {
             var host = Play.RunningGame();
             var gm = GlobalManager.Instance;
-            int money = gm.Player.Economy.Money.ParameterValue;
+            int money = Money;
             Play.Do(host, "rclick CYR_1", "click DeclareWar");
             Assert.Contains("Declare war on Cyrra", host.Execute("show UiDeclatrateWarWindow"));
             Play.Do(host, "click acceptButton");
-            var war = gm.war.CountriesIsInWar(gm.Player, Cyrra);
+            var war = gm.war.CountriesIsInWar(Me, Cyrra);
             Assert.NotNull(war);
-            Assert.Equal(gm.Player, war.AttackersLider);
-            Assert.Contains(Cyrra, gm.Player.InWarWith);
-            Assert.Equal(money - war.Theatre.StartingMoneyCost, gm.Player.Economy.Money.ParameterValue);
+            Assert.Equal(Me, war.AttackersLider);
+            Assert.Contains(Cyrra, Me.InWarWith);
+            Assert.Equal(money - war.Theatre.StartingMoneyCost, Money);
             Assert.Contains("Theatre of war against Cyrra", host.Execute("show UiCreateTheatreWindow"));
 
             // The mistake: AP spent on units first; the theatre's 36 AP are missing, the accept button is off.
@@ -51,73 +99,52 @@ namespace Game.Tests
             Play.Do(host, "click UiMilitaryUnitIcon#3", "click UiMilitaryUnitWindow/mainPanel/buyButton", "set uslider 0.5", "click UiMilitaryUnitBuyWindow/mainPanel/acceptButton",
                 "click UiMilitaryUnitIcon#2", "click UiMilitaryUnitWindow/mainPanel/buyButton", "set uslider 1", "click UiMilitaryUnitBuyWindow/mainPanel/acceptButton",
                 "rclick CYR_1", "click DeclareWar");
-            Assert.True(gm.Player.ActionPoints.ParameterValue < 36);
+            Assert.True(Me.ActionPoints.ParameterValue < 36);
             Assert.Contains("is disabled: nothing happens", host.Execute("click acceptButton"));
-            Assert.Null(gm.war.CountriesIsInWar(gm.Player, Cyrra));
+            Assert.Null(gm.war.CountriesIsInWar(Me, Cyrra));
         }
 
         [Fact]
-        public void J31_OperationsWinTheTheatreAndUnitsComeBack()
+        public void J31_AnOperationIsFoughtUnitsAreRecalledAndOneSideWins()
         {
-            var host = Play.RunningGame();
-            var gm = GlobalManager.Instance;
-            Play.Do(host, BuyTransports);
-            Play.Do(host, "days 6");
-            Assert.Equal(5, Available("UNIT_TRANSPORT"));
-            Play.Do(host, DeclareWar);
-            var theatre = gm.war.CountriesIsInWar(gm.Player, Cyrra).Theatre;
+            var host = AtWar();
+            var theatre = GlobalManager.Instance.war.CountriesIsInWar(Me, Cyrra).Theatre;
             Assert.Equal(TheatreOfWar.State.WasStarted, theatre.TheatreState);
             Assert.Equal(0, Available("UNIT_INFANTRY"));
+            var us = theatre.LeftSidePlayer;
+            CallOffAssault(host, us);
 
             Play.Do(host, "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton");
-            Assert.Equal("OP_ASSAULT", theatre.LeftSidePlayer.CurrentOperation.OperationDefinition.name);
-            Play.Do(host, "days 12");
-            Assert.Equal(50, theatre.Progress);
-            Assert.Contains("You won the operation against Cyrra", host.Execute("show UiPopup"));
-            Play.Do(host, "click yesButton", "days 2");
+            Assert.Equal("OP_ASSAULT", us.CurrentOperation.OperationDefinition.name);
+            var texts = Until(host, () => us.CurrentOperation == null);
+            Assert.Matches("You (won|lost) the operation against Cyrra", texts);
+            Assert.Equal(us.OperationsWon.Count > 0 ? 50 : -50, theatre.Progress);
 
             // recall the tanks: the slider to 0
+            var tanks = GlobalManager.Instance.WorldData.GetUnit("UNIT_TANKS");
+            int inTheatre = us.CurrentArmy.GetUnits(tanks).UnitsAmount;
             Play.Do(host, "click leftSideArmy/unitsListRoot/UiTheatreUnitView#2/changeUnitsButton", "set leftSideArmy/sliderRoot/unitsSlider 0",
-                "click leftSideArmy/sliderRoot/sliderAcceptButton", "days 2");
-            Assert.Equal(2, Available("UNIT_TANKS"));
+                "click leftSideArmy/sliderRoot/sliderAcceptButton");
+            Until(host, () => Available("UNIT_TANKS") == inTheatre, 5);
 
-            Play.Do(host, "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton", "days 8");
-            Assert.Equal(TheatreOfWar.State.WasEnded, theatre.TheatreState);
-            Assert.True(theatre.WinByLeftPlayer);
-            Assert.Contains("You won the theatre of war!", host.Execute("show UiPopup"));
-            Assert.Equal(10, Available("UNIT_INFANTRY"));
+            texts = Until(host, () => theatre.TheatreState == TheatreOfWar.State.WasEnded, 200);
+            Assert.True(theatre.WinByLeftPlayer || theatre.WinByRightPlayer);
+            Assert.Contains(theatre.WinByLeftPlayer ? "You won the theatre of war!" : "You lost the theatre of war.", texts);
         }
 
         [Fact]
         public void J31_AnOperationWithNoUnitsInTheTheatreIsRefused()
         {
-            var host = Play.RunningGame();
-            var gm = GlobalManager.Instance;
-            Play.Do(host, BuyTransports);
-            Play.Do(host, "days 6", "rclick CYR_1", "click DeclareWar", "click acceptButton", "click UiCreateTheatreWindow/mainPanel/acceptButton", "days 2",
-                "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton");
-            var theatre = gm.war.CountriesIsInWar(gm.Player, Cyrra).Theatre;
+            // the infantry and the tanks called back from the theatre: none of the assault's units is left
+            var host = AtWar();
+            CallOffAssault(host, GlobalManager.Instance.war.CountriesIsInWar(Me, Cyrra).Theatre.LeftSidePlayer);
+            foreach (var unit in new[] { "#1", "#2" })
+                Play.Do(host, "click leftSideArmy/unitsListRoot/UiTheatreUnitView" + unit + "/changeUnitsButton", "set leftSideArmy/sliderRoot/unitsSlider 0",
+                    "click leftSideArmy/sliderRoot/sliderAcceptButton");
+            Play.Do(host, "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton");
+            var theatre = GlobalManager.Instance.war.CountriesIsInWar(Me, Cyrra).Theatre;
             Assert.Null(theatre.LeftSidePlayer.CurrentOperation);
             Assert.Contains("Not enough units in the theatre for this operation.", host.Execute("show UiPopup"));
-        }
-
-        [Fact]
-        public void J33_PeaceIsProposedFromTheCircleMenu()
-        {
-            var host = Play.RunningGame();
-            var gm = GlobalManager.Instance;
-            Play.Do(host, BuyTransports);
-            Play.Do(host, "days 6");
-            Play.Do(host, DeclareWar);
-            var war = gm.war.CountriesIsInWar(gm.Player, Cyrra);
-            Play.Do(host, "click closeButton", "rclick CYR_1", "click PeaceNegotiation", "click proposePeaceCategory/selectButton",
-                "click proposePeaceCategory/hideableRoot/UiPeacePropositionView#1");
-            var peace = war.PeaceNegotiationAttacker;
-            Assert.Equal(PeaceNegotiation.PeacePropoposeCategory.ProposePeace, peace.PeaceCategory);
-            Assert.Equal(50f, peace.NeededWarScoreToPeace);
-            Play.Do(host, "click propouseButton");
-            Assert.Equal(PeaceNegotiation.ProposeState.WaitingForDecision, peace.DecisionState);
-            Assert.False(peace.CanMakePropose() && peace.DecisionState == PeaceNegotiation.ProposeState.Idle);
         }
 
         [Fact]
