@@ -148,6 +148,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J33_WhitePeaceIsRefusedTheAiOffersTermsAndTheTreatyRunsOut()
+        {
+            var host = AtWar();
+            var gm = GlobalManager.Instance;
+            var war = gm.war.CountriesIsInWar(Me, Cyrra);
+            var window = UnityUiRoot.Instance.PeaceNegotiationWindow;
+            Assert.Contains("Propose", Play.Do(host, "click closeButton", "rclick CYR_1", "click PeaceNegotiation", "show UiPeaceNegotiationWindow"));
+            Assert.Equal(PeaceNegotiation.PeacePropoposeCategory.WhitePeace, war.PeaceNegotiationAttacker.PeaceCategory);
+            Play.Do(host, "click propouseButton");
+            Assert.Contains("Your peace proposal was refused.", ClosePopups(host));
+            Assert.Same(war, gm.war.CountriesIsInWar(Me, Cyrra));
+
+            // The mistake: proposing again at once; the circle menu's button says when it can be, and opens nothing.
+            Play.Do(host, "click closeButton", "frames 3");
+            ClosePopups(host);
+            Play.Do(host, "rclick CYR_1", "hover PeaceNegotiation");
+            Assert.Contains("Peace can be proposed in", host.Execute("show UiTooltip"));
+            Play.Do(host, "click PeaceNegotiation");
+            Assert.False(window.IsWindowVisible && !window.HummanPlayerTakingDecision);
+
+            // Cyrra wins ground and asks for North Reach; refused once, then accepted.
+            var northReach = Me.GetProvince("BOR_2");
+            Until(host, () => window.IsWindowVisible && window.HummanPlayerTakingDecision);
+            Assert.Contains("Cyrra takes provinces of Borea. : (North Reach)", host.Execute("show UiPeaceNegotiationWindow"));
+            Play.Do(host, "click UiPeaceNegotiationWindow/mainPanel/cancelButton");
+            Assert.Same(Me, northReach.Owner);
+            Until(host, () => window.IsWindowVisible && window.HummanPlayerTakingDecision, 200);
+            Play.Do(host, "click propouseButton");
+            Assert.Same(Cyrra, northReach.Owner);
+            Assert.Null(gm.war.CountriesIsInWar(Me, Cyrra));
+            var treaty = gm.war.peaceHandler.GetPeaceBetween(Me, Cyrra);
+            Assert.InRange(treaty.Duration, 25, 30);
+
+            Until(host, () => gm.war.peaceHandler.GetPeaceBetween(Me, Cyrra) == null, 35);
+            Assert.Contains("The peace treaty between Borea and Cyrra has ended", host.Execute("show UiHintPanel"));
+        }
+
+        [Fact]
         public void J34_BuyDisbandAndCancelUnits()
         {
             var host = Play.RunningGame();
@@ -170,6 +208,21 @@ namespace Game.Tests
             Play.Do(host, "click UiMilitaryUnitIcon#2", "click UiMilitaryUnitWindow/mainPanel/buyButton", "click UiMilitaryUnitBuyWindow/mainPanel/acceptButton");
             Assert.Equal(money, player.Economy.Money.ParameterValue);
             Assert.Empty(player.Army.GetUnitsBeingBuilt());
+
+            // Cancel a build: 13 tanks ordered (30 money, 2 AP and 2 resources each), half the money and AP back, all the resources.
+            Play.Do(host, "click pauseButton", "click UiMilitaryUnitIcon#2", "click UiMilitaryUnitWindow/mainPanel/buyButton", "set uslider 1",
+                "click UiMilitaryUnitBuyWindow/mainPanel/acceptButton");
+            int tanks = player.Army.GetUnitsBeingBuilt()["UNIT_TANKS"];
+            money = player.Economy.Money.ParameterValue;
+            int ap = player.ActionPoints.ParameterValue, resources = player.Economy.NaturalResources.AvailableResources;
+            Assert.Contains("Cancel it", Play.Do(host, "click UiUnitBuildTaskProgressView", "show UiProgramInplementWindow"));
+            Play.Do(host, "click UiProgramInplementWindow/mainPanel/buttonsRoot/yesButton");
+            Assert.Equal(money + tanks * 15, player.Economy.Money.ParameterValue);
+            Assert.Equal(ap + tanks * 1, player.ActionPoints.ParameterValue);
+            Assert.Equal(resources + tanks * 2, player.Economy.NaturalResources.AvailableResources);
+            Assert.Contains("Nothing to show", host.Execute("show UnitBuilds"));
+            Play.Do(host, "click normalSpeedButton", "days 22");
+            Assert.Equal(2, Available("UNIT_TANKS"));
         }
 
         // ---- the rules ----
