@@ -225,6 +225,97 @@ namespace Game.Tests
             Assert.Equal(2, Available("UNIT_TANKS"));
         }
 
+        [Fact]
+        public void J35_WarheadsAreBuiltScrappedAndAStrikeDamagesTheEnvironment()
+        {
+            var host = Play.RunningGame();
+            var gm = GlobalManager.Instance;
+            var potential = Me.NuclearPotential;
+
+            // The mistake: no satellite programme yet; the window shows the missing project instead of the arsenal.
+            Assert.Contains("Satellite programme", Play.Do(host, "click NuclearButton", "show UiNuclearWindow"));
+            Assert.False(potential.IsNuclearPotentialActive);
+            Play.Do(host, "click UiNuclearWindow/mainPanel/closeButton", "click ProjectsButton", "click PRJ_SATELLITE", "click yesButton", "click closeButton");
+            Until(host, () => potential.IsNuclearPotentialActive, 50);
+
+            // six warheads ordered (20 money each), one scrapped once built
+            int money = Money;
+            Play.Do(host, "click NuclearButton", "click buildWarheads", "set valueSlider 6", "click UiWarheadsManagementWindow/mainPanel/acceptButton");
+            Assert.Equal(money - 6 * 20, Money);
+            Assert.Contains("warheadsNumberLabel  \"6\"", host.Execute("show UiWarheadTaskView"));
+            Play.Do(host, "click UiNuclearWindow/mainPanel/closeButton");
+            Until(host, () => potential.WarheadsNumber == 6, 15);
+            Play.Do(host, "click NuclearButton", "click scrapWarheads", "set valueSlider 1", "click UiWarheadsManagementWindow/mainPanel/acceptButton",
+                "click UiNuclearWindow/mainPanel/closeButton");
+            Assert.Equal(5, potential.WarheadsNumber);
+
+            // At war: the strike on the cities takes 4 warheads, prepares 3 days and damages the environment 8%.
+            Play.Do(host, BuyTransports);
+            Play.Do(host, "days 6");
+            Play.Do(host, DeclareWar);
+            var strikes = Play.Do(host, "click nukeAttackButton", "show attacksViewObject");
+            Assert.Contains("Strike on the cities", strikes);
+            Play.Do(host, "click UiNuclearAttackType#2/attackButton");
+            Assert.Contains("Launch the Strike on the cities on Cyrra?", host.Execute("show UiPopup"));
+            int badBoy = Me.BadBoy.ParameterValue;
+            Play.Do(host, "click yesButton", "click UiNuclearWindow/mainPanel/closeButton", "click normalSpeedButton");
+            Assert.Equal(1, potential.WarheadsNumber);
+            var result = UnityUiRoot.Instance.NuclearAttackResultWindow;
+            Until(host, () => result.IsWindowVisible, 10);
+            var shown = host.Execute("show UiNuclearAttackResultWindow");
+            Assert.Contains("Strike on the cities", shown);
+            Assert.Contains("environmentResults  \"8.00%\"", shown);
+            Assert.Contains("name  \"Warmonger\"\n        value  \"5\"", shown);
+            Assert.Equal(0.08f, gm.CurrentEnvironment.CurrentEnvironmentDamage, 3);
+            Assert.Equal("ENV_DAMAGED", gm.CurrentEnvironment.CurrentState.StateNameKey);
+            Assert.InRange(Me.BadBoy.ParameterValue - badBoy, 4, 5);
+
+            // The next strike waits 30 days: the window shows the cooldown instead of the strikes; the damage heals 1% a month.
+            Assert.Contains("Next strike in", Play.Do(host, "click UiNuclearAttackResultWindow/mainPanel/closeButton", "click NuclearButton", "show UiNuclearWindow"));
+            Play.Do(host, "click UiNuclearWindow/mainPanel/closeButton");
+            Until(host, () => gm.CurrentEnvironment.CurrentEnvironmentDamage < 0.075f, 40);
+        }
+
+        [Fact]
+        public void J36_ATerroristThreatIsFoughtInAWarOnTerrorAndIgnoredTerroristsStrike()
+        {
+            var host = Play.Start();
+            Play.Do(host, "click UiLanguageFlag", "click NewGame", "click noButton", "click UiScenarioButton", "click UiCountryToChoose#1", "click startScenarioButton");
+            var terrorism = GlobalManager.Instance.terrorism.Single();
+            var events = UnityUiRoot.Instance.EventWindow;
+
+            // February 2000: the war on terror is offered and accepted; terrorists are found in a province of Aldenia.
+            Until(host, () => events.IsWindowVisible, 40);
+            Assert.Contains("Terrorists threaten the country", Play.Do(host, "show UiEventWindow", "click UiEventOption#1"));
+            Assert.True(terrorism.TerrorIsRunning);
+            Until(host, () => events.IsWindowVisible, 25);
+            var found = Play.Do(host, "show UiEventWindow", "click UiEventOption");
+            Assert.Contains("Terrorists are hiding in", found);
+            var preparation = terrorism.RunningTerrorismPreparation.Values.Single();
+            Assert.Contains(preparation.Province.Prov.interialName, found);
+
+            // The side bar's icon asks to fight them: a theatre of war against the terrorists, all units committed.
+            Assert.Contains("Terrorists found: click to fight them", Play.Do(host, "hover WAR/screenPositionObject/icons/gridMask/notificationsGrid/NotificationIcon#2", "show UiTooltip"));
+            Assert.Contains("Send the army against the terrorists?", Play.Do(host, "click WAR/screenPositionObject/icons/gridMask/notificationsGrid/NotificationIcon#2", "show UiPopup"));
+            Play.Do(host, "click yesButton", "click fixedLevelText", "click UiCreateTheatreWindow/mainPanel/acceptButton");
+            var war = Me.RunningWars.Single(w => w.IsTerrorWar);
+            Assert.True(preparation.Confirmed);
+            Assert.Equal(TheatreOfWar.State.WasStarted, war.Theatre.TheatreState);
+
+            // The army beats them before their attack is ready (2% a day); meanwhile terrorists found elsewhere are left alone and strike.
+            string shown = string.Empty;
+            for (int day = 0; day < 100 && !shown.Contains("Terrorist attack"); day++)
+            {
+                host.Execute("days 1");
+                ClosePopups(host);
+                if (events.IsWindowVisible) shown += Play.Do(host, "show UiEventWindow", "click UiEventOption");
+            }
+            Assert.Contains("Terrorists defeated", shown);
+            Assert.DoesNotContain(war, Me.RunningWars);
+            Assert.Contains("Terrorist attack", shown);
+            Assert.Contains("effectValue  \"-100\"", shown);
+        }
+
         // ---- the rules ----
 
         [Fact]
