@@ -148,6 +148,54 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J32_ThePlayerBacksCyrrasRiotersAndSendsThemSupport()
+        {
+            var host = Play.RunningGame();
+            string accept = null;
+            // Dissent spread in Cyrra until its people riot (J24's spy operation, again whenever it is over).
+            for (int day = 0; day < 150 && Cyrra.RiotPlayer == null; day++)
+            {
+                if (Me.Programs.GetRunningProgram(Program.ProgramType.spyCreateDissent, Cyrra) == null)
+                {
+                    Play.Do(host, "rclick CYR_1", "click CreateDissent");
+                    accept = accept ?? "click " + Commands.PathOf(UnityUiRoot.Instance.ProgramWindow.yesButton.transform);
+                    Play.Do(host, accept);
+                }
+                host.Execute("days 1");
+                ClosePopups(host);
+            }
+            var rebels = Cyrra.RiotPlayer;
+            Assert.NotNull(rebels);
+            var theatre = rebels.RunningWars.Single().Theatre;
+            var rioters = theatre.GetParticipator(rebels);
+            int units = rioters.CurrentArmy.TotalUnitsInTheatreNr;
+
+            // The spy operation that supports them (5 days): the player leads the rioters, half their army again.
+            Play.Do(host, "rclick CYR_1", "click SupportRioters", accept);
+            Until(host, () => rioters.IsRiotControlledByHuman, 10);
+            Assert.True(rioters.CurrentArmy.TotalUnitsInTheatreNr > units);
+
+            // The war's side bar icon opens their theatre; the rebels' army view sends support (AP and money for 10% of their army).
+            Assert.Contains("Rebels", Play.Do(host, "click WAR/screenPositionObject/icons/gridMask/notificationsGrid/NotificationIcon", "show UiRunningTheatreView"));
+            int ap = Me.ActionPoints.ParameterValue, money = Money;
+            units = rioters.CurrentArmy.TotalUnitsInTheatreNr;
+            Play.Do(host, "click rightSideArmy/supportRiotersButton");
+            var answer = host.Execute("show UiPopup");
+            Assert.Contains("Support for the rioters", answer);
+            if (answer.Contains("Our weapons reached the rioters."))
+            {
+                Assert.True(Me.ActionPoints.ParameterValue < ap && Money < money);
+                Assert.True(rioters.CurrentArmy.TotalUnitsInTheatreNr > units);
+            }
+            else Assert.Equal(ap, Me.ActionPoints.ParameterValue);
+
+            // The mistake: support again at once; the button waits out its 30 days.
+            Play.Do(host, "click yesButton");
+            Assert.Contains("Ready in", host.Execute("show rightSideArmy/supportRiotersButton"));
+            Assert.Contains("is disabled: nothing happens", host.Execute("click rightSideArmy/supportRiotersButton"));
+        }
+
+        [Fact]
         public void J33_WhitePeaceIsRefusedTheAiOffersTermsAndTheTreatyRunsOut()
         {
             var host = AtWar();
@@ -321,32 +369,28 @@ namespace Game.Tests
         [Fact]
         public void CombatRules_ForcesRatioAdvantageAndTheatreScore()
         {
-            var host = Play.RunningGame();
+            var host = AtWar();
             var gm = GlobalManager.Instance;
-            Play.Do(host, BuyTransports);
-            Play.Do(host, "days 6");
-            Play.Do(host, DeclareWar);
-            var theatre = gm.war.CountriesIsInWar(gm.Player, Cyrra).Theatre;
+            var theatre = gm.war.CountriesIsInWar(Me, Cyrra).Theatre;
             var assault = gm.war.GetOperation("OP_ASSAULT");
+            var final = gm.war.GetOperation("OP_FINAL_OFFENSIVE");
             var us = theatre.LeftSidePlayer;
 
-            // 10 infantry and 2 tanks against an empty theatre: forces counted up to the need times the modifier
+            // 10 infantry (modifier 1) and 2 tanks (modifier 2); the advantage is the side's share of both sides' forces
             var ratio = assault.CalculateForcesRatio(us, us.Opponent);
             Assert.Equal(10 * 1 + 2 * 2, ratio.Key);
-            Assert.Equal(0, ratio.Value);
-            Assert.Equal(1f, assault.GetAdvantagePercentage(ratio));
+            Assert.Equal(1f, assault.GetAdvantagePercentage(new Pair<int, int>(14, 0)));
             Assert.Equal(0f, assault.GetAdvantagePercentage(new Pair<int, int>(0, 5)));
             Assert.Equal(0.25f, assault.GetAdvantagePercentage(new Pair<int, int>(5, 15)));
 
-            // only the first, then the final operation can be started; a won operation not twice
-            Assert.Contains(assault, us.GetAvailableOperations());
-            Assert.DoesNotContain(gm.war.GetOperation("OP_FINAL_OFFENSIVE"), us.GetAvailableOperations());
+            // a won operation scores 50 of the 100 that win the theatre; it opens the final offensive and is not fought twice
+            Assert.DoesNotContain(final, us.GetAvailableOperations());
             us.OperationsWon.Add(assault);
             theatre.UpdateTheatreProgress();
             Assert.Equal(50, theatre.Progress);
             Assert.Equal(-50, theatre.GetProgressForParticipator(us.Opponent));
             Assert.DoesNotContain(assault, us.GetAvailableOperations());
-            Assert.Contains(gm.war.GetOperation("OP_FINAL_OFFENSIVE"), us.GetAvailableOperations());
+            Assert.Contains(final, us.GetAvailableOperations());
             Assert.False(theatre.WinByLeftPlayer);
             theatre.ExtraProgress = 50;
             theatre.UpdateTheatreProgress();
@@ -356,30 +400,67 @@ namespace Game.Tests
         [Fact]
         public void PeaceRules_PoliticalVictoryEndsTheWarAndCostsTheLoser()
         {
-            var host = Play.RunningGame();
+            AtWar();
             var gm = GlobalManager.Instance;
-            Play.Do(host, BuyTransports);
-            Play.Do(host, "days 6");
-            Play.Do(host, DeclareWar);
-            var war = gm.war.CountriesIsInWar(gm.Player, Cyrra);
+            var war = gm.war.CountriesIsInWar(Me, Cyrra);
             var peace = war.PeaceNegotiationAttacker;
             var victory = gm.war.GetPropositionOfPeace(ProposeOfPeace.ProposeType.PoliticalVictory);
 
-            // a political victory needs 50 war score; at 0 it cannot be had, the white peace can
+            // a political victory needs 50 war score, taking provinces only the provinces' own
             peace.SelectCategory(PeaceNegotiation.PeacePropoposeCategory.ProposePeace);
             Assert.Equal(50, victory.NeededScore);
-            Assert.Equal(0, war.GetWarState(gm.Player));
             Assert.Equal(0, gm.war.GetPropositionOfPeace(ProposeOfPeace.ProposeType.AccuireProvince).NeededScore);
 
-            int badBoy = gm.Player.BadBoy.ParameterValue;
+            int badBoy = Me.BadBoy.ParameterValue;
             peace.SetProposition(victory, PeaceNegotiation.PeacePropoposeCategory.ProposePeace);
             Assert.Equal(50f, peace.NeededWarScoreToPeace);
-            peace.CheckPeacePropose();
             peace.AcceptPeacePropose();
-            Assert.Null(gm.war.CountriesIsInWar(gm.Player, Cyrra));
-            Assert.DoesNotContain(Cyrra, gm.Player.InWarWith);
-            Assert.True(gm.Player.BadBoy.ParameterValue >= badBoy);
-            Assert.NotNull(gm.war.peaceHandler.GetPeaceBetween(gm.Player, Cyrra));
+            Assert.Null(gm.war.CountriesIsInWar(Me, Cyrra));
+            Assert.DoesNotContain(Cyrra, Me.InWarWith);
+            Assert.Equal(badBoy + victory.affectOnBadBoyWinner, Me.BadBoy.ParameterValue);
+            Assert.NotNull(gm.war.peaceHandler.GetPeaceBetween(Me, Cyrra));
+        }
+
+        [Fact]
+        public void PeaceRules_TheAiWeighsProvincesAgainstTheWarScoreAndTheWarsLength()
+        {
+            var host = AtWar();
+            var gm = GlobalManager.Instance;
+            var war = gm.war.CountriesIsInWar(Me, Cyrra);
+            var peace = war.PeaceNegotiationAttacker;
+            var northReach = Me.GetProvince("BOR_2");
+            var southCoast = Cyrra.GetProvince("CYR_2");
+            Play.Do(host, "click closeButton", "frames 3");
+            ClosePopups(host);
+
+            // Surrendering North Reach (45 war score) a few days into the war: Cyrra counts a point a day of war, and refuses.
+            Play.Do(host, "rclick CYR_1", "click PeaceNegotiation", "click proposeSurrenderCategory/selectButton",
+                "click proposeSurrenderCategory/hideableRoot/UiPeacePropositionView#2", "click BOR_2", "click confirmButton");
+            Assert.Contains(northReach, peace.ProvinceToGive);
+            Assert.Equal(gm.war.ProvinceScorePricing.CalculateScore(northReach, Cyrra), peace.NeededWarScoreToPeace);
+            Assert.True(gm.timer.GetCurentTime() - war.DayWhenStarted < peace.NeededWarScoreToPeace);
+            Play.Do(host, "click propouseButton");
+            Assert.Contains("Your peace proposal was refused.", ClosePopups(host));
+            Assert.Same(Me, northReach.Owner);
+
+            // With the theatre won (the assault and the final offensive, none lost: 100), taking South Coast is accepted whatever the war's length.
+            var us = war.Theatre.LeftSidePlayer;
+            us.Opponent.OperationsWon.Clear();
+            foreach (var name in new[] { "OP_ASSAULT", "OP_FINAL_OFFENSIVE" })
+                if (!us.OperationsWon.Contains(gm.war.GetOperation(name))) us.OperationsWon.Add(gm.war.GetOperation(name));
+            war.Theatre.UpdateTheatreProgress();
+            Until(host, () => peace.CanMakePropose(), 12);
+            Play.Do(host, "click closeButton", "frames 3");
+            ClosePopups(host);
+            int badBoy = Me.BadBoy.ParameterValue;
+            Play.Do(host, "rclick CYR_1", "click PeaceNegotiation", "click proposePeaceCategory/selectButton",
+                "click proposePeaceCategory/hideableRoot/UiPeacePropositionView#2", "click CYR_2");
+            Assert.Contains("South Coast", host.Execute("show UiPeaceNegotiationProvinceMenu"));
+            Assert.Equal(100, war.GetWarState(Me));
+            Play.Do(host, "click confirmButton", "click propouseButton");
+            Assert.Same(Me, southCoast.Owner);
+            Assert.Null(gm.war.CountriesIsInWar(Me, Cyrra));
+            Assert.Equal(badBoy + gm.war.badBoyForAcquireProvinceNotInCore, Me.BadBoy.ParameterValue);
         }
     }
 }
