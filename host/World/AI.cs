@@ -75,9 +75,10 @@ namespace Host
             switch (handler)
             {
                 case UnitHandlerBase units:
-                    units.unitSettings = new List<FloatValue> { new FloatValue(UnitIds[0], 0.8f), new FloatValue(UnitIds[1], 0.2f) };
-                    units.unitsPriority = new List<IntValue> { new IntValue(UnitIds[0], 0), new IntValue(UnitIds[1], 1) };
-                    units.basicUnitsNumber = new List<IntValue> { new IntValue(UnitIds[0], 5), new IntValue(UnitIds[1], 0) };
+                    // Every unit has a setting (the handler reads one per unit); the AI builds no transport planes.
+                    units.unitSettings = new List<FloatValue> { new FloatValue(UnitIds[0], 0.8f), new FloatValue(UnitIds[1], 0.2f), new FloatValue("UNIT_TRANSPORT", 0f) };
+                    units.unitsPriority = new List<IntValue> { new IntValue(UnitIds[0], 0), new IntValue(UnitIds[1], 1), new IntValue("UNIT_TRANSPORT", 2) };
+                    units.basicUnitsNumber = new List<IntValue> { new IntValue(UnitIds[0], 5), new IntValue(UnitIds[1], 0), new IntValue("UNIT_TRANSPORT", 0) };
                     units.maxArmyLimit = 1000;
                     if (units is UnitHandlerPeaceDefault peace) { peace.daysBetweenHandle = AIInterval; peace.armyLimitPercentage = 0.5f; }
                     break;
