@@ -2,8 +2,8 @@
 // The country panel (always on screen, as the game's side panel) shows the economy and politics with the
 // tax slider, the loan and pay-debt buttons, the industry profiles and the separatism button; the pay-debt,
 // voting and separatism windows open from it or from the game. The event window (bankruptcy, ignored
-// elections, critical relations, after a riot) and the program window (an industry change's refund) are
-// the game's common windows; they are set up here only if no other area has done so.
+// elections, critical relations, after a riot) is set up here; the program window (an industry change's refund)
+// is the diplomacy area's.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -21,7 +21,6 @@ namespace Host
             yield return VotingWindow();
             yield return SeparatismWindow();
             yield return EventWindow();
-            yield return ProgramWindow();
         }
 
         static void WireOnce(Button button, UnityAction action)
@@ -181,27 +180,6 @@ namespace Host
                     foreach (var parameter in new[] { "economicParameter", "personalParameter", "pacifismParameter" })
                         Part<Component>(window, parameter).transform.SetParent(parameters, false);
                 }
-            }
-            return window;
-        }
-
-        /// <summary>The program window: a program's costs (or refund) and effects, with accept and refuse.</summary>
-        static UiProgramInplementWindow ProgramWindow()
-        {
-            var window = Window<UiProgramInplementWindow>(WindowsType.MainWindow);
-            using (Views.Editing())
-            {
-                if (window.yesButton.targetGraphic == null) window.yesButton.targetGraphic = window.yesButton.gameObject.AddComponent<Image>();
-                WireOnce(window.yesButton, window.AcceptEvent);
-                var buttons = ((Component)Fields.Get(window, "buttonsRoot")).transform;
-                if (buttons.Find("refuseButton") == null)
-                {
-                    window.yesButton.transform.SetParent(buttons, false);
-                    window.yesButtonText.transform.SetParent(window.yesButton.transform, false);
-                    window.noButtonText.transform.SetParent(Views.Button(buttons, "refuseButton", window.RefuseEvent).transform, false);
-                }
-                window.Set("programWindowKey", "PROGRAM").Set("revertYesButtonKey", "REFUND_YES").Set("revertNoButtonKey", "REFUND_NO")
-                    .Set("implementYesButtonKey", "IMPLEMENT_YES").Set("implementNoButtonKey", "IMPLEMENT_NO");
             }
             return window;
         }

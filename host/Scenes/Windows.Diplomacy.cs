@@ -16,8 +16,6 @@ namespace Host
             Views.Template<UiProvinceLiberationWindow>().WireOnce(LiberationWindow);
             Views.Template<UiStockExchangedCountrySelectView>().WireOnce(StockSelection);
             yield return DiplomacyBar();
-            yield return NotificationBar("DiplomaticNotifications", GameNotificationCategory.DIPLOMATIC);
-            yield return NotificationBar("PopupNotifications", GameNotificationCategory.POPUPS);
             yield return Window<UiProgramInplementWindow>(WindowsType.MainWindow).WireOnce(ProgramWindowParts);
             yield return Window<UiBlockJoinWindow>(WindowsType.MainWindow).WireOnce(BlockJoinWindow);
             yield return Window<UiBlockIntegrationWindow>(WindowsType.MainWindow).WireOnce(BlockWindow);
@@ -122,49 +120,20 @@ namespace Host
             return bar;
         }
 
-        // ---- the side notification bars (diplomatic programs and fundings; popups waiting to be read) ----
+        // ---- the side icons of the diplomatic notifications (the side bars are the projects area's) ----
 
-        static UiSideNotificationBar NotificationBar(string name, GameNotificationCategory category)
-        {
-            var bar = Views.NewTemplate<UiSideNotificationBar>(name);
-            using (Views.Editing())
-            {
-                bar.Set("notificationCategory", category).Set("alphaAnimation", Line(0f, 0f, 1f, 1f));
-                var main = Part<RectTransform>(bar, "screenPositionObject");
-                Views.Wire(ButtonOn(main), bar.OnMainButtonClick);
-                At(bar, "unreadGameObject").SetParent(main, false);
-                At(bar, "unreadLabel").SetParent(At(bar, "unreadGameObject"), false);
-                At(bar, "notificationsGrid").SetParent(At(bar, "gridMask"), false);
-            }
-            return bar;
-        }
-
-        /// <summary>The side icons of the diplomatic notifications, as IconNotificationSettings holds them (the first setting
-        /// of a kind counts): a button calling the notification's action (cancel a program, show a funding, open a popup,
-        /// show the UN members).</summary>
+        /// <summary>The side icons of the diplomatic notifications, as IconNotificationSettings holds them: a button calling
+        /// the notification's action (show a funding, show the UN members); programs and popups have their own icons (World).</summary>
         public static void DiplomacyNotificationIcons(IconNotificationSettings settings)
         {
-            using (Views.Editing())
+            var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
+            void Add(IconNotificationType type, GameObject icon, string key)
             {
-                if (settings.DefaultIconPrefab == null) settings.Set("defaultIconPrefab", Icon<UiSideNotificationIcon>("NotificationIcon").gameObject);
-                var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
-                void Add(IconNotificationType type, Component icon, string key)
-                {
-                    icons.Add(new IconNotificationSettings.SingleIconSettings { iconType = type, iconPrefab = icon.gameObject, textKey = key, isClickable = true,
-                        iconSprite = Views.BlankSprite, iconTexture = Views.BlankTexture });
-                }
-                Add(IconNotificationType.PROGRAM_PROCESS, Icon<UiSideNotificationIcon>("ProgramIcon"), "NOTIFICATION_PROGRAM");
-                Add(IconNotificationType.GLOBAL_FUNDING, Icon<UiSideNotificationIcon>("FundingIcon"), "NOTIFICATION_FUNDING");
-                Add(IconNotificationType.NEW_POPUP, Icon<UiSideNotificationIcon>("PopupIcon"), "NOTIFICATION_POPUP");
-                Add(IconNotificationType.UNITED_NATION_VOTING_RESULTS, Icon<UiUnitedNationVoitingNotificationIcon>("UnitedNationsIcon"), "NOTIFICATION_UN_VOTING");
+                icons.Add(new IconNotificationSettings.SingleIconSettings { iconType = type, iconPrefab = icon, textKey = key, isClickable = true,
+                    iconSprite = Views.BlankSprite, iconTexture = Views.BlankTexture });
             }
-        }
-
-        static T Icon<T>(string name) where T : UiSideNotificationIcon
-        {
-            var icon = Views.NewTemplate<T>(name);
-            Views.Wire(ButtonOn(icon), icon.NotificationAction);
-            return icon;
+            Add(IconNotificationType.GLOBAL_FUNDING, NotificationIcon<UiSideNotificationIcon>("FundingIcon"), "NOTIFICATION_FUNDING");
+            Add(IconNotificationType.UNITED_NATION_VOTING_RESULTS, NotificationIcon<UiUnitedNationVoitingNotificationIcon>("UnitedNationsIcon"), "NOTIFICATION_UN_VOTING");
         }
 
         // ---- programs and spy operations ----
@@ -179,9 +148,13 @@ namespace Host
             window.implementNoButtonKey = "CANCEL";
             window.revertYesButtonKey = "REVERT";
             window.revertNoButtonKey = "CANCEL";
+            // Accept and refuse in the window's button grid.
+            var buttons = At(window, "buttonsRoot");
+            if (window.yesButton.targetGraphic == null) window.yesButton.targetGraphic = window.yesButton.gameObject.AddComponent<Image>();
+            window.yesButton.transform.SetParent(buttons, false);
             window.yesButtonText.transform.SetParent(window.yesButton.transform, false);
             Views.Wire(window.yesButton, window.AcceptEvent);
-            var no = Views.Button(Panel(window), "noButton", window.RefuseEvent);
+            var no = Views.Button(buttons, "noButton", window.RefuseEvent);
             window.noButtonText.transform.SetParent(no.transform, false);
             // The parts under their roots as the prefab holds them (the time in a row a project's refund hides).
             var costs = window.costRefundRoot.transform;

@@ -141,13 +141,14 @@ namespace Host
             return menu;
         }
 
-        /// <summary>The side notification bars of the country's own matters, its projects and programs, and its wars
-        /// (the diplomatic and popup bars are the diplomacy area's): a bar's button opens its row of icons.</summary>
+        /// <summary>The side notification bars, one per category: the country's own matters, its projects and programs,
+        /// its wars, diplomatic programs and fundings, popups waiting to be read. A bar's button opens its row of icons.</summary>
         static UiBaseWindow SideBar()
         {
             var bar = Views.NewTemplate<UiBaseWindow>("SideBar");
             using (Views.Editing())
-                foreach (var category in new[] { GameNotificationCategory.INTERNAL_INFO, GameNotificationCategory.PROGRAM, GameNotificationCategory.WAR })
+                foreach (var category in new[] { GameNotificationCategory.INTERNAL_INFO, GameNotificationCategory.PROGRAM, GameNotificationCategory.WAR,
+                    GameNotificationCategory.DIPLOMATIC, GameNotificationCategory.POPUPS })
                 {
                     var notifications = Views.Make<UiSideNotificationBar>(Panel(bar), category.ToString());
                     notifications.Set("notificationCategory", category)

@@ -121,18 +121,18 @@ namespace Host
                     blocks.daysBetweenMemberActions = AIInterval;
                     blocks.additionalRandomDaysBetweenMemberActions = 10;
                     blocks.topEconomyListLimit = CountryIds.Length;
-                    blocks.minimumRelationsToConsiderCalculations = 0f;
+                    // Only countries it is already on good terms with (60 of 100; the neighbours start at 45 to 55, historic
+                    // enemies at 15) are courted for a bloc.
+                    blocks.minimumRelationsToConsiderCalculations = 60f;
                     blocks.pointsForDistanceBetweenCapitals = Line(0f, 10f, 100f, 0f);
                     break;
                 case WarDeclarationHandler war:
                     war.daysBetweenHandle = AIInterval;
                     war.additionalRandomDaysBetweenHandle = 30;
                     war.startDelayRandomRange = 30;
-                    // Points (a chance in 100 a check) only against a country it is on bad terms with (relations run 0..100)...
+                    // Points (a chance in 100 a check) only against a neighbour it is on bad terms with (relations run 0..100).
                     war.relationPoints = Line(0f, 60f, 25f, 0f);
-                    // ... or against a neighbour whose army is under 60% of its own (the ratio in %).
-                    war.armyRatioPoints = Line(0f, 40f, 60f, 0f);
-                    war.notAdjacentCountry = 0f;
+                    war.notAdjacentCountry = -100f;
                     war.strangerIsInWar = 0f;
                     war.warReasonSettings = new List<WarDeclarationHandler.WarReasonSettings>();
                     foreach (PoliticSystem.Type system in System.Enum.GetValues(typeof(PoliticSystem.Type)))

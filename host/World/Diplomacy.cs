@@ -91,34 +91,6 @@ namespace Host
                 .Set("inplementationMoney", 0).Set("inplementationAP", 0).Set("coldownTime", 0);
         }
 
-        // The definitions (name, icon, how a value shows) of the parameters the diplomatic effects change,
-        // as the effect icons of the program, bloc and funding windows read them; the template of a new country's flag.
-        static void DiplomacyParameters(ParameterProvider provider)
-        {
-            var asIs = BaseParameter.VisializeFormat.AsIs;
-            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_RELATION, "PARAM_PLAYER_RELATION", asIs, PlayerRelation.ADD_RELATION_EFFECT);
-            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_UNHAPPY, "PARAM_PLAYER_UNHAPPY", BaseParameter.VisializeFormat.AsPercent, "AddDissentToCountry");
-            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_CUSTOM_SETTINGS, "PARAM_PLAYER_CUSTOM_SETTINGS", BaseParameter.VisializeFormat.DontShowValue, "AddProvinceToCoreBySpy");
-            Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_MONEY, "PARAM_PLAYER_MONEY", asIs);
-            // The flag a liberated country's flag is painted from.
-            if (provider.FlagTemplatesForNewCountry.Count == 0) provider.FlagTemplatesForNewCountry.Add(Views.BlankTexture);
-        }
-
-        static void Definition(ParameterProvider provider, ParameterProvider.ParameterMappingType mapping, string key, BaseParameter.VisializeFormat format, params string[] elements)
-        {
-            var definition = provider.GetParameterDefinition(mapping);
-            if (definition == null)
-            {
-                definition = provider.CreateParameter(mapping, null);
-                definition.LocalizationKey = key;
-                definition.IconSprite = Views.BlankSprite;
-                provider.Parameters.Add(definition);
-            }
-            foreach (var element in elements)
-                if (definition.GetElementVisualisation(element) == null)
-                    definition.Visualisations.Add(new BaseParameter.ElementsVisualisation(element) { LocalizationKey = "EFFECT_" + element, IconSprite = Views.BlankSprite, VizualizationFormat = format });
-        }
-
         // The United Nations: the three countries sit in it (the top three economies), a proposal costs
         // 100 and 5 AP and is voted on for 10 days; a member supports it with 10 points.
         static ResolutionsManager ResolutionsManager()
@@ -190,7 +162,8 @@ namespace Host
                 .Set("implementationAPCost", 10).Set("implementationMoneyCost", 200).Set("addMemberApCost", 2).Set("cooldownAfterMemberRemoval", 30)
                 .Set("gdpParticipationToMoney", 0.01f).Set("gdpPercentageToScore", 0.01f).Set("incomePercentageForMember", 0.1f)
                 .Set("actionPointsCosts", 1).Set("numberOfMemberUpgrades", 2).Set("actionPointsToUpgradeMember", 2)
-                .Set("pointsForDistanceBetweenCapital", Line(0f, 1f, 1f, 0f)).Set("pointsForRelations", Line(-100f, 0f, 100f, 1f))
+                // A country is drawn to an exchange only by friendly relations (70 of 100; an AI exchange invites no one it is merely at peace with).
+                .Set("pointsForDistanceBetweenCapital", Line(0f, 1f, 1f, 0f)).Set("pointsForRelations", Line(70f, 0f, 100f, 1f)).Set("pointsForSameCivilization", 0f)
                 .Set("economicFreedomIncomeModifier", Flat(1f)).Set("personalFreedomIncomeModifier", Flat(1f))
                 .Set("_spyDisableStockExchangeProbability", Flat(0.1f)).Set("_spyDisableStockExchangeProbabilityVsPlayer", Flat(0.1f))
                 .Set("programToStartAfterEmbargo", global::Program.ProgramType.issueEmbargoProgram)

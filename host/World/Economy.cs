@@ -63,15 +63,18 @@ namespace Host
         }
 
         /// <summary>The players' parameters as the editor describes them: a definition per parameter type (its name
-        /// key), with the effects the scenario's events use named for the effect icons.</summary>
+        /// key), with the effects the scenario's events, programs, projects and rewards use named for the effect icons;
+        /// the template of a liberated country's flag.</summary>
         static ParameterProvider Parameters()
         {
             var provider = Prefab<ParameterProvider>();
-            var effectNames = new Dictionary<ParameterProvider.ParameterMappingType, string[]>
+            var asPercent = BaseParameter.VisializeFormat.AsPercent;
+            var effects = new Dictionary<ParameterProvider.ParameterMappingType, BaseParameter.ElementsVisualisation[]>
             {
-                { ParameterProvider.ParameterMappingType.PLAYER_UNHAPPY, new[] { "AdditionalUnhappy" } },
-                { ParameterProvider.ParameterMappingType.PLAYER_RELATION, new[] { "AddPlayerRelation" } },
-                { ParameterProvider.ParameterMappingType.PLAYER_GDP, new[] { "GdpMultiplyInAllProvinces" } },
+                { ParameterProvider.ParameterMappingType.PLAYER_UNHAPPY, new[] { Shown("AdditionalUnhappy"), Shown("AddDissentToCountry", asPercent) } },
+                { ParameterProvider.ParameterMappingType.PLAYER_RELATION, new[] { Shown(PlayerRelation.ADD_RELATION_EFFECT) } },
+                { ParameterProvider.ParameterMappingType.PLAYER_GDP, new[] { Shown("GdpMultiplyInAllProvinces"), Shown("GDPGrowMod", asPercent, 1, "PARAM_GDP_GROWTH") } },
+                { ParameterProvider.ParameterMappingType.PLAYER_CUSTOM_SETTINGS, new[] { Shown("AddProvinceToCoreBySpy", BaseParameter.VisializeFormat.DontShowValue) } },
             };
             foreach (ParameterProvider.ParameterMappingType type in System.Enum.GetValues(typeof(ParameterProvider.ParameterMappingType)))
             {
@@ -79,14 +82,17 @@ namespace Host
                 var definition = provider.CreateParameter(type, null);
                 if (definition == null) continue;
                 definition.LocalizationKey = "PARAM_" + type;
-                if (effectNames.TryGetValue(type, out var names))
-                    foreach (var name in names)
-                        definition.Visualisations.Add(new BaseParameter.ElementsVisualisation(name) { LocalizationKey = "EFFECT_" + name, IconSprite = Views.BlankSprite, FloatPrecision = 2 });
+                if (effects.TryGetValue(type, out var shown)) definition.Visualisations.AddRange(shown);
                 definition.IconSprite = Views.BlankSprite;
                 provider.Parameters.Add(definition);
             }
-            DiplomacyParameters(provider);
-            return EffectParameters(provider);
+            provider.FlagTemplatesForNewCountry.Add(Views.BlankTexture);
+            return provider;
+        }
+
+        static BaseParameter.ElementsVisualisation Shown(string element, BaseParameter.VisializeFormat format = BaseParameter.VisializeFormat.AsIs, int precision = 2, string key = null)
+        {
+            return new BaseParameter.ElementsVisualisation(element) { LocalizationKey = key ?? "EFFECT_" + element, IconSprite = Views.BlankSprite, VizualizationFormat = format, FloatPrecision = precision };
         }
     }
 }

@@ -108,13 +108,13 @@ namespace Host
                 .Set("scoreModifierByRank", Line(1f, 0.2f, 3f, 0f));
         }
 
-        /// <summary>The side bar icons (the default one if none is set yet, and the icons of empty project slots, buildings,
-        /// running programs and projects, info notifications and popups; the first setting of a kind counts) and the info
-        /// notifications effects can trigger.</summary>
+        /// <summary>The side bar icons (the default one, and the icons of empty project slots, buildings, running programs
+        /// and projects, info notifications and popups; the diplomatic ones are added by Windows.DiplomacyNotificationIcons)
+        /// and the info notifications effects can trigger.</summary>
         static void NotificationSettings(NotificationCenter center)
         {
             var settings = center.GetComponent<IconNotificationSettings>();
-            if (settings.DefaultIconPrefab == null) settings.Set("defaultIconPrefab", Windows.NotificationIcon<UiSideNotificationIcon>("NotificationIcon"));
+            settings.Set("defaultIconPrefab", Windows.NotificationIcon<UiSideNotificationIcon>("NotificationIcon"));
             var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
             icons.Add(Icon(IconNotificationType.EMPTY_PROJECT_SLOT, "NOTIFY_EMPTY_PROJECT_SLOT", Windows.NotificationIcon<UiEmptyProjectSlot>("EmptyProjectSlotIcon")));
             icons.Add(Icon(IconNotificationType.PROVINCE_BUILDING, "NOTIFY_PROVINCE_BUILDING", Windows.NotificationIcon<UiProvinceBuildingNotificationIcon>("BuildingIcon")));

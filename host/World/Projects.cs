@@ -98,28 +98,6 @@ namespace Host
                 StringValue = stringValue, TargetId = string.Empty, TargetIdFieldSource = target, SpriteValue = Views.BlankSprite };
         }
 
-        /// <summary>The parameter definitions the effect views read (name, value format) for the effects of the projects,
-        /// events and ranking rewards: money and GDP growth; a mapping already defined is left as it is.</summary>
-        static ParameterProvider EffectParameters(ParameterProvider provider)
-        {
-            var money = Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_MONEY, "PARAM_MONEY");
-            var gdp = Definition(provider, ParameterProvider.ParameterMappingType.PLAYER_GDP, "PARAM_GDP");
-            gdp.Visualisations.Add(new BaseParameter.ElementsVisualisation("GDPGrowMod")
-                { LocalizationKey = "PARAM_GDP_GROWTH", IconSprite = Views.BlankSprite, VizualizationFormat = BaseParameter.VisializeFormat.AsPercent, FloatPrecision = 1 });
-            return provider;
-        }
-
-        static BaseParameter Definition(ParameterProvider provider, ParameterProvider.ParameterMappingType mapping, string key)
-        {
-            var definition = provider.GetParameterDefinition(mapping);
-            if (definition != null) return definition;
-            definition = provider.CreateParameter(mapping, null);
-            definition.LocalizationKey = key;
-            definition.IconSprite = Views.BlankSprite;
-            provider.Parameters.Add(definition);
-            return definition;
-        }
-
         static BuildingsManager Buildings()
         {
             var manager = Manager<BuildingsManager>();

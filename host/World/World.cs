@@ -89,10 +89,11 @@ namespace Host
         static NotificationCenter Notifications()
         {
             var center = Manager<NotificationCenter>();
-            Windows.DiplomacyNotificationIcons(Part<IconNotificationSettings>(center, "iconSettings"));
+            Part<IconNotificationSettings>(center, "iconSettings");
             Part<NotificationConditions>(center, "conditions").Set("currentNotificationCenter", center);
             Part<HintsLocalization>(center, "hintsLocalizationKeys");
             NotificationSettings(center);
+            Windows.DiplomacyNotificationIcons(center.GetComponent<IconNotificationSettings>());
             return center;
         }
 

@@ -118,7 +118,7 @@ namespace Game.Tests
             Assert.Equal(money - cost, Human.Economy.Money.ParameterValue);
 
             Play.Do(host, "click UiIndustryProfileViewWithButton#2/activateButton");
-            Assert.Contains("Stop and refund", host.Execute("show UiProgramInplementWindow"));
+            Assert.Contains("Cancel it", host.Execute("show UiProgramInplementWindow"));
             Play.Do(host, "click UiProgramInplementWindow/mainPanel/buttonsRoot/yesButton");
             Assert.Empty(programs.RunningPrograms);
             Assert.Equal(money - cost + cost / 2, Human.Economy.Money.ParameterValue);
@@ -126,7 +126,9 @@ namespace Game.Tests
             Play.Do(host, "click UiIndustryProfileViewWithButton#2/activateButton", "click yesButton");
             Assert.Contains("The game is paused", host.Execute("days 40"));
             Assert.Equal(IndustryLevel.Type.Mining_Production, Human.Economy.CurrentIndustryLevel.type);
-            Assert.Contains("Industry profile changed", host.Execute("show UiPopup"));
+            var popup = host.Execute("show UiPopup");
+            Assert.Contains("Implemented", popup);
+            Assert.Contains("Mining and production", popup);
 
             // Services come next now, but need an HDI of 2: they cannot be chosen yet; agriculture can.
             Play.Do(host, "click yesButton");

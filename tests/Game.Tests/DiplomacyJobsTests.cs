@@ -78,7 +78,7 @@ namespace Game.Tests
             Play.Do(host, Accept);
             money = Money;
             ap = ActionPoints;
-            Assert.Contains("ProgramIcon#2", host.Execute("show DiplomaticNotifications"));
+            Assert.Contains("ProgramIcon#2", host.Execute("show DIPLOMATIC"));
             Play.Do(host, "click ProgramIcon#2");
             Assert.Contains("Cancel it", host.Execute("show UiProgramInplementWindow"));
             Play.Do(host, Accept);
@@ -319,13 +319,14 @@ namespace Game.Tests
 
             // Aldenia's rating up, and down again; one step is all the rating takes, then its button goes.
             var aldenia = stock.GetMember(Country("ALD"));
-            Play.Do(host, "click UiStockExchangeMemberSlotView#1/ratingRoot/upgradeButton");
+            var row = Commands.PathOf(UnityEngine.Object.FindObjectsOfType<UiStockExchangeMemberSlotView>().Single(v => v.CurrentMember == aldenia).transform);
+            Play.Do(host, "click " + row + "/ratingRoot/upgradeButton");
             Assert.Contains("Raise the rating of Aldenia?", host.Execute("show UiPopup"));
             Play.Do(host, "click UiPopup/mainPanel/yesButton");
             Assert.Equal(1, aldenia.UpgradeLevel);
             Assert.Equal(ap - 16, ActionPoints);
-            Assert.DoesNotContain("upgradeButton", host.Execute("show UiStockExchangeMemberSlotView#1"));
-            Play.Do(host, "click UiStockExchangeMemberSlotView#1/ratingRoot/degradeButton", "click UiPopup/mainPanel/yesButton");
+            Assert.DoesNotContain("upgradeButton", host.Execute("show " + row));
+            Play.Do(host, "click " + row + "/ratingRoot/degradeButton", "click UiPopup/mainPanel/yesButton");
             Assert.Equal(0, aldenia.UpgradeLevel);
             Play.Do(host, "click UiStockExchangeWindow/mainPanel/closeButton");
 

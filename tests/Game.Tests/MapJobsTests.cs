@@ -126,7 +126,7 @@ namespace Game.Tests
             host.Execute("click ALD_1");
             Assert.Equal(ald1, gm.camSelector.SelectedProvince);
             Assert.Equal("ALD", gm.camSelector.SelectedPlayer.Country.id);
-            Assert.Contains("contexRelationLabel  \"50\"", host.Execute("show UIContextViewMenu"));
+            Assert.Contains("contexRelationLabel  \"" + (int)gm.relations.GetPlayerRelation(gm.Player, Country("ALD")) + "\"", host.Execute("show UIContextViewMenu"));
             foreach (var mode in new[] { "SocietyMap", "CommerceMap", "ScoreMap", "PoliticMap" }) host.Execute("click " + mode);
             Assert.Equal(MapContextView.ContexView.POLITIC, map.CurrentContex);
 
@@ -207,7 +207,7 @@ namespace Game.Tests
             Assert.Contains("\"Borea\"", bar);
             int apBalance = player.ActionPoints.GetActionPointsIncome(null) - player.ActionPoints.GetActionPointsExpenses(null);
             Assert.Contains("\"" + player.ActionPoints.ParameterValue + "\\n(" + apBalance + ")\"", bar);
-            Assert.Contains("\"" + player.Economy.HDI.HdiLevel + "\"", Play.Do(host, "show Hdi"));
+            Assert.Contains("\"" + player.Economy.HDI.HdiLevel + "\"", Play.Do(host, "show TopBar/mainPanel/Hdi"));
             Assert.Contains("\"" + player.Economy.NaturalResources.AvailableResources + "\"", Play.Do(host, "show Resources"));
             Assert.Contains("\"" + player.ScorePoints.ParameterValue + "\\n(", Play.Do(host, "show TopBar/mainPanel/Score"));
 

@@ -223,7 +223,9 @@ namespace Game.Tests
             Assert.True(other.StartProject(othersSatellite));
             ProjectsPlay.Until(host, () => programs.IsProjectActive("PRJ_SATELLITE"));
             Assert.Equal(Program.ProgramState.Ready, othersSatellite.State);
-            Assert.Equal(0, other.ProjectImplementationSlotsInUse);
+            // Its slot is free again: only what its AI started meanwhile (projects, an industry change) holds slots.
+            Assert.Equal(other.Projects.Count(p => p.State == Program.ProgramState.Inplementing)
+                + other.RunningPrograms.Count(p => p.CurrentProgram.IsIndustryProgram && p.State == Program.ProgramState.Inplementing), other.ProjectImplementationSlotsInUse);
             Assert.False(othersSatellite.IsUniqueProjectAvailable());
         }
 
