@@ -69,7 +69,8 @@ namespace Host
         }
 
         /// <summary>The wait after an input: long enough for menus and scene loads; once the game's clock runs,
-        /// three frames (a day and a half at normal speed).</summary>
+        /// three frames (a day and a half at normal speed); and until what the input showed has started (as in Unity,
+        /// a window on screen has run its Start before the next input reaches it).</summary>
         public void Settle()
         {
             int running = 0;
@@ -79,6 +80,7 @@ namespace Host
                 var timer = GlobalManager.Instance != null ? GlobalManager.Instance.timer : null;
                 if (timer != null && timer.IsTimeRunning) running++;
             }
+            for (int i = 0; i < 2 && !HasQuit && Engine.StartPending(); i++) Frames(1);
         }
 
         string TakeLog()

@@ -189,8 +189,13 @@ namespace Host
                 nuke.AddComponent<UiViewWithTooltip>();
                 window.Wire("nukeAttackButton", "ShowNuclearWindow");
                 window.Wire("leftOperationSlotButton", "StartLeftOperation").Wire("rightOperationSlotButton", "StartRightOperation");
-                Part<Component>(window, "leftPlayerOperation").gameObject.SetActive(false);
-                Part<Component>(window, "rightPlayerOperation").gameObject.SetActive(false);
+                foreach (var side in new[] { "leftPlayerOperation", "rightPlayerOperation" })
+                {
+                    // a running operation's quit button calls it off (after a confirmation)
+                    var operation = Part<UiRunningOperationView>(window, side);
+                    operation.Wire("quitButton", "CloseOperation");
+                    operation.gameObject.SetActive(false);
+                }
                 // the operations list: a starter per available operation, hidden until an operation is chosen
                 var operations = Part<UiAvailableOperationView>(window, "operationsView");
                 operations.gameObject.SetActive(false);

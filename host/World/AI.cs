@@ -131,7 +131,7 @@ namespace Host
                     war.additionalRandomDaysBetweenHandle = 30;
                     war.startDelayRandomRange = 30;
                     // Points (a chance in 100 a check) only against a neighbour it is on bad terms with (relations run 0..100).
-                    war.relationPoints = Line(0f, 60f, 25f, 0f);
+                    war.relationPoints = Line(0f, 100f, 25f, 0f);
                     war.notAdjacentCountry = -100f;
                     war.strangerIsInWar = 0f;
                     war.warReasonSettings = new List<WarDeclarationHandler.WarReasonSettings>();

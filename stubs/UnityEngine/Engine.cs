@@ -190,6 +190,13 @@ namespace UnityEngine
             return list;
         }
 
+        /// <summary>Whether an active behaviour has not had its Start yet (it gets it at the next frame).</summary>
+        public static bool StartPending()
+        {
+            foreach (var mb in ActiveBehaviours()) if (!mb.started && mb.isActiveAndEnabled) return true;
+            return false;
+        }
+
         static void CallAll(List<MonoBehaviour> list, string name)
         {
             foreach (var mb in list)

@@ -17,15 +17,16 @@ namespace Game.Tests
             for (int days = 0; days < limit && !done(); days += 10) host.Execute("days 10");
         }
 
-        /// <summary>Aldenia falls out with Borea (the player, its land neighbour) and with Cyrra (no land between them):
-        /// its AI declares war on Borea; the war popup's OK opens the theatre to accept.</summary>
-        static void AldeniaAttacksBorea(GameHost host)
+        /// <summary>Cyrra (totalitarian: it needs no casus belli, unlike the democracy Aldenia) falls out with Borea (the
+        /// player, its land neighbour) and with Aldenia (no land between them): its AI declares war on Borea; the war
+        /// popup's OK opens the theatre to accept.</summary>
+        static void CyrraAttacksBorea(GameHost host)
         {
             var gm = GlobalManager.Instance;
-            gm.relations.AddPlayerRelation(Country("ALD"), Country("BOR"), -45f);
-            gm.relations.AddPlayerRelation(Country("ALD"), Country("CYR"), -45f);
-            DaysUntil(host, () => Country("ALD").RunningWars.Count > 0, 200);
-            Assert.Contains("Aldenia", host.Execute("show UiPopup"));
+            gm.relations.AddPlayerRelation(Country("CYR"), Country("BOR"), -65f);
+            gm.relations.AddPlayerRelation(Country("CYR"), Country("ALD"), -65f);
+            DaysUntil(host, () => Country("CYR").RunningWars.Count > 0, 200);
+            Assert.Contains("Cyrra", host.Execute("show UiPopup"));
         }
 
         [Fact]
@@ -83,8 +84,8 @@ namespace Game.Tests
         {
             var host = Play.RunningGame();
             var bor = GlobalManager.Instance.Player;
-            AldeniaAttacksBorea(host);
-            Assert.Empty(Country("CYR").RunningWars);
+            CyrraAttacksBorea(host);
+            Assert.Empty(Country("ALD").RunningWars);
             Play.Do(host, "click yesButton", "click acceptButton", "days 3");
 
             // The theatre opens in automatic mode: the player's own AI behaviour fights (it orders units).

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Host;
 using Xunit;
@@ -14,14 +15,43 @@ namespace Game.Tests
             "click UiMilitaryUnitBuyWindow/mainPanel/acceptButton",
         };
 
-        // J30 and J31: declare war on Cyrra from the circle menu, commit all units, accept the theatre.
+        // J30 and J31: declare war on Cyrra from the circle menu, commit all units, accept the theatre; the theatre opens in
+        // automatic mode (J44): the player takes it over by its switch.
         static readonly string[] DeclareWar =
         {
             "rclick CYR_1", "click DeclareWar", "click acceptButton", "click fixedLevelText",
-            "click UiCreateTheatreWindow/mainPanel/acceptButton", "days 2",
+            "click UiCreateTheatreWindow/mainPanel/acceptButton", "click currentToggle", "days 2",
         };
 
         static GlobalPlayer Cyrra { get { return GlobalManager.Instance.Countries.Gplayers.First(p => p.Country.id == "CYR"); } }
+
+        /// <summary>The operation the automatic mode started before the player took the theatre over, called off from its
+        /// view (the quit button asks first); nothing when it started none.</summary>
+        static void CallOff(GameHost host, TheatreParticipator us)
+        {
+            if (us.CurrentOperation == null) return;
+            Play.Do(host, "click leftPlayerOperation/quitButton", "click UiPopup/mainPanel/yesButton");
+            ClosePopups(host);
+            Assert.Null(us.CurrentOperation);
+        }
+
+        /// <summary>Days pass one at a time until done, the OK popups shown meanwhile read and closed; returns their texts.</summary>
+        static string Until(GameHost host, Func<bool> done, int maxDays)
+        {
+            string texts = string.Empty;
+            for (int i = 0; i < maxDays && !done(); i++) texts += Play.Do(host, "days 1") + ClosePopups(host);
+            Assert.True(done(), "the game never got there: " + texts);
+            return texts + ClosePopups(host);
+        }
+
+        static string ClosePopups(GameHost host)
+        {
+            string texts = string.Empty;
+            var popup = UnityUiRoot.Instance.PopupWindow;
+            for (int i = 0; i < 5 && popup.IsWindowVisible && !popup.IsYesNoType; i++)
+                texts += Play.Do(host, "show UiPopup", "click UiPopup/mainPanel/yesButton");
+            return texts;
+        }
 
         static int Available(string unit)
         {
@@ -57,7 +87,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J31_OperationsWinTheTheatreAndUnitsComeBack()
+        public void J31_AnAssaultIsFoughtAndTheEndedTheatreGivesTheUnitsBack()
         {
             var host = Play.RunningGame();
             var gm = GlobalManager.Instance;
@@ -68,35 +98,36 @@ namespace Game.Tests
             var theatre = gm.war.CountriesIsInWar(gm.Player, Cyrra).Theatre;
             Assert.Equal(TheatreOfWar.State.WasStarted, theatre.TheatreState);
             Assert.Equal(0, Available("UNIT_INFANTRY"));
+            var us = theatre.LeftSidePlayer;
+            CallOff(host, us);
 
+            // The assault against the army Cyrra's AI sent to defend the theatre: won or lost.
             Play.Do(host, "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton");
-            Assert.Equal("OP_ASSAULT", theatre.LeftSidePlayer.CurrentOperation.OperationDefinition.name);
-            Play.Do(host, "days 12");
-            Assert.Equal(50, theatre.Progress);
-            Assert.Contains("You won the operation against Cyrra", host.Execute("show UiPopup"));
-            Play.Do(host, "click yesButton", "days 2");
+            Assert.Equal("OP_ASSAULT", us.CurrentOperation.OperationDefinition.name);
+            var texts = Until(host, () => us.CurrentOperation == null || us.CurrentOperation.OperationDefinition.name != "OP_ASSAULT", 30);
+            Assert.Matches("You (won|lost) the operation against Cyrra", texts);
 
-            // recall the tanks: the slider to 0
-            Play.Do(host, "click leftSideArmy/unitsListRoot/UiTheatreUnitView#2/changeUnitsButton", "set leftSideArmy/sliderRoot/unitsSlider 0",
-                "click leftSideArmy/sliderRoot/sliderAcceptButton", "days 2");
-            Assert.Equal(2, Available("UNIT_TANKS"));
-
-            Play.Do(host, "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton", "days 8");
-            Assert.Equal(TheatreOfWar.State.WasEnded, theatre.TheatreState);
-            Assert.True(theatre.WinByLeftPlayer);
-            Assert.Contains("You won the theatre of war!", host.Execute("show UiPopup"));
-            Assert.Equal(10, Available("UNIT_INFANTRY"));
+            // The theatre is fought out; when it ends the units come back.
+            texts = Until(host, () => theatre.TheatreState == TheatreOfWar.State.WasEnded, 200) + Play.Do(host, "frames 3", "show UiPopup");
+            Assert.True(theatre.WinByLeftPlayer || theatre.WinByRightPlayer);
+            Assert.Contains(theatre.WinByLeftPlayer ? "You won the theatre of war!" : "You lost the theatre of war.", texts);
+            var infantry = gm.Player.Army.GetUnit(gm.WorldData.GetUnit("UNIT_INFANTRY"));
+            Assert.Equal(infantry.Number, infantry.AviableNumber);
         }
 
         [Fact]
         public void J31_AnOperationWithNoUnitsInTheTheatreIsRefused()
         {
+            // An army of transport planes only (the infantry and tanks disbanded, J34): nothing to send to the theatre.
             var host = Play.RunningGame();
             var gm = GlobalManager.Instance;
             Play.Do(host, BuyTransports);
-            Play.Do(host, "days 6", "rclick CYR_1", "click DeclareWar", "click acceptButton", "click UiCreateTheatreWindow/mainPanel/acceptButton", "days 2",
-                "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton");
+            foreach (var icon in new[] { "UiMilitaryUnitIcon#1", "UiMilitaryUnitIcon#2" })
+                Play.Do(host, "click " + icon, "click UiMilitaryUnitWindow/mainPanel/discardButton", "set uslider 1", "click UiMilitaryUnitBuyWindow/mainPanel/acceptButton");
+            Play.Do(host, "days 6", "rclick CYR_1", "click DeclareWar", "click acceptButton", "click UiCreateTheatreWindow/mainPanel/acceptButton", "click currentToggle");
             var theatre = gm.war.CountriesIsInWar(gm.Player, Cyrra).Theatre;
+            CallOff(host, theatre.LeftSidePlayer);
+            Play.Do(host, "days 2", "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton");
             Assert.Null(theatre.LeftSidePlayer.CurrentOperation);
             Assert.Contains("Not enough units in the theatre for this operation.", host.Execute("show UiPopup"));
         }
@@ -116,8 +147,11 @@ namespace Game.Tests
             Assert.Equal(PeaceNegotiation.PeacePropoposeCategory.ProposePeace, peace.PeaceCategory);
             Assert.Equal(50f, peace.NeededWarScoreToPeace);
             Play.Do(host, "click propouseButton");
-            Assert.Equal(PeaceNegotiation.ProposeState.WaitingForDecision, peace.DecisionState);
-            Assert.False(peace.CanMakePropose() && peace.DecisionState == PeaceNegotiation.ProposeState.Idle);
+            // Cyrra's AI answers: with no war score of the 50 needed it refuses, the war goes on and no new proposal can be made at once.
+            var answer = Until(host, () => peace.DecisionState != PeaceNegotiation.ProposeState.WaitingForDecision, 10);
+            Assert.Contains("popupTitle  \"War\"", answer);
+            Assert.False(peace.WasAcepted);
+            Assert.Same(war, gm.war.CountriesIsInWar(gm.Player, Cyrra));
         }
 
         [Fact]
@@ -159,11 +193,13 @@ namespace Game.Tests
             var assault = gm.war.GetOperation("OP_ASSAULT");
             var us = theatre.LeftSidePlayer;
 
-            // 10 infantry and 2 tanks against an empty theatre: forces counted up to the need times the modifier
+            CallOff(host, us);
+
+            // 10 infantry and 2 tanks against the army Cyrra's AI sent: each side's forces counted up to the need times the modifier
             var ratio = assault.CalculateForcesRatio(us, us.Opponent);
             Assert.Equal(10 * 1 + 2 * 2, ratio.Key);
-            Assert.Equal(0, ratio.Value);
-            Assert.Equal(1f, assault.GetAdvantagePercentage(ratio));
+            Assert.Equal(assault.CalculateForcesRatio(us.Opponent, us).Key, ratio.Value);
+            Assert.Equal(1f, assault.GetAdvantagePercentage(new Pair<int, int>(14, 0)));
             Assert.Equal(0f, assault.GetAdvantagePercentage(new Pair<int, int>(0, 5)));
             Assert.Equal(0.25f, assault.GetAdvantagePercentage(new Pair<int, int>(5, 15)));
 
