@@ -36,11 +36,14 @@ namespace Game.Tests
             // is now past its limit.
             Assert.Contains("The game is paused", host.Execute("days 31"));
             Assert.Equal(1, GlobalManager.Instance.timer.GetCurentTimeInMonths());
+            // (An AI country's AI may also have spent on its own decisions during the month, J43: no more than that.)
             for (int i = 0; i < players.Count; i++)
             {
                 var own = players[i].Economy;
                 Assert.NotEqual(gdp[i], own.GDP.ParameterValue);
-                Assert.Equal(money[i] + own.TaxRate.GetIncome() - own.Money.GetTotalMonthyCost(), own.Money.ParameterValue);
+                int balance = money[i] + own.TaxRate.GetIncome() - own.Money.GetTotalMonthyCost();
+                if (players[i].IsHumanPlayer) Assert.Equal(balance, own.Money.ParameterValue);
+                else Assert.InRange(own.Money.ParameterValue, 0, balance);
                 Assert.NotEqual(unemployment[i], own.Unemployment.ParameterValue);
             }
             var economy = host.Execute("show Economy");

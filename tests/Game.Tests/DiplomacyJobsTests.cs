@@ -33,6 +33,20 @@ namespace Game.Tests
             return texts;
         }
 
+        /// <summary>Reads the news waiting in the side bar, oldest first (other news, e.g. an AI's new stock exchange, is read
+        /// and closed), up to the one saying the expected; leaves that one open and returns its text.</summary>
+        static string ReadNewsUpTo(GameHost host, string expected)
+        {
+            string news = string.Empty;
+            for (int i = 0; i < 5 && !news.Contains(expected); i++)
+            {
+                var icon = UnityEngine.Object.FindObjectsOfType<UiPopupNotificationIcon>().OrderBy(v => v.transform.GetSiblingIndex()).First();
+                news = Play.Do(host, "click " + Commands.PathOf(icon.transform), "show UiPopup");
+                if (!news.Contains(expected)) Play.Do(host, "click UiPopup/mainPanel/yesButton");
+            }
+            return news;
+        }
+
         /// <summary>Reads a funding's results when they show; returns their texts.</summary>
         static string ReadFundingResults(GameHost host)
         {
@@ -227,8 +241,7 @@ namespace Game.Tests
             var aid = un.CurrentPropositions.Values.Single();
             Assert.Equal("RES_AID", aid.ResolutionId);
             Assert.False(aid.Proposer.IsHumanPlayer);
-            Play.Do(host, "click PopupIcon");
-            Assert.Contains("proposes: Aid for the poor.", host.Execute("show UiPopup"));
+            Assert.Contains("proposes: Aid for the poor.", ReadNewsUpTo(host, "proposes: Aid for the poor."));
             Play.Do(host, "click UiPopup/mainPanel/otherButton");
             Assert.Contains("33% / 50%", host.Execute("show votingList"));
             Play.Do(host, "set aproveVoting on");
@@ -236,8 +249,7 @@ namespace Game.Tests
             Play.Do(host, "click UiUnitedNationWindow/mainPanel/closeButton");
             Days(host, 11);
             Assert.Contains(aid, un.ApprovedResolutions);
-            Play.Do(host, "click PopupIcon");
-            Assert.Contains("The UN passed: Aid for the poor.", host.Execute("show UiPopup"));
+            Assert.Contains("The UN passed: Aid for the poor.", ReadNewsUpTo(host, "The UN passed: Aid for the poor."));
             Play.Do(host, "click UiPopup/mainPanel/yesButton");
 
             // Sixty days after passing, the science fund expires.
