@@ -63,11 +63,22 @@ namespace Host
 
         static string Clean(string name) { return name.Replace("(Clone)", string.Empty).Trim(); }
 
+        // The scene roots while one look-up runs (the scenes do not change during it).
+        static List<Transform> roots;
+
+        static T WithRoots<T>(Func<T> lookUp)
+        {
+            if (roots != null) return lookUp();
+            roots = Engine.SceneRoots().Select(g => g.transform).ToList();
+            try { return lookUp(); }
+            finally { roots = null; }
+        }
+
         /// <summary>The object's own name in a path: its clean name, with #n when siblings share it.</summary>
         static string Step(Transform t)
         {
             var name = Clean(t.name);
-            var siblings = t.parent != null ? Kids(t.parent).ToList() : Engine.SceneRoots().Select(g => g.transform).ToList();
+            var siblings = t.parent != null ? Kids(t.parent).ToList() : roots ?? Engine.SceneRoots().Select(g => g.transform).ToList();
             var same = siblings.Where(s => Clean(s.name) == name && s.gameObject.activeInHierarchy).ToList();
             return same.Count > 1 && same.Contains(t) ? name + "#" + (same.IndexOf(t) + 1) : name;
         }
@@ -95,6 +106,14 @@ namespace Host
 
         /// <summary>The active object whose path is, or ends with, the given path; null with a message when none or many.</summary>
         public static Transform Find(string path, out string error)
+        {
+            string message = null;
+            var found = WithRoots(() => FindIn(path, out message));
+            error = message;
+            return found;
+        }
+
+        static Transform FindIn(string path, out string error)
         {
             error = null;
             path = path.Trim().Trim('/');
@@ -282,7 +301,9 @@ namespace Host
 
         // ---- screen ----
 
-        static string Show(string path)
+        static string Show(string path) { return WithRoots(() => ShowIn(path)); }
+
+        static string ShowIn(string path)
         {
             var roots = new List<Transform>();
             if (path.Length > 0)
