@@ -38,16 +38,21 @@ namespace UnityEngine
         {
             if (go.isPrefabAsset) allObjects.Add(new WeakReference<GameObject>(go));
             else sceneObjects.Add(go);
+            everyObject = null;
         }
+
+        // The list AllGameObjects last made, kept until an object is made or destroyed (a frame asks for it many times).
+        static List<GameObject> everyObject;
         internal static void RegisterAsset(Object o) { liveAssets.Add(o); }
 
         internal static IEnumerable<GameObject> AllGameObjects()
         {
+            if (everyObject != null) return everyObject;
             allObjects.RemoveAll(w => !w.TryGetTarget(out var g) || g.destroyed);
             sceneObjects.RemoveAll(g => g.destroyed);
             var list = new List<GameObject>(sceneObjects);
             foreach (var w in allObjects) if (w.TryGetTarget(out var g)) list.Add(g);
-            return list;
+            return everyObject = list;
         }
         /// <summary>Roots of the loaded scenes (not prefab templates), in creation order.</summary>
         public static List<GameObject> SceneRoots()
@@ -64,8 +69,11 @@ namespace UnityEngine
                 if (go.IsPrefabAsset) continue;
                 if (type.IsInstanceOfType(go)) yield return go;
                 else if (typeof(Component).IsAssignableFrom(type) || type.IsInterface)
-                    foreach (var c in go.components.ToArray())
+                    for (int i = 0; i < go.components.Count; i++)
+                    {
+                        var c = go.components[i];
                         if (!Object.IsNull(c) && type.IsInstanceOfType(c) && go.activeInHierarchy) yield return c;
+                    }
             }
             foreach (var a in liveAssets.ToArray()) if (!Object.IsNull(a) && type.IsInstanceOfType(a)) yield return a;
         }
@@ -264,6 +272,7 @@ namespace UnityEngine
             foreach (var child in go.transform.Children()) DestroyGameObject(child.gameObject);
             foreach (var c in go.components.ToArray()) DestroyComponent(c);
             go.destroyed = true;
+            everyObject = null;
             var parent = go.transform.parent;
             if (parent != null && !parent.destroyed) go.transform.SetParent(null, false);
         }
@@ -299,6 +308,7 @@ namespace UnityEngine
             foreach (var a in liveAssets.ToArray()) a.destroyed = true;
             allObjects.Clear();
             sceneObjects.Clear();
+            everyObject = null;
             liveAssets.Clear();
             coroutines.Clear();
             invokes.Clear();
