@@ -75,9 +75,10 @@ namespace Host
             switch (handler)
             {
                 case UnitHandlerBase units:
+                    // Every unit has a setting (the handler reads one per unit); the AI builds no transport planes.
                     units.unitSettings = new List<FloatValue> { new FloatValue(UnitIds[0], 0.8f), new FloatValue(UnitIds[1], 0.2f), new FloatValue("UNIT_TRANSPORT", 0f) };
-                    units.unitsPriority = new List<IntValue> { new IntValue(UnitIds[0], 0), new IntValue(UnitIds[1], 1) };
-                    units.basicUnitsNumber = new List<IntValue> { new IntValue(UnitIds[0], 5), new IntValue(UnitIds[1], 0) };
+                    units.unitsPriority = new List<IntValue> { new IntValue(UnitIds[0], 0), new IntValue(UnitIds[1], 1), new IntValue("UNIT_TRANSPORT", 2) };
+                    units.basicUnitsNumber = new List<IntValue> { new IntValue(UnitIds[0], 5), new IntValue(UnitIds[1], 0), new IntValue("UNIT_TRANSPORT", 0) };
                     units.maxArmyLimit = 1000;
                     if (units is UnitHandlerPeaceDefault peace) { peace.daysBetweenHandle = AIInterval; peace.armyLimitPercentage = 0.5f; }
                     break;
@@ -120,18 +121,18 @@ namespace Host
                     blocks.daysBetweenMemberActions = AIInterval;
                     blocks.additionalRandomDaysBetweenMemberActions = 10;
                     blocks.topEconomyListLimit = CountryIds.Length;
-                    blocks.minimumRelationsToConsiderCalculations = 0f;
+                    // Only countries it is already on good terms with (60 of 100; the neighbours start at 45 to 55, historic
+                    // enemies at 15) are courted for a bloc.
+                    blocks.minimumRelationsToConsiderCalculations = 60f;
                     blocks.pointsForDistanceBetweenCapitals = Line(0f, 10f, 100f, 0f);
                     break;
                 case WarDeclarationHandler war:
                     war.daysBetweenHandle = AIInterval;
                     war.additionalRandomDaysBetweenHandle = 30;
                     war.startDelayRandomRange = 30;
-                    // Points (a chance in 100 a check) only against a country it is on bad terms with (relations run 0..100)...
-                    war.relationPoints = Line(0f, 60f, 25f, 0f);
-                    // ... or against a neighbour whose army is under 60% of its own (the ratio in %).
-                    war.armyRatioPoints = Line(0f, 40f, 60f, 0f);
-                    war.notAdjacentCountry = 0f;
+                    // Points (a chance in 100 a check) only against a neighbour it is on bad terms with (relations run 0..100).
+                    war.relationPoints = Line(0f, 100f, 25f, 0f);
+                    war.notAdjacentCountry = -100f;
                     war.strangerIsInWar = 0f;
                     war.warReasonSettings = new List<WarDeclarationHandler.WarReasonSettings>();
                     foreach (PoliticSystem.Type system in System.Enum.GetValues(typeof(PoliticSystem.Type)))
@@ -147,8 +148,6 @@ namespace Host
                 case PeaceNegotiationsHandler negotiations:
                     negotiations.daysBetweenHandle = 7;
                     negotiations.whitePeaceAfterDays = 120;
-                    // A point a day of war towards accepting the opponent's terms (compared with their needed war score).
-                    negotiations.warDurationPoints = Line(0f, 0f, 100f, 100f);
                     break;
                 case OperationHandlerNeutral operations: operations.startOperationProbability = Flat(0.5f); break;
             }

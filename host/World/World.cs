@@ -89,11 +89,12 @@ namespace Host
         static NotificationCenter Notifications()
         {
             var center = Manager<NotificationCenter>();
-            Windows.DiplomacyNotificationIcons(Part<IconNotificationSettings>(center, "iconSettings"));
+            Part<IconNotificationSettings>(center, "iconSettings");
             Part<NotificationConditions>(center, "conditions").Set("currentNotificationCenter", center);
             Part<HintsLocalization>(center, "hintsLocalizationKeys");
             NotificationSettings(center);
             WarNotificationIcons(center.GetComponent<IconNotificationSettings>());
+            Windows.DiplomacyNotificationIcons(center.GetComponent<IconNotificationSettings>());
             return center;
         }
 

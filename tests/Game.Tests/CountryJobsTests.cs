@@ -36,11 +36,14 @@ namespace Game.Tests
             // is now past its limit.
             Assert.Contains("The game is paused", host.Execute("days 31"));
             Assert.Equal(1, GlobalManager.Instance.timer.GetCurentTimeInMonths());
+            // (An AI country's AI may also have spent on its own decisions during the month, J43: no more than that.)
             for (int i = 0; i < players.Count; i++)
             {
                 var own = players[i].Economy;
                 Assert.NotEqual(gdp[i], own.GDP.ParameterValue);
-                Assert.Equal(money[i] + own.TaxRate.GetIncome() - own.Money.GetTotalMonthyCost(), own.Money.ParameterValue);
+                int balance = money[i] + own.TaxRate.GetIncome() - own.Money.GetTotalMonthyCost();
+                if (players[i].IsHumanPlayer) Assert.Equal(balance, own.Money.ParameterValue);
+                else Assert.InRange(own.Money.ParameterValue, 0, balance);
                 Assert.NotEqual(unemployment[i], own.Unemployment.ParameterValue);
             }
             var economy = host.Execute("show Economy");
@@ -118,7 +121,7 @@ namespace Game.Tests
             Assert.Equal(money - cost, Human.Economy.Money.ParameterValue);
 
             Play.Do(host, "click UiIndustryProfileViewWithButton#2/activateButton");
-            Assert.Contains("Stop and refund", host.Execute("show UiProgramInplementWindow"));
+            Assert.Contains("Cancel it", host.Execute("show UiProgramInplementWindow"));
             Play.Do(host, "click UiProgramInplementWindow/mainPanel/buttonsRoot/yesButton");
             Assert.Empty(programs.RunningPrograms);
             Assert.Equal(money - cost + cost / 2, Human.Economy.Money.ParameterValue);
@@ -126,7 +129,9 @@ namespace Game.Tests
             Play.Do(host, "click UiIndustryProfileViewWithButton#2/activateButton", "click yesButton");
             Assert.Contains("The game is paused", host.Execute("days 40"));
             Assert.Equal(IndustryLevel.Type.Mining_Production, Human.Economy.CurrentIndustryLevel.type);
-            Assert.Contains("Industry profile changed", host.Execute("show UiPopup"));
+            var popup = host.Execute("show UiPopup");
+            Assert.Contains("Implemented", popup);
+            Assert.Contains("Mining and production", popup);
 
             // Services come next now, but need an HDI of 2: they cannot be chosen yet; agriculture can.
             Play.Do(host, "click yesButton");

@@ -33,6 +33,20 @@ namespace Game.Tests
             return texts;
         }
 
+        /// <summary>Reads the news waiting in the side bar, oldest first (other news, e.g. an AI's new stock exchange, is read
+        /// and closed), up to the one saying the expected; leaves that one open and returns its text.</summary>
+        static string ReadNewsUpTo(GameHost host, string expected)
+        {
+            string news = string.Empty;
+            for (int i = 0; i < 5 && !news.Contains(expected); i++)
+            {
+                var icon = UnityEngine.Object.FindObjectsOfType<UiPopupNotificationIcon>().OrderBy(v => v.transform.GetSiblingIndex()).First();
+                news = Play.Do(host, "click " + Commands.PathOf(icon.transform), "show UiPopup");
+                if (!news.Contains(expected)) Play.Do(host, "click UiPopup/mainPanel/yesButton");
+            }
+            return news;
+        }
+
         /// <summary>Reads a funding's results when they show; returns their texts.</summary>
         static string ReadFundingResults(GameHost host)
         {
@@ -78,7 +92,7 @@ namespace Game.Tests
             Play.Do(host, Accept);
             money = Money;
             ap = ActionPoints;
-            Assert.Contains("ProgramIcon#2", host.Execute("show DiplomaticNotifications"));
+            Assert.Contains("ProgramIcon#2", host.Execute("show DIPLOMATIC"));
             Play.Do(host, "click ProgramIcon#2");
             Assert.Contains("Cancel it", host.Execute("show UiProgramInplementWindow"));
             Play.Do(host, Accept);
@@ -227,8 +241,7 @@ namespace Game.Tests
             var aid = un.CurrentPropositions.Values.Single();
             Assert.Equal("RES_AID", aid.ResolutionId);
             Assert.False(aid.Proposer.IsHumanPlayer);
-            Play.Do(host, "click PopupIcon");
-            Assert.Contains("proposes: Aid for the poor.", host.Execute("show UiPopup"));
+            Assert.Contains("proposes: Aid for the poor.", ReadNewsUpTo(host, "proposes: Aid for the poor."));
             Play.Do(host, "click UiPopup/mainPanel/otherButton");
             Assert.Contains("33% / 50%", host.Execute("show votingList"));
             Play.Do(host, "set aproveVoting on");
@@ -236,8 +249,7 @@ namespace Game.Tests
             Play.Do(host, "click UiUnitedNationWindow/mainPanel/closeButton");
             Days(host, 11);
             Assert.Contains(aid, un.ApprovedResolutions);
-            Play.Do(host, "click PopupIcon");
-            Assert.Contains("The UN passed: Aid for the poor.", host.Execute("show UiPopup"));
+            Assert.Contains("The UN passed: Aid for the poor.", ReadNewsUpTo(host, "The UN passed: Aid for the poor."));
             Play.Do(host, "click UiPopup/mainPanel/yesButton");
 
             // Sixty days after passing, the science fund expires.
@@ -319,13 +331,14 @@ namespace Game.Tests
 
             // Aldenia's rating up, and down again; one step is all the rating takes, then its button goes.
             var aldenia = stock.GetMember(Country("ALD"));
-            Play.Do(host, "click UiStockExchangeMemberSlotView#1/ratingRoot/upgradeButton");
+            var row = Commands.PathOf(UnityEngine.Object.FindObjectsOfType<UiStockExchangeMemberSlotView>().Single(v => v.CurrentMember == aldenia).transform);
+            Play.Do(host, "click " + row + "/ratingRoot/upgradeButton");
             Assert.Contains("Raise the rating of Aldenia?", host.Execute("show UiPopup"));
             Play.Do(host, "click UiPopup/mainPanel/yesButton");
             Assert.Equal(1, aldenia.UpgradeLevel);
             Assert.Equal(ap - 16, ActionPoints);
-            Assert.DoesNotContain("upgradeButton", host.Execute("show UiStockExchangeMemberSlotView#1"));
-            Play.Do(host, "click UiStockExchangeMemberSlotView#1/ratingRoot/degradeButton", "click UiPopup/mainPanel/yesButton");
+            Assert.DoesNotContain("upgradeButton", host.Execute("show " + row));
+            Play.Do(host, "click " + row + "/ratingRoot/degradeButton", "click UiPopup/mainPanel/yesButton");
             Assert.Equal(0, aldenia.UpgradeLevel);
             Play.Do(host, "click UiStockExchangeWindow/mainPanel/closeButton");
 
@@ -415,14 +428,16 @@ namespace Game.Tests
         {
             var host = Play.RunningGame();
             var blocks = GlobalManager.Instance.blocks;
-            Play.Do(host, "click LiberateProvinces", "click BOR_2", "click UiProvinceLiberationWindow/mainPanel/confirmButton");
-            foreach (var province in new[] { "ALD_1", "CYR_1", "BOR_2" })
+            foreach (var province in new[] { "ALD_1", "CYR_1" })
                 Play.Do(host, "rclick " + province, "click ImproveRelations", Accept);
             Days(host, 31);
 
             Circle(host, "ALD", "Bloc");
             Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");
             var bloc = Me.MemberOfBlock;
+            // North Reach freed now, not at the start: Cyrra's AI would have had time to make war on it and take the province.
+            Play.Do(host, "click LiberateProvinces", "click BOR_2", "click UiProvinceLiberationWindow/mainPanel/confirmButton",
+                "rclick BOR_2", "click ImproveRelations", Accept);
             Days(host, 31);
             Circle(host, "CYR", "Bloc");
             Play.Do(host, "click UiBlockJoinWindow/mainPanel/yesButton");

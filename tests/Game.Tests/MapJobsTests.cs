@@ -17,15 +17,16 @@ namespace Game.Tests
             for (int days = 0; days < limit && !done(); days += 10) host.Execute("days 10");
         }
 
-        /// <summary>Aldenia falls out with Borea (the player, its land neighbour) and with Cyrra (no land between them):
-        /// its AI declares war on Borea; the war popup's OK opens the theatre to accept.</summary>
-        static void AldeniaAttacksBorea(GameHost host)
+        /// <summary>Cyrra (totalitarian: it needs no casus belli, unlike the democracy Aldenia) falls out with Borea (the
+        /// player, its land neighbour) and with Aldenia (no land between them): its AI declares war on Borea; the war
+        /// popup's OK opens the theatre to accept.</summary>
+        static void CyrraAttacksBorea(GameHost host)
         {
             var gm = GlobalManager.Instance;
-            gm.relations.AddPlayerRelation(Country("ALD"), Country("BOR"), -45f);
-            gm.relations.AddPlayerRelation(Country("ALD"), Country("CYR"), -45f);
-            DaysUntil(host, () => Country("ALD").RunningWars.Count > 0, 200);
-            Assert.Contains("Aldenia", host.Execute("show UiPopup"));
+            gm.relations.AddPlayerRelation(Country("CYR"), Country("BOR"), -65f);
+            gm.relations.AddPlayerRelation(Country("CYR"), Country("ALD"), -65f);
+            DaysUntil(host, () => Country("CYR").RunningWars.Count > 0, 200);
+            Assert.Contains("Cyrra", host.Execute("show UiPopup"));
         }
 
         [Fact]
@@ -83,8 +84,8 @@ namespace Game.Tests
         {
             var host = Play.RunningGame();
             var bor = GlobalManager.Instance.Player;
-            AldeniaAttacksBorea(host);
-            Assert.Empty(Country("CYR").RunningWars);
+            CyrraAttacksBorea(host);
+            Assert.Empty(Country("ALD").RunningWars);
             Play.Do(host, "click yesButton", "click acceptButton", "days 3");
 
             // The theatre opens in automatic mode: the player's own AI behaviour fights (it orders units).
@@ -126,7 +127,7 @@ namespace Game.Tests
             host.Execute("click ALD_1");
             Assert.Equal(ald1, gm.camSelector.SelectedProvince);
             Assert.Equal("ALD", gm.camSelector.SelectedPlayer.Country.id);
-            Assert.Contains("contexRelationLabel  \"50\"", host.Execute("show UIContextViewMenu"));
+            Assert.Contains("contexRelationLabel  \"" + (int)gm.relations.GetPlayerRelation(gm.Player, Country("ALD")) + "\"", host.Execute("show UIContextViewMenu"));
             foreach (var mode in new[] { "SocietyMap", "CommerceMap", "ScoreMap", "PoliticMap" }) host.Execute("click " + mode);
             Assert.Equal(MapContextView.ContexView.POLITIC, map.CurrentContex);
 
@@ -207,7 +208,7 @@ namespace Game.Tests
             Assert.Contains("\"Borea\"", bar);
             int apBalance = player.ActionPoints.GetActionPointsIncome(null) - player.ActionPoints.GetActionPointsExpenses(null);
             Assert.Contains("\"" + player.ActionPoints.ParameterValue + "\\n(" + apBalance + ")\"", bar);
-            Assert.Contains("\"" + player.Economy.HDI.HdiLevel + "\"", Play.Do(host, "show Hdi"));
+            Assert.Contains("\"" + player.Economy.HDI.HdiLevel + "\"", Play.Do(host, "show TopBar/mainPanel/Hdi"));
             Assert.Contains("\"" + player.Economy.NaturalResources.AvailableResources + "\"", Play.Do(host, "show Resources"));
             Assert.Contains("\"" + player.ScorePoints.ParameterValue + "\\n(", Play.Do(host, "show TopBar/mainPanel/Score"));
 

@@ -66,7 +66,7 @@ namespace Game.Tests
             Assert.Null(us.CurrentOperation);
         }
 
-        /// <summary>A war on Cyrra, the player's theatre in manual mode.</summary>
+        /// <summary>A war on Cyrra, the player's theatre in manual mode, the automatic mode's assault called off.</summary>
         static GameHost AtWar()
         {
             var host = Play.RunningGame();
@@ -74,6 +74,7 @@ namespace Game.Tests
             Play.Do(host, "days 6");
             Play.Do(host, DeclareWar);
             Assert.Null(Me.AIController);
+            CallOffAssault(host, GlobalManager.Instance.war.CountriesIsInWar(Me, Cyrra).Theatre.LeftSidePlayer);
             return host;
         }
 
@@ -112,7 +113,6 @@ namespace Game.Tests
             Assert.Equal(TheatreOfWar.State.WasStarted, theatre.TheatreState);
             Assert.Equal(0, Available("UNIT_INFANTRY"));
             var us = theatre.LeftSidePlayer;
-            CallOffAssault(host, us);
 
             Play.Do(host, "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton");
             Assert.Equal("OP_ASSAULT", us.CurrentOperation.OperationDefinition.name);
@@ -137,10 +137,10 @@ namespace Game.Tests
         {
             // the infantry and the tanks called back from the theatre: none of the assault's units is left
             var host = AtWar();
-            CallOffAssault(host, GlobalManager.Instance.war.CountriesIsInWar(Me, Cyrra).Theatre.LeftSidePlayer);
             foreach (var unit in new[] { "#1", "#2" })
                 Play.Do(host, "click leftSideArmy/unitsListRoot/UiTheatreUnitView" + unit + "/changeUnitsButton", "set leftSideArmy/sliderRoot/unitsSlider 0",
                     "click leftSideArmy/sliderRoot/sliderAcceptButton");
+            ClosePopups(host);
             Play.Do(host, "click leftOperationSlotButton", "click UiOperationStarter#1/activationButton");
             var theatre = GlobalManager.Instance.war.CountriesIsInWar(Me, Cyrra).Theatre;
             Assert.Null(theatre.LeftSidePlayer.CurrentOperation);
@@ -153,7 +153,7 @@ namespace Game.Tests
             var host = Play.RunningGame();
             string accept = null;
             // Dissent spread in Cyrra until its people riot (J24's spy operation, again whenever it is over).
-            for (int day = 0; day < 150 && Cyrra.RiotPlayer == null; day++)
+            for (int day = 0; day < 200 && Cyrra.RiotPlayer == null; day++)
             {
                 if (Me.Programs.GetRunningProgram(Program.ProgramType.spyCreateDissent, Cyrra) == null)
                 {
@@ -166,11 +166,15 @@ namespace Game.Tests
             }
             var rebels = Cyrra.RiotPlayer;
             Assert.NotNull(rebels);
+            // (the half-year's score contest results, shown with the riot, closed)
+            Until(host, () => UnityUiRoot.Instance.RankingWindow.IsWindowVisible, 2);
+            Play.Do(host, "click UiScoreRankingWindow/mainPanel/closeButton");
             var theatre = rebels.RunningWars.Single().Theatre;
             var rioters = theatre.GetParticipator(rebels);
             int units = rioters.CurrentArmy.TotalUnitsInTheatreNr;
 
             // The spy operation that supports them (5 days): the player leads the rioters, half their army again.
+            // (the half-year's score contest results shown meanwhile, closed)
             Play.Do(host, "rclick CYR_1", "click SupportRioters", accept);
             Until(host, () => rioters.IsRiotControlledByHuman, 10);
             Assert.True(rioters.CurrentArmy.TotalUnitsInTheatreNr > units);
@@ -209,14 +213,14 @@ namespace Game.Tests
             Assert.Same(war, gm.war.CountriesIsInWar(Me, Cyrra));
 
             // The mistake: proposing again at once; the circle menu's button says when it can be, and opens nothing.
-            Play.Do(host, "click closeButton", "frames 3");
-            ClosePopups(host);
-            Play.Do(host, "rclick CYR_1", "hover PeaceNegotiation");
+            // (the clock paused: the theatre's closing, the menu and the mouse take no days)
+            Play.Do(host, "key Space", "click UiRunningTheatreView/mainPanel/closeButton", "rclick CYR_1", "hover PeaceNegotiation");
             Assert.Contains("Peace can be proposed in", host.Execute("show UiTooltip"));
             Play.Do(host, "click PeaceNegotiation");
-            Assert.False(window.IsWindowVisible && !window.HummanPlayerTakingDecision);
+            Assert.False(window.IsWindowVisible);
+            Play.Do(host, "key Space");
 
-            // Cyrra wins ground and asks for North Reach; refused once, then accepted.
+            // Cyrra wins ground (the called-off assault lost) and asks for North Reach; refused once, then accepted.
             var northReach = Me.GetProvince("BOR_2");
             Until(host, () => window.IsWindowVisible && window.HummanPlayerTakingDecision);
             Assert.Contains("Cyrra takes provinces of Borea. : (North Reach)", host.Execute("show UiPeaceNegotiationWindow"));
