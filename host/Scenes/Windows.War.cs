@@ -14,12 +14,12 @@ namespace Host
     {
         static IEnumerable<Component> WarWindows()
         {
-            if (warWindowsRun != Views.BlankTexture) { warWindows = WarWindowTemplates().ToList(); warWindowsRun = Views.BlankTexture; }
+            // (an earlier run's templates were destroyed with its engine)
+            if (warWindows == null || warWindows[0] == null) warWindows = WarWindowTemplates().ToList();
             return warWindows;
         }
 
         static List<Component> warWindows;
-        static Texture2D warWindowsRun;
 
         // Made once a run: the templates are shared by every game scene the run loads.
         static IEnumerable<Component> WarWindowTemplates()

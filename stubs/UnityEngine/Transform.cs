@@ -105,6 +105,16 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+
+        /// <summary>The world-space box around a local box: its eight corners moved by this transform.</summary>
+        internal Bounds TransformBounds(Bounds local)
+        {
+            Vector3 min = local.min, max = local.max;
+            var result = new Bounds(TransformPoint(min), Vector3.zero);
+            for (int i = 1; i < 8; i++)
+                result.Encapsulate(TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+            return result;
+        }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var local = Quaternion.Inverse(rotation) * (p - position);

@@ -67,18 +67,7 @@ namespace UnityEngine
         }
 
         /// <summary>World-space box around what the renderer shows: the local bounds moved by the transform.</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                var local = LocalBounds();
-                Vector3 min = local.min, max = local.max;
-                var result = new Bounds(transform.TransformPoint(min), Vector3.zero);
-                for (int i = 1; i < 8; i++)
-                    result.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
-                return result;
-            }
-        }
+        public Bounds bounds { get { return transform.TransformBounds(LocalBounds()); } }
         internal virtual Bounds LocalBounds() { return new Bounds(); }
     }
 
