@@ -81,6 +81,10 @@ namespace Host
                 if (timer != null && timer.IsTimeRunning) running++;
             }
             for (int i = 0; i < 2 && !HasQuit && Engine.StartPending(); i++) Frames(1);
+            // The start's own capital selection (StartActualGame: SelectProvince half a second after the camera's move)
+            // lands before the next input, as a player sees that move end before acting.
+            var camera = GlobalManager.Instance != null ? GlobalManager.Instance.camSelector : null;
+            for (int i = 0; i < SettleFrames && !HasQuit && camera != null && Engine.HasCoroutines(camera); i++) Frames(1);
         }
 
         string TakeLog()

@@ -19,7 +19,7 @@ namespace Host
             yield return EndGameWindow();
             yield return TutorialWindow();
             yield return TutorialLauncher();
-            yield return Views.Template<UiHintPanel>();
+            yield return HintPanel();
             yield return Window<UiAutosSavingFrame>(WindowsType.InfoPopup);
             // Windows the session's handlers ask about (F1 checks the event and theatre windows; the
             // tutorial window checks the projects' details window every frame); their jobs are other areas'.
@@ -57,7 +57,7 @@ namespace Host
         /// <summary>The save and load window: the new file's name and its button, the list of saves.</summary>
         public static UiSaveWindow SaveWindow()
         {
-            var window = Window<UiSaveWindow>(WindowsType.MainWindow);
+            var window = Window<UiSaveWindow>(WindowsType.MainWindow, Placement.DEFAULT, true);
             if (Wired(window)) return window;
             using (Views.Editing())
             {
@@ -188,6 +188,15 @@ namespace Host
                 Views.Wire(Part<Toggle>(window, "tutorialsToggle"), window.OnToggleValueChange);
             }
             return window;
+        }
+
+        /// <summary>The hint panel: its own button shows the next hint (OnHintPanelClick, as the editor wires it).</summary>
+        static UiHintPanel HintPanel()
+        {
+            var panel = Views.Template<UiHintPanel>();
+            if (Wired(panel)) return panel;
+            using (Views.Editing()) Views.Wire(panel.gameObject.AddComponent<Button>(), panel.OnHintPanelClick);
+            return panel;
         }
 
         /// <summary>The help button on screen: starts the game's first hint (UiTutorialLauncher).</summary>

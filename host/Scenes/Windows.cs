@@ -132,6 +132,8 @@ namespace Host
             Views.Button(Panel(menu), "BackToMenu", menu.BackToMenu);
             var country = Views.Template<UiCountryToChoose>();
             Views.Wire(country.gameObject.AddComponent<Button>(), country.SelectCountry);
+            var option = Views.Template<UiScenarioOptionToggle>();
+            Views.Wire(option.CurrentToggle, option.OnValueChange);
             var scenario = Views.Template<UiScenarioButton>();
             Views.Wire(scenario.gameObject.AddComponent<Toggle>(), scenario.SelectScenario);
             Stars(menu.economyStars);

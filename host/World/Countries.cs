@@ -73,6 +73,7 @@ namespace Host
                 };
                 list.Add(country);
             }
+            list[1].AdditionalTasks.Add(BoreaMissions());
             return list;
         }
 

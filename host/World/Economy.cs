@@ -79,7 +79,7 @@ namespace Host
             foreach (ParameterProvider.ParameterMappingType type in System.Enum.GetValues(typeof(ParameterProvider.ParameterMappingType)))
             {
                 if (type == ParameterProvider.ParameterMappingType.NONE) continue;
-                var definition = provider.CreateParameter(type, null);
+                var definition = Definition(type);
                 if (definition == null) continue;
                 definition.LocalizationKey = "PARAM_" + type;
                 if (effects.TryGetValue(type, out var shown)) definition.Visualisations.AddRange(shown);
@@ -88,6 +88,19 @@ namespace Host
             }
             provider.FlagTemplatesForNewCountry.Add(Views.BlankTexture);
             return provider;
+        }
+
+        // A definition as the editor stores it: the parameter with a plain modifier per modifier type, and none of
+        // the game's code run (ParameterProvider.CreateParameter would run OnAfterModifiersCreated, which reads managers).
+        static BaseParameter Definition(ParameterProvider.ParameterMappingType type)
+        {
+            var shell = ParameterProvider.GetParameterDescriptionShell(type);
+            var ctor = shell?.GetType().GetConstructor(new[] { typeof(ParameterProvider.ParameterMappingType), typeof(GlobalPlayer) });
+            if (ctor == null) return null;
+            var definition = (BaseParameter)ctor.Invoke(new object[] { type, null });
+            var names = definition.GetModificatorStringArray();
+            for (int i = 0; i < names.Length; i++) definition.StaticModificator.Add(new ParameterModifier(i, definition) { ModifierId = names[i] });
+            return definition;
         }
 
         static BaseParameter.ElementsVisualisation Shown(string element, BaseParameter.VisializeFormat format = BaseParameter.VisializeFormat.AsIs, int precision = 2, string key = null)

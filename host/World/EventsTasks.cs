@@ -83,6 +83,19 @@ namespace Host
             return tasks;
         }
 
+        /// <summary>Borea's own mission set, chosen in the choose-country menu in place of the scenario's missions: the roads
+        /// by 1 May 2000, and the railways; completing both wins, the roads' date passing ends the game.</summary>
+        static CountryTaskManager BoreaMissions()
+        {
+            var missions = Prefab<CountryTaskManager>("BoreaMissions");
+            missions.Set("managerId", "CTM_BOREA").Set("managerTitleKey", "CTM_BOREA").Set("managerDescriptionKey", "CTM_BOREA_DESC")
+                .Set("managerIcon", Views.BlankSprite).Set("maxActiveTasks", 2).Set("mainTasksToRemove", new List<string> { "TSK_ROADS", "TSK_RAILWAYS" });
+            var roads = Mission("TSK_BOR_ROADS", "PRJ_ROADS", 10, 150);
+            roads.conditions.Add(Condition(new PropertyTaskCondition(), ParameterProvider.ParameterMappingType.PLAYER_CUSTOM_SETTINGS, "CurrentDate", "<-1-5-2000", true));
+            missions.TaskList = new List<Task> { roads, Mission("TSK_BOR_RAILWAYS", "PRJ_RAILWAYS", 20, 300) };
+            return missions;
+        }
+
         static Task Mission(string id, string project, int score, int money)
         {
             var task = new Task { uniqueId = id, titlenKey = id, desctiptionKey = id + "_DESC", title = id, desctiption = string.Empty,

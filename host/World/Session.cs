@@ -43,6 +43,26 @@ namespace Host
                 {
                     Achievement<AchievementPossessProvinces>("ACH_PROVINCES_3", "Possess 3 provinces").Set("provincesCount", 3),
                 });
+            // The manager's single achievements, each with its id and name as the editor sets them.
+            foreach (var (field, id, name) in new[]
+            {
+                ("_successfulNuclearAttack", "ACH_NUCLEAR_ATTACK", "A successful nuclear attack"),
+                ("_winAsRiot", "ACH_WIN_AS_RIOT", "Win as rioters"),
+                ("_winWithRiot", "ACH_WIN_WITH_RIOT", "Win with the rioters' support"),
+                ("_winWithTerrorism", "ACH_WIN_WITH_TERRORISM", "Win with terrorism"),
+                ("_destroyOtherCountry", "ACH_DESTROY_COUNTRY", "Destroy a country"),
+                ("_scoreRankingRewardAchievement", "ACH_SCORE_RANKING", "Win a score contest"),
+                ("_acquireProvinceNegotiationsAchievement", "ACH_PEACE_ACQUIRE", "Acquire a province in peace negotiations"),
+                ("_liberateProvinceNegotiationsAchievement", "ACH_PEACE_LIBERATE", "Liberate a province in peace negotiations"),
+                ("_systemChangeAchievement", "ACH_REVOLUTION", "Change the political system by revolution"),
+                ("_industryProfileToHigherAchievement", "ACH_INDUSTRY_PROFILE", "Raise the industry profile"),
+                ("_ignoredVotingAchievement", "ACH_IGNORE_VOTING", "Dictatorship: ignore the voting"),
+                ("_successfulResolutionAchievement", "ACH_RESOLUTION", "A successful resolution"),
+                ("_successfulSpyOperationAchievement", "ACH_SPY_OPERATION", "A successful spy operation"),
+                ("_successfulStockSpyOperationAchievement", "ACH_STOCK_SPY_OPERATION", "Win with a stock spy operation"),
+                ("_successfulFunding", "ACH_FUNDING", "A successful funding"),
+            })
+                manager.Set(field, Achievement<AchievementBase>(id, name));
             return manager.gameObject;
         }
 

@@ -27,22 +27,27 @@ namespace Host
             return part;
         }
 
-        /// <summary>The LoadingManager's language manager: one Language, English, read from the host's language file.</summary>
+        /// <summary>The LoadingManager's language manager: English and Polish (in LanguageManager.Languages' order), each read
+        /// from the host's language files of its name.</summary>
         public static GameObject Languages()
         {
-            var language = Prefab<Language>("English");
-            var files = new List<CSVImportSettings>();
-            var paths = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Data"), "english*.txt");
+            var manager = Prefab<LanguageManager>();
+            manager.Set("languageCollection", new[] { Language("English", "english"), Language("Polski", "polish") });
+            return manager.gameObject;
+        }
+
+        static Language Language(string name, string files)
+        {
+            var language = Prefab<Language>(name);
+            var settings = new List<CSVImportSettings>();
+            var paths = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Data"), files + "*.txt");
             Array.Sort(paths, StringComparer.Ordinal);
             foreach (var path in paths)
             {
                 var file = new TextAsset(File.ReadAllText(path)) { name = Path.GetFileNameWithoutExtension(path) };
-                files.Add(new CSVImportSettings().Set("textFile", file).Set("colunmIndex", 1).Set("linesToSkip", 1));
+                settings.Add(new CSVImportSettings().Set("textFile", file).Set("colunmIndex", 1).Set("linesToSkip", 1));
             }
-            language.Set("languageNameKey", "English").Set("languageFlag", Views.BlankSprite).Set("languageSettings", files);
-            var manager = Prefab<LanguageManager>();
-            manager.Set("languageCollection", new[] { language });
-            return manager.gameObject;
+            return language.Set("languageNameKey", name).Set("languageFlag", Views.BlankSprite).Set("languageSettings", settings);
         }
 
         /// <summary>A TimerLoop for every loop type the game registers objects on.</summary>

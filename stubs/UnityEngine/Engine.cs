@@ -205,6 +205,9 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>Whether the behaviour has a coroutine still running.</summary>
+        public static bool HasCoroutines(MonoBehaviour owner) { return coroutines.Exists(co => co.Owner == owner); }
+
         static void CallAll(List<MonoBehaviour> list, string name)
         {
             foreach (var mb in list)

@@ -243,7 +243,7 @@ namespace Game.Tests
         public void J48_DemoModeRefusesWhatItDoesNotList()
         {
             var host = Play.Start();
-            Play.Do(host, "click UiLanguageFlag", "click NewGame", "click noButton");
+            Play.Do(host, "click UiLanguageFlag#1", "click NewGame", "click noButton");
             // Demo mode, set by the test's own call: the one scenario, Aldenia only.
             var gm = GlobalManager.Instance;
             var demo = gm.DemoOptions;

@@ -30,8 +30,10 @@ namespace Game.Tests
         public void J4_SaveFromTheSaveWindowWritesTheFileWithItsHeader()
         {
             var host = Play.RunningGame();
-            Play.Do(host, "days 5", "key F1", "click saveButton");
-            Assert.StartsWith("Borea_", UnityUiRoot.Instance.SaveWindow.GetComponentInChildren<UnityEngine.UI.InputField>().text);
+            Play.Do(host, "days 5", "key F1", "click saveButton", "frames 20");
+            // The save window holds the clock: its default name has the day the save will hold.
+            var date = Gm.timer.GetDateInSpecificDay(Gm.timer.GetCurentTime());
+            Assert.Equal("Borea_" + date.Replace('/', '_'), UnityUiRoot.Instance.SaveWindow.GetComponentInChildren<UnityEngine.UI.InputField>().text);
 
             Play.Do(host, "set newFileName \"\"", "click newFileWindowElement/saveButton");
             Assert.True(UnityUiRoot.Instance.SaveWindow.IsWindowVisible);
@@ -44,7 +46,7 @@ namespace Game.Tests
             var entry = Gm.saver.FindEntryByName("MyGame");
             Assert.Equal(World.ScenarioId, entry.ScenarioId);
             Assert.Equal("Borea", entry.PlayerCountryName);
-            Assert.Equal(Gm.timer.GetDateInSpecificDay(Gm.timer.GetCurentTime()), entry.ScenarioDate);
+            Assert.Equal(date, entry.ScenarioDate);
 
             Play.Do(host, "days 3", "key Space", "key F1", "click saveButton", "click UiSaveEntry/standardLoadButton");
             Assert.Contains("Overwrite the save?", host.Execute("show UiPopup"));
@@ -123,7 +125,7 @@ namespace Game.Tests
         public void J8_OptionsAreKeptInPlayerPrefsAcrossARestart()
         {
             var host = Play.Start();
-            Play.Do(host, "click UiLanguageFlag", "click Options", "set soundsSlider 0.25", "set musicSlider 0.5",
+            Play.Do(host, "click UiLanguageFlag#1", "click Options", "set soundsSlider 0.25", "set musicSlider 0.5",
                 "set shadows off", "set hideHints off", "click previousAutosave", "set resolutionsDropdown 0",
                 "set fullscreenToggle off");
             Assert.Contains("Every year", host.Execute("show autosaveSettingsObject"));
@@ -143,6 +145,18 @@ namespace Game.Tests
             Assert.Contains("soundsSlider  slider 0.25", shown);
             Assert.Contains("*1600 x 900", shown);
             Assert.Contains("fullscreenToggle  [ ] toggle", shown);
+        }
+
+        [Fact]
+        public void J8_TheLanguageSwitchesToPolishAndBack()
+        {
+            var host = Play.Start();
+            Play.Do(host, "click UiLanguageFlag#2", "click NewGame");
+            Assert.Contains("Czy chcesz rozpocząć samouczek?", host.Execute("show UiPopup"));
+            Play.Do(host, "click noButton", "click BackToMenu", "click Options");
+            Assert.Contains("dropdown: English | *Polski", host.Execute("show languageSelectRoot"));
+            Play.Do(host, "set languageChangeDropdown English", "click NewGame");
+            Assert.Contains("\"The year 2000\"", host.Execute("show UiChooseCountryMenu"));
         }
 
         [Fact]
@@ -194,6 +208,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J10_ACountrysMissionFailedByTimeEndsTheGame()
+        {
+            var host = Play.Start();
+            Play.Do(host, "click UiLanguageFlag#1", "click NewGame", "click noButton", "click UiScenarioButton", "click UiCountryToChoose#2");
+            Assert.Contains("Borea's plan", Play.Do(host, "click UiScenarioOptionToggle#2/currentToggle", "show ScenarioSettings"));
+            Play.Do(host, "click startScenarioButton");
+            Assert.Equal("CTM_BOREA", Gm.tasks.AdditionalTasksManager.ManagerId);
+
+            Play.Do(host, "days 200");
+            Assert.True(Gm.Player.IsGameFinished);
+            Assert.Equal(new DateTime(2000, 5, 2), Gm.timer.CurrDate);
+            Assert.Contains("Mission failed", host.Execute("show UiScoreRankingEndGame"));
+        }
+
+        [Fact]
         public void J11_AchievementsUnlockFromTheGameState()
         {
             var host = Play.RunningGame();
@@ -227,6 +256,16 @@ namespace Game.Tests
             Play.Do(host, "click previousButton");
             Assert.Contains("Space pauses the game", host.Execute("show displayTextRoot"));
 
+            // The hint panel: a click shows the next hint (the clock paused, so that no new one comes meanwhile).
+            Play.Do(host, "days 40", "key Space");
+            var panel = UnityEngine.Object.FindObjectOfType<UiHintPanel>();
+            var next = panel.NotificationsList.First.Value;
+            int waiting = panel.NotificationsList.Count;
+            Play.Do(host, "click UiHintPanel");
+            Assert.Same(next, panel.CurrentHint);
+            Assert.Equal(waiting - 1, panel.NotificationsList.Count);
+            Assert.Contains(next.DateString, host.Execute("show UiHintPanel/hintLabel"));
+
             Play.Do(host, "set dontShowToggle on", "click navigationPanelRoot/closeButton");
             Assert.False(window.IsWindowVisible);
             Assert.True(Gm.tutorials.GetTutorial(World.HintId).DontShow);
@@ -238,7 +277,7 @@ namespace Game.Tests
         public void J13_CreditsFromTheMainMenu()
         {
             var host = Play.Start();
-            Play.Do(host, "click UiLanguageFlag", "click Credits");
+            Play.Do(host, "click UiLanguageFlag#1", "click Credits");
             var shown = host.Execute("show UiCreditsWindow");
             Assert.Contains("\"Game design\"", shown);
             Assert.Contains("\"B. Designer\"", shown);
@@ -258,7 +297,7 @@ namespace Game.Tests
             Assert.Equal("Aldenia", language.GetValue(" ALD "));
             Assert.Equal("NO_SUCH_KEY", language.GetValue("NO_SUCH_KEY"));
             Assert.Contains("Klucz [NO_SUCH_KEY] nie istnieje", host.Execute("show"));
-            Play.Do(host, "click UiLanguageFlag", "click NewGame");
+            Play.Do(host, "click UiLanguageFlag#1", "click NewGame");
             Assert.Contains("\"Do you want to start the tutorial?\"", host.Execute("show UiPopup"));
         }
 

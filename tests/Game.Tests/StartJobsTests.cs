@@ -30,7 +30,7 @@ namespace Game.Tests
         public static GameHost RunningGame()
         {
             var host = Start();
-            Do(host, "click UiLanguageFlag", "click NewGame", "click noButton", "click UiScenarioButton", "click UiCountryToChoose#2", "click startScenarioButton");
+            Do(host, "click UiLanguageFlag#1", "click NewGame", "click noButton", "click UiScenarioButton", "click UiCountryToChoose#2", "click startScenarioButton");
             return host;
         }
     }
@@ -53,7 +53,7 @@ namespace Game.Tests
             Assert.Equal(GlobalManager.GameStage.mainMenu, gm.gameStage);
 
             Assert.Contains("UiLanguageFlag", host.Execute("show"));
-            Play.Do(host, "click UiLanguageFlag");
+            Play.Do(host, "click UiLanguageFlag#1");
             var startMenu = UnityEngine.Object.FindObjectOfType<UiStartMenu>();
             Assert.NotNull(startMenu);
             Assert.True(((GameObject)Host.Fields.Get(startMenu, "menuRoot")).activeInHierarchy);
@@ -70,7 +70,7 @@ namespace Game.Tests
         public void J2_NewGameStartsAndDaysChangeMoneyGdpAndDate()
         {
             var host = Play.Start();
-            Play.Do(host, "click UiLanguageFlag", "click NewGame");
+            Play.Do(host, "click UiLanguageFlag#1", "click NewGame");
             Assert.Contains("Borea", host.Execute("show UiChooseCountryMenu"));
             Play.Do(host, "click noButton", "click UiScenarioButton", "click UiCountryToChoose#2");
             Assert.Equal("BOR", GlobalManager.Instance.camSelector.SelectedPlayer.Country.id);

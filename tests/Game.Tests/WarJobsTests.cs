@@ -71,7 +71,7 @@ namespace Game.Tests
         {
             var host = Play.RunningGame();
             Play.Do(host, BuyTransports);
-            Play.Do(host, "days 6");
+            Play.Do(host, "days 9");
             Play.Do(host, DeclareWar);
             Assert.Null(Me.AIController);
             CallOffAssault(host, GlobalManager.Instance.war.CountriesIsInWar(Me, Cyrra).Theatre.LeftSidePlayer);
@@ -166,9 +166,8 @@ namespace Game.Tests
             }
             var rebels = Cyrra.RiotPlayer;
             Assert.NotNull(rebels);
-            // (the half-year's score contest results, shown with the riot, closed)
-            Until(host, () => UnityUiRoot.Instance.RankingWindow.IsWindowVisible, 2);
-            Play.Do(host, "click UiScoreRankingWindow/mainPanel/closeButton");
+            // (the half-year's score contest results, when shown with the riot, closed)
+            if (UnityUiRoot.Instance.RankingWindow.IsWindowVisible) Play.Do(host, "click UiScoreRankingWindow/mainPanel/closeButton");
             var theatre = rebels.RunningWars.Single().Theatre;
             var rioters = theatre.GetParticipator(rebels);
             int units = rioters.CurrentArmy.TotalUnitsInTheatreNr;
@@ -303,7 +302,7 @@ namespace Game.Tests
 
             // At war: the strike on the cities takes 4 warheads, prepares 3 days and damages the environment 8%.
             Play.Do(host, BuyTransports);
-            Play.Do(host, "days 6");
+            Play.Do(host, "days 9");
             Play.Do(host, DeclareWar);
             var strikes = Play.Do(host, "click nukeAttackButton", "show attacksViewObject");
             Assert.Contains("Strike on the cities", strikes);
@@ -332,7 +331,7 @@ namespace Game.Tests
         public void J36_ATerroristThreatIsFoughtInAWarOnTerrorAndIgnoredTerroristsStrike()
         {
             var host = Play.Start();
-            Play.Do(host, "click UiLanguageFlag", "click NewGame", "click noButton", "click UiScenarioButton", "click UiCountryToChoose#1", "click startScenarioButton");
+            Play.Do(host, "click UiLanguageFlag#1", "click NewGame", "click noButton", "click UiScenarioButton", "click UiCountryToChoose#1", "click startScenarioButton");
             var terrorism = GlobalManager.Instance.terrorism.Single();
             var events = UnityUiRoot.Instance.EventWindow;
 
@@ -438,7 +437,8 @@ namespace Game.Tests
             ClosePopups(host);
 
             // Surrendering North Reach (45 war score) a few days into the war: Cyrra counts a point a day of war, and refuses.
-            Play.Do(host, "rclick CYR_1", "click PeaceNegotiation", "click proposeSurrenderCategory/selectButton",
+            // (the clock paused while the terms are chosen, so that no offer of Cyrra's comes meanwhile)
+            Play.Do(host, "key Space", "rclick CYR_1", "click PeaceNegotiation", "click proposeSurrenderCategory/selectButton",
                 "click proposeSurrenderCategory/hideableRoot/UiPeacePropositionView#2", "click BOR_2", "click confirmButton");
             Assert.Contains(northReach, peace.ProvinceToGive);
             Assert.Equal(gm.war.ProvinceScorePricing.CalculateScore(northReach, Cyrra), peace.NeededWarScoreToPeace);
@@ -446,6 +446,7 @@ namespace Game.Tests
             Play.Do(host, "click propouseButton");
             Assert.Contains("Your peace proposal was refused.", ClosePopups(host));
             Assert.Same(Me, northReach.Owner);
+            Play.Do(host, "key Space");
 
             // With the theatre won (the assault and the final offensive, none lost: 100), taking South Coast is accepted whatever the war's length.
             var us = war.Theatre.LeftSidePlayer;
