@@ -81,19 +81,25 @@ namespace Host
             if (button.onClick.GetPersistentEventCount() > 0) return view;
             using (Views.Editing())
             {
-                foreach (var field in Fields.Serialized(typeof(UiIndustryProfileView)))
-                {
-                    if (field.FieldType.Name != "IconSettings") continue;
-                    var icon = field.GetValue(view);
-                    var iconObject = new GameObject(field.Name);
-                    iconObject.transform.SetParent(view.transform, false);
-                    icon.Set("iconObject", iconObject).Set("label", Views.Plain<Text>(iconObject.transform, "label"));
-                }
+                IndustryIcons(view);
                 if (button.targetGraphic == null) button.targetGraphic = button.gameObject.AddComponent<Image>();
                 Under(view, "buttonLabel", "activateButton");
                 WireOnce(button, view.OnButtonClick);
             }
             return view;
+        }
+
+        /// <summary>An industry profile view's icons (bonuses, requirements, costs), each with its label.</summary>
+        public static void IndustryIcons(UiIndustryProfileView view)
+        {
+            foreach (var field in Fields.Serialized(typeof(UiIndustryProfileView)))
+            {
+                if (field.FieldType.Name != "IconSettings") continue;
+                var icon = field.GetValue(view);
+                var iconObject = new GameObject(field.Name);
+                iconObject.transform.SetParent(view.transform, false);
+                icon.Set("iconObject", iconObject).Set("label", Views.Plain<Text>(iconObject.transform, "label"));
+            }
         }
 
         static UiPayDebtWindow PayDebtWindow()

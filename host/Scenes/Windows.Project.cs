@@ -78,7 +78,12 @@ namespace Host
                 if (toggle.GetComponent<Toggle>() == null)
                     UnityEventTools.AddPersistentListener(toggle.gameObject.AddComponent<Toggle>().onValueChanged, toggle.StateChanged);
                 var slot = Views.Template<UiProjectSlotView>();
-                if (slot.GetComponent<Button>() == null) Views.Wire(slot.gameObject.AddComponent<Button>(), slot.SelectProjectClick);
+                if (slot.GetComponent<Button>() == null)
+                {
+                    Views.Wire(slot.gameObject.AddComponent<Button>(), slot.SelectProjectClick);
+                    // The project's name, icon and progress show while the slot is in use.
+                    foreach (var part in new[] { "projectNameLabel", "implementationProgressSlider", "projectIconImage" }) Place(slot, part, "slotInUseObject");
+                }
                 // The list of the category's projects by name: rows of a set height in a viewport of three rows.
                 var hierarchy = Part<UiProjectsSimplifiedHierarchy>(window, "projectsHierarchyView");
                 var row = Views.Template<UiSimplifiedProjectView>();
@@ -97,6 +102,22 @@ namespace Host
             using (Views.Editing())
                 foreach (var id in projectIds)
                     loader.ViewsList.Add(new UiProjectPosition { ProjectId = id, ProjectView = ProjectView(loader.transform, id) });
+            return loader;
+        }
+
+        /// <summary>The industry profiles' places in a category's page, as the economy page holds them: a view per level
+        /// that loads its level itself, found by the level's type (an industry icon's click shows it).</summary>
+        public static UiProjectCategoryLoader WithIndustryProfiles(UiProjectCategoryLoader loader)
+        {
+            using (Views.Editing())
+                foreach (IndustryLevel.Type type in System.Enum.GetValues(typeof(IndustryLevel.Type)))
+                {
+                    var view = Views.Make<UiIndustryProfileViewSimplified>(loader.transform, type.ToString()).Set("loadSelfOnAwake", true);
+                    view.IndustryLevelType = type;
+                    view.IsOnFullscreen = true;
+                    IndustryIcons(view);
+                    loader.ViewsList.Add(new UiProjectPosition { ProjectId = type.ToString(), IndustryProfileView = view });
+                }
             return loader;
         }
 

@@ -122,7 +122,7 @@ namespace Host
         }
 
         /// <summary>The side bar icons (the default one, and the icons of empty project slots, buildings, running programs
-        /// and projects, info notifications and popups; the diplomatic ones are added by Windows.DiplomacyNotificationIcons)
+        /// and projects, info notifications, popups, the industry profile to raise, the unhappiest province and high separatism; the diplomatic ones are added by Windows.DiplomacyNotificationIcons)
         /// and the info notifications effects can trigger.</summary>
         static void NotificationSettings(NotificationCenter center)
         {
@@ -134,6 +134,9 @@ namespace Host
             icons.Add(Icon(IconNotificationType.PROGRAM_PROCESS, "NOTIFY_PROGRAM", Windows.NotificationIcon<UiProgramNotificationIcon>("ProgramIcon")));
             icons.Add(Icon(IconNotificationType.TRIGGERED_INFO, "NOTIFY_INFO", Windows.NotificationIcon<UiTriggeredInfoNotificationIcon>("InfoIcon")));
             icons.Add(Icon(IconNotificationType.NEW_POPUP, "NOTIFY_POPUP", Windows.NotificationIcon<UiPopupNotificationIcon>("PopupIcon")));
+            icons.Add(Icon(IconNotificationType.INCREASE_ECONOMY_PROFILE, "NOTIFY_INCREASE_ECONOMY_PROFILE", Windows.NotificationIcon<UiIndustryProfileNotificationIcon>("IndustryProfileIcon")));
+            icons.Add(Icon(IconNotificationType.HIGHEST_UNHAPPY, "NOTIFY_HIGHEST_UNHAPPY", Windows.NotificationIcon<UiHighestUnhappyNotificationIcon>("UnhappyIcon")));
+            icons.Add(Icon(IconNotificationType.HIGH_SEPARATISM_LEVEL, "NOTIFY_HIGH_SEPARATISM", Windows.NotificationIcon<UiSideNotificationIcon>("SeparatismIcon")));
             center.Set("triggeredInfoNotifications", new List<InfoNotificationSetting>
             {
                 new InfoNotificationSetting().Set("category", GameNotificationCategory.INTERNAL_INFO).Set("id", "INFO_TOLLS")

@@ -86,7 +86,7 @@ namespace Host
         {
             var projects = Prefab<ProjectsDataBase>("Projects");
             projects.assetSavePath = ProjectsPath;
-            projects.FullscreenCategoriesToLoad.Add(Windows.ProjectCategory("PRJ_CAT_ECONOMY", "PRJ_ROADS", "PRJ_RAILWAYS", "PRJ_SATELLITE", "PRJ_HOSPITALS"));
+            projects.FullscreenCategoriesToLoad.Add(Windows.WithIndustryProfiles(Windows.ProjectCategory("PRJ_CAT_ECONOMY", "PRJ_ROADS", "PRJ_RAILWAYS", "PRJ_SATELLITE", "PRJ_HOSPITALS")));
             return projects;
         }
 

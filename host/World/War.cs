@@ -20,6 +20,8 @@ namespace Host
             // The final offensive opens once a side holds 50 of the 100 points that win a theatre.
             war.operationFinalAttackState = 50f;
             war.WarExhaustionToUnhappy = Flat(0f);
+            // A side losing its theatre loses population: a monthly rate of the order of the ED levels' growth (0.001).
+            war.warDefenderToPopulationGrow = -0.001f;
             war.badBoyPointFromWarWithoutCasusBeli = Flat(3f);
             // Peace: a refused proposal waits 10 days (the AI's 30); a treaty lasts 30 days.
             war.cooldownAfterHummanPeacePropose = 10;
@@ -198,7 +200,7 @@ namespace Host
         }
 
         /// <summary>The side bar's war icons (the default icon with their texts): wars, peace talks, war exhaustion,
-        /// warheads being built, environment damage, the terrorist threat and terrorists found.</summary>
+        /// warheads being built, environment damage, the terrorist threat, terrorists found, the rebels and the war on terror.</summary>
         static void WarNotificationIcons(IconNotificationSettings settings)
         {
             var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
@@ -210,6 +212,8 @@ namespace Host
             icons.Add(Icon(IconNotificationType.ENVIROMENT_NUKE_DAMAGE, "NOTIFY_ENVIRONMENT", prefab));
             icons.Add(Icon(IconNotificationType.TERRORISTS_TRIGGER, "NOTIFY_TERROR", prefab));
             icons.Add(Icon(IconNotificationType.FOUND_TERROISTS, "NOTIFY_TERRORISTS_FOUND", prefab));
+            icons.Add(Icon(IconNotificationType.REBELS_FIGHT, "NOTIFY_REBELS_FIGHT", prefab));
+            icons.Add(Icon(IconNotificationType.TERROSISM_FIGHT, "NOTIFY_TERRORISM_FIGHT", prefab));
         }
 
         // An event of the terrorism: its title, text and button (KEY, KEY_TEXT, KEY_OK) and its effect.

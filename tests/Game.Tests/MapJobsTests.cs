@@ -178,6 +178,14 @@ namespace Game.Tests
             Assert.Contains("\"1. Aldenia\"", shown);
             Assert.Contains("\"3. Cyrra\"", shown);
 
+            // Closed and opened again a month later (the clock paused), the rows show the day's values.
+            var player = GlobalManager.Instance.Player;
+            int Balance() { return player.Economy.Money.ParameterValue - player.Economy.Debt.ParameterValue; }
+            int before = Balance();
+            Play.Do(host, "click UiStatisticsWindow/mainPanel/closeButton", "days 31", "key Space");
+            Assert.NotEqual(before, Balance());
+            Assert.Contains("moneyLabel  \"" + Balance() + "\"", Play.Do(host, "click Statistics", "show countriesList"));
+
             // The money column (money less debt): the first click puts the richest first, the next the poorest.
             var list = (UiCountryStatisticsList)Fields.Get(window, "countriesList");
             int[] Money() { return list.ValuesList.Select(p => p.Economy.Money.ParameterValue - p.Economy.Debt.ParameterValue).ToArray(); }

@@ -189,6 +189,14 @@ namespace Game.Tests
             Assert.True(root.ProvinceBuildingWindow.IsWindowVisible);
             Play.Do(host, "click closeButton");
 
+            // An internal info icon: the industry profile to raise, its text and the projects window at the profiles.
+            Play.Do(host, "hover IndustryProfileIcon");
+            Assert.Contains("The industry profile can be raised", host.Execute("show UiTooltip"));
+            Play.Do(host, "click IndustryProfileIcon");
+            Assert.True(root.ProjectsWindow.IsWindowVisible);
+            Assert.Contains("\"Mining and production\"", host.Execute("show UiProjectsWindowDetails"));
+            Play.Do(host, "click closeButton");
+
             // An empty bar has nothing to open.
             Play.Do(host, "click WAR");
             var war = UnityEngine.Object.FindObjectsOfType<UiSideNotificationBar>().Single(b => b.name.StartsWith("WAR"));

@@ -37,11 +37,6 @@ public class UiCountryStatisticsRow : UiScrollingElement<GlobalPlayer>
 
 		FindMilitaryTransportUnit();
 
-		if (CurrentPlayer == newElement)
-		{
-			return;
-		}
-
         CurrentPlayer = newElement;
 		Reload();
 	}

@@ -42,11 +42,6 @@ public class UiProvinceStatisticsRow : UiScrollingElement<PlayerProvince>
     public override void LoadElement(PlayerProvince newElement)
     {
         base.LoadElement(newElement);
-        if (CurrentProvince == newElement)
-        {
-            return;
-        }
-
         CurrentProvince = newElement;
 
         Reload();
