@@ -123,7 +123,8 @@ namespace Host
         // ---- the side icons of the diplomatic notifications (the side bars are the projects area's) ----
 
         /// <summary>The side icons of the diplomatic notifications, as IconNotificationSettings holds them: a button calling
-        /// the notification's action (show a funding, show the UN members); programs and popups have their own icons (World).</summary>
+        /// the notification's action (show a funding, cancel the bloc's integrator, show the country a UN attack targets, show
+        /// the UN members); programs and popups have their own icons (World).</summary>
         public static void DiplomacyNotificationIcons(IconNotificationSettings settings)
         {
             var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
@@ -132,7 +133,9 @@ namespace Host
                 icons.Add(new IconNotificationSettings.SingleIconSettings { iconType = type, iconPrefab = icon, textKey = key, isClickable = true,
                     iconSprite = Views.BlankSprite, iconTexture = Views.BlankTexture });
             }
-            Add(IconNotificationType.GLOBAL_FUNDING, NotificationIcon<UiSideNotificationIcon>("FundingIcon"), "NOTIFICATION_FUNDING");
+            Add(IconNotificationType.GLOBAL_FUNDING, NotificationIcon<UiFundingNotificationIcon>("FundingIcon"), "NOTIFICATION_FUNDING");
+            Add(IconNotificationType.BLOCK_INTEGRATOR_IMPLEMENTATION, NotificationIcon<UiBlockIntegratorNotificationIcon>("BlockIntegratorIcon"), "NOTIFY_BLOCK_INTEGRATOR");
+            Add(IconNotificationType.ATTACK_RESOLUTION, NotificationIcon<UiUNAttackResolutionIcon>("AttackResolutionIcon"), "NOTIFY_ATTACK_RESOLUTION");
             Add(IconNotificationType.UNITED_NATION_VOTING_RESULTS, NotificationIcon<UiUnitedNationVoitingNotificationIcon>("UnitedNationsIcon"), "NOTIFICATION_UN_VOTING");
         }
 

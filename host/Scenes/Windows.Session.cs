@@ -190,12 +190,17 @@ namespace Host
             return window;
         }
 
-        /// <summary>The hint panel: its own button shows the next hint (OnHintPanelClick, as the editor wires it).</summary>
+        /// <summary>The hint panel: its own button shows the next hint (OnHintPanelClick, as the editor wires it); the counter's
+        /// label sits in the counter's object, hidden with it when no hint waits.</summary>
         static UiHintPanel HintPanel()
         {
             var panel = Views.Template<UiHintPanel>();
             if (Wired(panel)) return panel;
-            using (Views.Editing()) Views.Wire(panel.gameObject.AddComponent<Button>(), panel.OnHintPanelClick);
+            using (Views.Editing())
+            {
+                Views.Wire(panel.gameObject.AddComponent<Button>(), panel.OnHintPanelClick);
+                Place(panel, "counterLabel", "counterObject");
+            }
             return panel;
         }
 

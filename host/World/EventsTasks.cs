@@ -93,6 +93,7 @@ namespace Host
             var roads = Mission("TSK_BOR_ROADS", "PRJ_ROADS", 10, 150);
             roads.conditions.Add(Condition(new PropertyTaskCondition(), ParameterProvider.ParameterMappingType.PLAYER_CUSTOM_SETTINGS, "CurrentDate", "<-1-5-2000", true));
             missions.TaskList = new List<Task> { roads, Mission("TSK_BOR_RAILWAYS", "PRJ_RAILWAYS", 20, 300) };
+            missions.EndgameSettings.Set("titleKey", "CTM_BOREA").Set("scenarioDescription", "CTM_BOREA_DESC");
             return missions;
         }
 
@@ -122,7 +123,9 @@ namespace Host
         }
 
         /// <summary>The side bar icons (the default one, and the icons of empty project slots, buildings, running programs
-        /// and projects, info notifications, popups, the industry profile to raise, the unhappiest province and high separatism; the diplomatic ones are added by Windows.DiplomacyNotificationIcons)
+        /// and projects, info notifications, popups, the industry profile to raise, the unhappiest province, high separatism,
+        /// the economy's warnings (falling GDP, unemployment, elections soon, near bankruptcy, a loan coming, the profile's missing requirements),
+        /// the stock exchange's and a bloc member about to leave; the diplomatic ones are added by Windows.DiplomacyNotificationIcons)
         /// and the info notifications effects can trigger.</summary>
         static void NotificationSettings(NotificationCenter center)
         {
@@ -137,6 +140,20 @@ namespace Host
             icons.Add(Icon(IconNotificationType.INCREASE_ECONOMY_PROFILE, "NOTIFY_INCREASE_ECONOMY_PROFILE", Windows.NotificationIcon<UiIndustryProfileNotificationIcon>("IndustryProfileIcon")));
             icons.Add(Icon(IconNotificationType.HIGHEST_UNHAPPY, "NOTIFY_HIGHEST_UNHAPPY", Windows.NotificationIcon<UiHighestUnhappyNotificationIcon>("UnhappyIcon")));
             icons.Add(Icon(IconNotificationType.HIGH_SEPARATISM_LEVEL, "NOTIFY_HIGH_SEPARATISM", Windows.NotificationIcon<UiSideNotificationIcon>("SeparatismIcon")));
+            var gdp = Windows.NotificationIcon<UiNegativeGdpNotificationIcon>("NegativeGdpIcon");
+            gdp.GetComponent<UiNegativeGdpNotificationIcon>().Set("teleportToSideMenu", "gdp");
+            icons.Add(Icon(IconNotificationType.NEGATIVE_GDP, "NOTIFY_NEGATIVE_GDP", gdp));
+            var unemployment = Windows.NotificationIcon<UiHighUnemploymentNotificationIcon>("UnemploymentIcon");
+            unemployment.GetComponent<UiHighUnemploymentNotificationIcon>().Set("teleportToSideMenu", "unemployment");
+            icons.Add(Icon(IconNotificationType.HIGH_UNEMPLOYMENT, "NOTIFY_HIGH_UNEMPLOYMENT", unemployment));
+            icons.Add(Icon(IconNotificationType.ELECTION_INCOMING, "NOTIFY_ELECTIONS_SOON", Windows.NotificationIcon<UiElectionsSoonNotificationIcon>("ElectionsIcon")));
+            icons.Add(Icon(IconNotificationType.NEAR_BANKRUPTCY, "NOTIF_BANKRUPTCY", Windows.NotificationIcon<UiNearBankruptcyNotification>("BankruptcyIcon")));
+            icons.Add(Icon(IconNotificationType.LOAN_INCOMING, "NOTIFY_LOAN_INCOMING", Windows.NotificationIcon<UiSideNotificationIcon>("LoanIcon")));
+            icons.Add(Icon(IconNotificationType.MISSING_ECONOMY_PROFILE, "NOTIFY_MISSING_ECONOMY_PROFILE", Windows.NotificationIcon<UiSideNotificationIcon>("MissingProfileIcon")));
+            icons.Add(Icon(IconNotificationType.STOCK_EXCHANGE_SLOT, "NOTIFY_STOCK_EXCHANGE_SLOT", Windows.NotificationIcon<UiStockSlotAvailableNotificationIcon>("StockSlotIcon")));
+            icons.Add(Icon(IconNotificationType.STOCK_EXCHANGE_LOW_PERCENTAGE, "NOTIFY_STOCK_EXCHANGE_LOW", Windows.NotificationIcon<UiStockExchangeLowPercentNotificationIcon>("StockLowIcon")));
+            icons.Add(Icon(IconNotificationType.STOCK_EXCHANGE_NO_MEMBER_INCOME, "NOTIFY_STOCK_NO_MEMBER_INCOME", Windows.NotificationIcon<UiNoIncomeFromStockMemberNotificationIcon>("NoStockIncomeIcon")));
+            icons.Add(Icon(IconNotificationType.LEAVE_BLOCK, "NOTIFY_LEAVE_BLOCK", Windows.NotificationIcon<UiLeaveBlockNotificationIcon>("LeaveBlockIcon")));
             center.Set("triggeredInfoNotifications", new List<InfoNotificationSetting>
             {
                 new InfoNotificationSetting().Set("category", GameNotificationCategory.INTERNAL_INFO).Set("id", "INFO_TOLLS")

@@ -187,6 +187,7 @@ namespace Host
             terrorism.TextOnWarOnTerror = "TERROR_WAR_TEXT";
             terrorism.TextOnWarOnTerrorEnd = "TERROR_END";
             terrorism.TitleOnTerroristsFound = "TERROR_FOUND_TITLE";
+            terrorism.TextOnPreparationIcon = "TERROR_PREPARATION";
             terrorism.TextOnTerroristsFound = "TERROR_FOUND";
             terrorism.TextOnConfirmTerroristsFoundButton = "TERROR_FOUND_OK";
             terrorism.Set("triggerNotificationSprite", Views.BlankSprite).Set("preparationNotificationSprite", Views.BlankSprite)
@@ -199,19 +200,23 @@ namespace Host
             return terrorism;
         }
 
-        /// <summary>The side bar's war icons (the default icon with their texts): wars, peace talks, war exhaustion,
-        /// warheads being built, environment damage, the terrorist threat, terrorists found, the rebels and the war on terror.</summary>
+        /// <summary>The side bar's war icons with their texts: wars, warheads being built, the rebels and the war on terror
+        /// (the default icon); peace talks, war exhaustion, environment damage, the terrorist threat, terrorists found and a
+        /// high warmonger (each with its own icon).</summary>
         static void WarNotificationIcons(IconNotificationSettings settings)
         {
             var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
             var prefab = Windows.NotificationIcon<UiSideNotificationIcon>("NotificationIcon");
             icons.Add(Icon(IconNotificationType.WAR_ICON, "NOTIFY_WAR", prefab));
-            icons.Add(Icon(IconNotificationType.PEACE_IN_PROGRESS, "NOTIFY_PEACE", prefab));
-            icons.Add(Icon(IconNotificationType.WAR_EXHAUSTION, "NOTIFY_WAR_EXHAUSTION", prefab));
+            icons.Add(Icon(IconNotificationType.PEACE_IN_PROGRESS, "NOTIFY_PEACE", Windows.NotificationIcon<UiPeaceNotificationIcon>("PeaceIcon")));
+            var exhaustion = Windows.NotificationIcon<UiHightWarLosesIcon>("WarExhaustionIcon");
+            exhaustion.GetComponent<UiHightWarLosesIcon>().Set("teleportToSideMenu", "exhaustion");
+            icons.Add(Icon(IconNotificationType.WAR_EXHAUSTION, "NOTIFY_WAR_EXHAUSTION", exhaustion));
             icons.Add(Icon(IconNotificationType.WARHEAD_BUILDING, "NOTIFY_WARHEADS", prefab));
-            icons.Add(Icon(IconNotificationType.ENVIROMENT_NUKE_DAMAGE, "NOTIFY_ENVIRONMENT", prefab));
-            icons.Add(Icon(IconNotificationType.TERRORISTS_TRIGGER, "NOTIFY_TERROR", prefab));
-            icons.Add(Icon(IconNotificationType.FOUND_TERROISTS, "NOTIFY_TERRORISTS_FOUND", prefab));
+            icons.Add(Icon(IconNotificationType.ENVIROMENT_NUKE_DAMAGE, "NOTIFY_ENVIRONMENT", Windows.NotificationIcon<UiEnviromentDamageNotificationIcon>("EnvironmentIcon")));
+            icons.Add(Icon(IconNotificationType.TERRORISTS_TRIGGER, "NOTIFY_TERROR", Windows.NotificationIcon<UiTerrorTriggerNotificationIcon>("TerrorIcon")));
+            icons.Add(Icon(IconNotificationType.FOUND_TERROISTS, "NOTIFY_TERRORISTS_FOUND", Windows.NotificationIcon<UiTerrorismPreparationIcon>("TerroristsFoundIcon")));
+            icons.Add(Icon(IconNotificationType.HIGH_WARMONGER, "NOTIF_HIGH_WARMONGER", Windows.NotificationIcon<UiHighWarmongerNotificationIcon>("WarmongerIcon")));
             icons.Add(Icon(IconNotificationType.REBELS_FIGHT, "NOTIFY_REBELS_FIGHT", prefab));
             icons.Add(Icon(IconNotificationType.TERROSISM_FIGHT, "NOTIFY_TERRORISM_FIGHT", prefab));
         }

@@ -76,7 +76,7 @@ namespace Game.Tests
             host.Execute("days 30");
             Assert.InRange(ald.Economy.Debt.ParameterValue, 0, 500 - paid - 1);
             Assert.Contains(funding.FundersList, f => f.Player == ald && f.TimesFunded > 0);
-            Assert.DoesNotContain(funding.FundersList, f => f.Player.IsHumanPlayer);
+            Assert.DoesNotContain(funding.FundersList, f => f.Player.IsHumanPlayer && f.TimesFunded > 0);
         }
 
         [Fact]

@@ -197,6 +197,13 @@ namespace Game.Tests
             Assert.Contains("\"Mining and production\"", host.Execute("show UiProjectsWindowDetails"));
             Play.Do(host, "click closeButton");
 
+            // The stock exchange's free slots: the icon counts them and opens the stock exchange.
+            Play.Do(host, "click StockExchangeButton", "click openStockButton", "click UiPopup/mainPanel/yesButton", "click UiStockExchangeWindow/mainPanel/closeButton", "days 1");
+            Assert.Contains("Free stock exchange slots: 2/2", Play.Do(host, "hover StockSlotIcon", "show UiTooltip"));
+            Play.Do(host, "click StockSlotIcon");
+            Assert.True(root.StockExchangeWindow.IsWindowVisible);
+            Play.Do(host, "click UiStockExchangeWindow/mainPanel/closeButton");
+
             // An empty bar has nothing to open.
             Play.Do(host, "click WAR");
             var war = UnityEngine.Object.FindObjectsOfType<UiSideNotificationBar>().Single(b => b.name.StartsWith("WAR"));

@@ -265,6 +265,9 @@ namespace Game.Tests
             Assert.Same(next, panel.CurrentHint);
             Assert.Equal(waiting - 1, panel.NotificationsList.Count);
             Assert.Contains(next.DateString, host.Execute("show UiHintPanel/hintLabel"));
+            // Once no hint waits, the counter is hidden with its object.
+            while (panel.NotificationsList.Count > 0) Play.Do(host, "click UiHintPanel");
+            Assert.DoesNotContain("counterLabel", Play.Do(host, "frames 1", "show UiHintPanel"));
 
             Play.Do(host, "set dontShowToggle on", "click navigationPanelRoot/closeButton");
             Assert.False(window.IsWindowVisible);

@@ -346,8 +346,8 @@ namespace Game.Tests
             Assert.Contains(preparation.Province.Prov.interialName, found);
 
             // The side bar's icon asks to fight them: a theatre of war against the terrorists, all units committed.
-            Assert.Contains("Terrorists found: click to fight them", Play.Do(host, "hover WAR/screenPositionObject/icons/gridMask/notificationsGrid/NotificationIcon#2", "show UiTooltip"));
-            Assert.Contains("Send the army against the terrorists?", Play.Do(host, "click WAR/screenPositionObject/icons/gridMask/notificationsGrid/NotificationIcon#2", "show UiPopup"));
+            Assert.Contains("Terrorists are preparing an attack in " + preparation.Province.Prov.interialName, Play.Do(host, "hover TerroristsFoundIcon", "show UiTooltip"));
+            Assert.Contains("Send the army against the terrorists?", Play.Do(host, "click TerroristsFoundIcon", "show UiPopup"));
             Play.Do(host, "click yesButton", "click fixedLevelText", "click UiCreateTheatreWindow/mainPanel/acceptButton");
             var war = Me.RunningWars.Single(w => w.IsTerrorWar);
             Assert.True(preparation.Confirmed);
