@@ -128,11 +128,7 @@ namespace Host
         public static void DiplomacyNotificationIcons(IconNotificationSettings settings)
         {
             var icons = (List<IconNotificationSettings.SingleIconSettings>)Fields.Get(settings, "notificationIconSettings");
-            void Add(IconNotificationType type, GameObject icon, string key)
-            {
-                icons.Add(new IconNotificationSettings.SingleIconSettings { iconType = type, iconPrefab = icon, textKey = key, isClickable = true,
-                    iconSprite = Views.BlankSprite, iconTexture = Views.BlankTexture });
-            }
+            void Add(IconNotificationType type, GameObject icon, string key) { icons.Add(World.Icon(type, key, icon)); }
             Add(IconNotificationType.GLOBAL_FUNDING, NotificationIcon<UiFundingNotificationIcon>("FundingIcon"), "NOTIFICATION_FUNDING");
             Add(IconNotificationType.BLOCK_INTEGRATOR_IMPLEMENTATION, NotificationIcon<UiBlockIntegratorNotificationIcon>("BlockIntegratorIcon"), "NOTIFY_BLOCK_INTEGRATOR");
             Add(IconNotificationType.ATTACK_RESOLUTION, NotificationIcon<UiUNAttackResolutionIcon>("AttackResolutionIcon"), "NOTIFY_ATTACK_RESOLUTION");

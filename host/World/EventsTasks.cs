@@ -161,7 +161,8 @@ namespace Host
             });
         }
 
-        static IconNotificationSettings.SingleIconSettings Icon(IconNotificationType type, string key, GameObject prefab)
+        /// <summary>A side bar icon's settings: its type, text, prefab, blank art, clickable.</summary>
+        public static IconNotificationSettings.SingleIconSettings Icon(IconNotificationType type, string key, GameObject prefab)
         {
             return new IconNotificationSettings.SingleIconSettings { iconType = type, textKey = key, iconSprite = Views.BlankSprite, iconTexture = Views.BlankTexture,
                 isClickable = true, iconPrefab = prefab };
