@@ -103,7 +103,7 @@ namespace Host
         static UiStatisticsWindow StatisticsWindow()
         {
             var window = Window<UiStatisticsWindow>(WindowsType.MainWindow);
-            if (Part<Component>(window, "countriesList").GetComponentInChildren<UiStatisticsColumnButton>(true) != null) return window;
+            if (Part<Component>(window, "countriesList").transform.parent.GetComponentInChildren<UiStatisticsColumnButton>(true) != null) return window;
             using (Views.Editing())
             {
                 Views.Button(Panel(window), "closeButton", window.HideWindow);
