@@ -245,7 +245,12 @@ public class UiSpawner : MonoBehaviour
         }
         else
         {
-            return -1;
+            if (basicViewFirst == basicViewNext)
+            {
+                return 0;
+            }
+
+            return basicViewFirst == null ? -1 : 1;
         }
     }
 #endregion
