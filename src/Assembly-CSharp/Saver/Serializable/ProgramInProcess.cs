@@ -259,7 +259,7 @@ public class ProgramInProcess : iSaver, ISerializable
         Pid = CurrentProgram.Pid;
 
         OtherPlayer = GlobalManager.Instance.Countries.GetPlayerFromId(otherPlayerId);
-        if (OtherPlayer != null)
+        if (!string.IsNullOrEmpty(selectedProvinceId))
         {
             SelectedProvince = GlobalManager.Instance.Countries.GetPlayerProvinceById(selectedProvinceId);
         }
