@@ -606,6 +606,7 @@ public class UiSingleProjectView : UiBasicView
         }
 
         effectViewsList.Clear();
+        ResourcesRequiredByEffects = 0;
 
         //handle empty effects list
         bool hasEffect = true;
@@ -625,6 +626,7 @@ public class UiSingleProjectView : UiBasicView
             //create regular effect list
             foreach (var effect in effectsList)
             {
+                HandleResourcesEffect(effect);
                 var currentGameObject = GetNewEffectView();
                 bool state = true;
                 if (currentGameObject != null)
