@@ -457,15 +457,15 @@ public class AchievementsManager : MonoBehaviour
     void Start()
     {
         // Init achievement system implementation
-        if (systemType == AchivemnetSystemType.Steam)
+        if (SystemType == AchivemnetSystemType.Steam)
         {
             implementation = new AchievementImplementationSteam();
         }
-        else if (systemType == AchivemnetSystemType.IOS)
+        else if (SystemType == AchivemnetSystemType.IOS)
         {
             implementation = new AchievementImplementationIOS();
         }
-        else if (systemType == AchivemnetSystemType.Android)
+        else if (SystemType == AchivemnetSystemType.Android)
         {
             implementation = new AchievementImplementationAndroid();
         }
