@@ -40,6 +40,13 @@ public class AnalyticsFields
         data.Add(TIME_SINCE_STARTUP, System.TimeSpan.FromSeconds((int)Time.realtimeSinceStartup).ToString());
         CustomEvent(TIME_SINCE_STARTUP, data);
 
+        if (!string.IsNullOrEmpty(selectedCountryId))
+        {
+            float currentTime = Time.realtimeSinceStartup;
+            AddCountryTime(selectedCountryId, currentTime - timeWhenStartAsCountry);
+            timeWhenStartAsCountry = currentTime;
+        }
+
         if (countryPlayTimeDictionary.Count > 0)
         {
             data = new Dictionary<string, object>();
