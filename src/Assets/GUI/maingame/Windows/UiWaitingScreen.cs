@@ -81,6 +81,7 @@ public class UiWaitingScreen : MonoBehaviour
         }
 
         SetupBackgroud();
+        fadeTime = 0.0f;
         root.alpha = 1.0f;
         rootBack.alpha = 1.0f;
         loadingLabel.text = LanguageManager.Instance.GetValue(loadingLocalizationKey);
