@@ -579,7 +579,13 @@ public class RelationManager : MonoBehaviour, iSaver, ITick
 
     public void UpdateRelation(bool updateAll)
     {
-        int countPerTick = Mathf.CeilToInt(relationsUpdatePerTick / (float)playersNr);
+        int updatePerTick = relationsUpdatePerTick > 0 ? relationsUpdatePerTick : playersNr * playersNr;
+        if (relationsUpdatePerTick <= 0)
+        {
+            currCountryUpdate = 0;
+            currRelationUpdate = 0;
+        }
+        int countPerTick = Mathf.CeilToInt(updatePerTick / (float)playersNr);
 
         int currPlayerFromUpdate;
         int currPlayerTo;
@@ -601,7 +607,7 @@ public class RelationManager : MonoBehaviour, iSaver, ITick
                 currRelationUpdate = 0;
             }
             currPlayerInUpdate = currRelationUpdate;
-            currRelationTo = Mathf.Min(currPlayerInUpdate + Mathf.Min(relationsUpdatePerTick, playersNr), playersNr);
+            currRelationTo = Mathf.Min(currPlayerInUpdate + Mathf.Min(updatePerTick, playersNr), playersNr);
 
 
             if (currCountryUpdate >= playersNr)
@@ -644,7 +650,7 @@ public class RelationManager : MonoBehaviour, iSaver, ITick
 
 
             currPlayerInUpdate = currRelationUpdate;
-            currRelationTo = Mathf.Min(currPlayerInUpdate + Mathf.Min(relationsUpdatePerTick, playersNr), playersNr);
+            currRelationTo = Mathf.Min(currPlayerInUpdate + Mathf.Min(updatePerTick, playersNr), playersNr);
             if (currRelationUpdate >= currRelationTo)
             {
                 break; // inner updates to be done for a country
