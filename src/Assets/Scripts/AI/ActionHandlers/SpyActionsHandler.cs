@@ -146,7 +146,7 @@ public class SpyActionsHandler : ActionHandler
                 }
             }
 
-            HandleCooldown += HandlerInterval + 1;
+            HandleCooldown = HandlerInterval + 1;
         }
 
         HandleCooldown--;
