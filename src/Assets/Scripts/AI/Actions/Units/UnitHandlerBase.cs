@@ -133,7 +133,9 @@ public class UnitHandlerBase : ActionHandler
 				beingBuilt = unitsBeingBuilt[unit.UnitDeff.id];
 			}
 			
-			AddNeededUnitsAmount(unit, beingBuilt, unitSetting, 0, neededUnits);
+			int priorityIndex = unitsPriority.FindIndex( unit1 => unit1.name == unit.UnitDeff.id );
+			int priority = priorityIndex >= 0 ? unitsPriority[priorityIndex].value : 0;
+			AddNeededUnitsAmount(unit, beingBuilt, unitSetting, priority, neededUnits);
 		}
 
 		neededUnits.Sort( delegate (NeededUnit firstUnit, NeededUnit secondUnit) {
