@@ -107,6 +107,7 @@ public class UnitHandlerWarDefault : UnitHandlerBase
         result.basicUnitsNumber = basicUnitsNumber;
         result.dangerousTheatreProgress = dangerousTheatreProgress;
         result.maxReservePercentage = maxReservePercentage;
+        result.toUseReservePercentageHighestUnhappyMustBeHigherOrEqualTo = toUseReservePercentageHighestUnhappyMustBeHigherOrEqualTo;
         result.maxArmyLimit = maxArmyLimit;
 
         return result;
