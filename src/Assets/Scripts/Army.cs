@@ -164,6 +164,7 @@ public class Army : iSaver, ISerializable
             {
                 unit = new ArmyUnit(this, nu);
                 Units.Add(nu, unit);
+                UnitsList.Add(unit);
             }
         }
     }
@@ -736,7 +737,7 @@ public class Army : iSaver, ISerializable
     {
         if (number == 0) { return; }
 
-        if (ArmyPower.ParameterValue == ArmyPower.TotalPowerLimit && !ignoreLimits)
+        if (ArmyPower.ParameterValue >= ArmyPower.TotalPowerLimit && !ignoreLimits)
         {
             return;
         }
