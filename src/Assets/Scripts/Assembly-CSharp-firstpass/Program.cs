@@ -733,7 +733,7 @@ public class Program : IElementWithEffects
 			{
 				return isSuccess;
 			}
-			description = string.Format(description, Name, process.OtherPlayer.Country.interialName);
+			description = string.Format(description, Name, (process.OtherPlayer != null) ? process.OtherPlayer.Country.interialName : string.Empty);
 			string value3 = LanguageManager.Instance.GetValue("FOCUS");
 			if (UnityUiRoot.Instance != null && UnityUiRoot.Instance.PopupWindow != null && Type != ProgramType.nuclearAttackHQ)
 			{
