@@ -105,7 +105,7 @@ public class OperationIndicator : MonoBehaviour
     {
         unitOp.munit = munit;
         unitOp.operation = this;
-        unitOp.isAttacker = true;
+        unitOp.isAttacker = unitsAttack.Contains(unitOp);
         unitOp.unitIcon.mainTexture = munit.icon;
         if(!staticDefence)
         {
