@@ -176,7 +176,7 @@ public const string SPY_DISABLE_STOCK = "SpyDisableStock";
     {
         get
         {
-            return GetListOfMissingProjects().Count == 0 && HaveResourcesToUpgrade();
+            return GetListOfMissingProjects().Count == 0 && HaveResourcesToOpenStockExchange();
         }
     }
 
@@ -795,7 +795,7 @@ public const string SPY_DISABLE_STOCK = "SpyDisableStock";
     public void OpenStockExchange(bool openOnStart, bool showNotification = true)
     {
         StockExchangeManager stockManager = StockExchangeManager.Instance;
-        if (CanOpenStockExchange && IsStockExchangeOpen == false)
+        if (GetListOfMissingProjects().Count == 0 && IsStockExchangeOpen == false)
         {
             if (openOnStart == false && HaveResourcesToOpenStockExchange() == false)
             {
