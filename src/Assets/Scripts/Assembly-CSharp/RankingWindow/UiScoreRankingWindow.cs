@@ -337,7 +337,9 @@ public class UiScoreRankingWindow : UiBaseWindow
     {
         if (index >= 0 && index < rankingRewardsViewsList.Count)
         {
-            return rankingRewardsViewsList[index];
+            UiScoreRankingRewardsView view = rankingRewardsViewsList[index];
+            SetObjectActive(view.gameObject, true);
+            return view;
         }
         else
         {
