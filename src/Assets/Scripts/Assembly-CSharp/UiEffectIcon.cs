@@ -173,7 +173,7 @@ public class UiEffectIcon : UiBasicView
 			base.gameObject.SetActive(false);
 			return;
 		}
-		BaseParameter.ElementsVisualisation elementVisualisation = parameterDefinition.GetElementVisualisation(effect.ParameterToModify);
+		BaseParameter.ElementsVisualisation elementVisualisation = (parameterDefinition != null) ? parameterDefinition.GetElementVisualisation(effect.ParameterToModify) : null;
 		if (elementVisualisation != null)
 		{
 			if (elementVisualisation.ForceBehaviour == BaseParameter.ForceBahaviourType.resetOnEnd)
