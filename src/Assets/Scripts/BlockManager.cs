@@ -296,7 +296,7 @@ public class BlockManager : MonoBehaviour, iSaver, ITick
                 {
                     integrator.OnEnd();
                     activeIntegrators.RemoveAt(i);
-                    if (i > 0)
+                    if (i >= 0)
                     {
                         i--;
                     }
@@ -820,7 +820,7 @@ public class BlockManager : MonoBehaviour, iSaver, ITick
         {
             Block newBlock = new Block();
             string blockName = br.ReadString();
-            newBlock.BlockName = br.ReadString();
+            newBlock.BlockName = blockName;
             int leaderID = br.ReadInt32();
             newBlock.Leader = GlobalManager.Instance.Countries.GetPlayerFromId(leaderID);
             int countP = br.ReadInt32();
