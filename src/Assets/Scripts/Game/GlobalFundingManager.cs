@@ -195,6 +195,15 @@ public class GlobalFundingManager : MonoBehaviour, ITick{
                 GlobalManager.Instance.notificationCenter.PushNotification(notification);
             }
         }
+        foreach (GlobalFunding funding in source.FinishedFundingList)
+        {
+            if (GetFundingDefinition(funding.UniqueId) != null)
+            {
+                funding.FundingManager = this;
+                funding.LoadLocalization();
+                FinishedFundingList.Add(funding);
+            }
+        }
     }
     /// <summary>
     /// Gets the manager save state.
