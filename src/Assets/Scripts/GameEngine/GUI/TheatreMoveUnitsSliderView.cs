@@ -43,15 +43,17 @@ public class TheatreMoveUnitsSliderView : MonoBehaviour
 			slider.value = 0f;
 		}
 		
-        shouldPause = pauseGame;
-        if (GlobalManager.Instance.timer.IsPaused == true)
+        bool pausedHere = shouldPause;
+        shouldPause = pauseGame || pausedHere;
+        if (GlobalManager.Instance.timer.IsPaused == true && pausedHere == false)
         {
             shouldPause = false;
         }
 
         UpdateSliderValue();
+        diffence = sliderValue - startValue;
 
-        if (shouldPause == true)
+        if (shouldPause == true && pausedHere == false)
         {
             GlobalManager.Instance.timer.Pause();
         }
