@@ -289,6 +289,9 @@ public class AISpySettings
         GdpSizePoints = this.GdpSizePoints,
         OpponentWarmongerPoints = this.OpponentWarmongerPoints,
         RelationPoints = this.RelationPoints,
+        SelfWarmongerPoints = this.SelfWarmongerPoints,
+        InWarPoints = this.InWarPoints,
+        PointsForHumanPlayer = this.PointsForHumanPlayer,
 
         ActionCooldown = this.ActionCooldown,
         AdditionalRandomRange = this.AdditionalRandomRange
