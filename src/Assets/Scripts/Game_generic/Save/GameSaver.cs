@@ -33,7 +33,7 @@ public class GameSaver : ITick
                                                                 || Application.platform == RuntimePlatform.WindowsEditor)
         {
             path = Application.dataPath;
-            path = baseSavePath.Substring(0, path.LastIndexOf("/"));
+            path = path.Substring(0, path.LastIndexOf("/"));
         }
         else
         {
@@ -389,6 +389,7 @@ public class GameSaver : ITick
             catch (IOException ioe)
             {
                 UnityEngine.Debug.LogError(ioe.ToString());
+                return;
             }
         }
         else
@@ -449,6 +450,7 @@ public class GameSaver : ITick
             catch (IOException ioe)
             {
                 UnityEngine.Debug.LogError(ioe.ToString());
+                return;
             }
         }
         else
