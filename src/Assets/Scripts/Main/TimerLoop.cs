@@ -104,6 +104,7 @@ public class TimerLoop : MonoBehaviour
     public void Clear()
     {
         StopAllCoroutines();
+        isRunning = false;
         thingsToUpdate.Clear();
     }
 
@@ -194,7 +195,7 @@ public class TimerLoop : MonoBehaviour
 
     IEnumerator DayLoop()
     {
-        if (pauseWhenGameIsPaused && timerOwner.IsPaused == false)
+        if (pauseWhenGameIsPaused == false || timerOwner.IsPaused == false)
         {
             UpdateElements();
         }
