@@ -53,7 +53,6 @@ public class WorldProvinceBorder : MonoBehaviour
         if (vertexNr + mesh.vertexCount >= maxVertexPerMesh)
         {
             CreateMesh();
-            return;
         }
 
         vertexNr += mesh.vertexCount;
