@@ -488,6 +488,8 @@ public class EffectValue
     public void ApplyEnd(GlobalPlayer gp, GlobalPlayer other = null)
     {
         GlobalPlayer TargetPlayer = GetTargetPlayer(gp, other);
+        if (TargetPlayer == other)
+            other = gp;
 
         BaseParameter tmpPar = ParameterProvider.GetPlayerParameter(TargetPlayer, ParameterMapping);
         if (Behaviour != EffBehaviour.applyOnce && tmpPar != null)
