@@ -542,7 +542,7 @@ public class PlayerNuclearPotential : BaseParameter
     {
         base.LoadValues(playerSource);
         PlayerNuclearPotential sourcePotential = playerSource.NuclearPotential;
-        IsNuclearPotentialActive = IsNuclearPotentialActive;
+        IsNuclearPotentialActive = sourcePotential.IsNuclearPotentialActive;
         WarheadsNumber = sourcePotential.WarheadsNumber;
         BaseWarheadsMaintenanceCost = sourcePotential.BaseWarheadsMaintenanceCost;
         LastTimeWhenAttacked = sourcePotential.LastTimeWhenAttacked;
