@@ -159,20 +159,12 @@ public class WorldEvent : TargetRandomizer, IElementWithEffects
 		{
 			interialName = locVal;
         }
-        else
-        {
-            interialName = string.Empty;
-        }
 
         locVal = lm.GetValue(localzationKeyText);
 
         if (locVal != string.Empty)
         {
             interialText = locVal;
-        }
-        else
-        {
-            interialText = string.Empty;
         }
 
         foreach ( WorldEventOption we in options )
@@ -197,7 +189,8 @@ public class WorldEvent : TargetRandomizer, IElementWithEffects
 
 	public WorldEvent GetCopy()
 	{
-		WorldEvent copyEvent = new WorldEvent ();
+		WorldEvent copyEvent = new WorldEvent (OnConditionMeet);
+		copyEvent.isScenarioEvent = isScenarioEvent;
 
 		copyEvent.id = id;
         copyEvent.eid = eid;
@@ -345,6 +338,8 @@ public class WorldEvent : TargetRandomizer, IElementWithEffects
         }
         else
         {
+            if (onlyCheckEffects)
+                return;
             HandleDoubleTargetOption(activatedOption, player, neutralizeModifiers, optionId);
         }
 
