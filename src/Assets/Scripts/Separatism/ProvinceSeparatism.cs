@@ -116,7 +116,7 @@ namespace Realpolitiks.Separatism
                 else return;
             }
 
-            CurrentSeparatismLevel = CurrentSeparatismListManager.FirstSeparatismLevel;
+            CurrentSeparatismLevel = CurrentSeparatismLevel.PreviousLevel;
             DaysLeft = CurrentSeparatismLevel.Time;
             CurrentSeparatismListManager.OnLowerSeparatismLevel(this);
         }
