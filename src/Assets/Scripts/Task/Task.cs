@@ -461,6 +461,7 @@ public class Task
                     if (selectedPlayer != null)
                     {
                         TargetPlayer = selectedPlayer;
+                        TargetProvince = GetRandomProvince(taskReceiver);
                         return;
                     }
                 }
@@ -692,7 +693,7 @@ public class Task
         GlobalPlayer selectedPlayer = null;
         int playersCount = playersList.Count;
         const int iterationuMax = 500;
-        for (int i = 0; i > iterationuMax || (selectedPlayer == null && playersCount > 1); i++)
+        for (int i = 0; i < iterationuMax && (selectedPlayer == null && playersCount > 0); i++)
         {
             int selectedId = UnityEngine.Random.Range(0, playersCount);
             selectedPlayer = playersList[selectedId];
