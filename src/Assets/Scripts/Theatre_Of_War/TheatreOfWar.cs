@@ -502,6 +502,7 @@ public class TheatreOfWar : ITick, ISerializable
             var switchPlayers = LeftSidePlayer;
             leftSidePlayer = rightSidePlayer;
             rightSidePlayer = switchPlayers;
+            ExtraProgress = -ExtraProgress;
             UpdateTheatreProgress();
         }
     }
