@@ -204,11 +204,12 @@ public class UiPeaceNegotiationWindow : UiBaseWindow
                 currPeace.RefusePeacePropose();
             }
         } 
+        bool wasTheatreVisible = theatreWindowsWasVisible;
         HideWindow();
         if (CurrPeace!=null && CurrPeace.CurrWar!=null && CurrPeace.CurrWar.Theatre!=null)
         {
             UiRunningTheatreView view = UnityUiRoot.Instance.RunningTheatreWindow;
-            if (!HummanPlayerTakingDecision && theatreWindowsWasVisible)
+            if (!HummanPlayerTakingDecision && wasTheatreVisible)
             {
                 view.Show(CurrPeace.CurrWar.Theatre);
             }
