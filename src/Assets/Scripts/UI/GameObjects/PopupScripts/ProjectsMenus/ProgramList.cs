@@ -113,6 +113,10 @@ public class ProgramList : MonoBehaviour
                     treeDepth = program.treeDepth;
                 }
             }
+            else if (program.treeDepth <= treeDepth)
+            {
+                treeDepth = 100;
+            }
 
             if (program.treeDepth > treeDepth)
             {
