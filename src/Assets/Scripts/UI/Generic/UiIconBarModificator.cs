@@ -63,13 +63,17 @@ public class UiIconBarModificator : UiBasicView {
 
     public void UpdateMobileValue(bool force)
     {
-		if (this.valuesPlaceForMobile != null && (force || this.valuesPlaceForMobile.activeSelf)) {
+		if (this.valuesPlaceForMobile != null && (force || this.valuesPlaceForMobile.activeSelf || GlobalManager.Instance.IsRunningOnMobile())) {
 			if (this.valueForMobile != this.valesForMobileText.text) {
 				this.valesForMobileText.text = this.valueForMobile;
 			}
 			if (string.IsNullOrEmpty(valueForMobile))
 			{
 				this.valuesPlaceForMobile.gameObject.SetActive(false);
+			}
+			else if (GlobalManager.Instance.IsRunningOnMobile())
+			{
+				this.valuesPlaceForMobile.gameObject.SetActive(true);
 			}                        
 		}
     }
