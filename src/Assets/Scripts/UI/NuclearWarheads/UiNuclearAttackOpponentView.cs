@@ -171,6 +171,7 @@ public class UiNuclearAttackOpponentView : MonoBehaviour
                 if(parent == null)
                 {
                     newBracketView.transform.SetParent(requirementsObject.transform);
+                    ConditionObjectsList.Add(newBracketView.gameObject);
                     newBracketView.BackgroundImage.enabled = false;
                 }
                 else
