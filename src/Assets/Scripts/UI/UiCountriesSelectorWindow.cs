@@ -89,6 +89,7 @@ public class UiCountriesSelectorWindow : UiBaseWindow {
     public void DisableSelectorMode(bool hideWindow = true)
     {
         disabledPlayers = null;
+        PlayersLimit = 0;
         hasLimit = true;
         ContexView.SetContext(MapContextView.ContexView.POLITIC);
         selectedPlayers.Clear();
