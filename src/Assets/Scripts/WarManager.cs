@@ -445,7 +445,7 @@ public class WarManager : MonoBehaviour, iSaver
     public bool CheckIfTheatreInProvince(GlobalPlayer player, PlayerProvince province)
     {
         foreach (var item in runningWars) {
-            if (item.Theatre.OperatingProvince == province) return true;
+            if (item.Theatre != null && item.Theatre.OperatingProvince == province) return true;
         }
         return false;
     }
@@ -782,7 +782,7 @@ public class WarManager : MonoBehaviour, iSaver
         {
             if (war == null || war.Theatre == null)
             {
-                return;
+                continue;
             }
 
             NotifyTheatreCreated(war);
