@@ -447,11 +447,12 @@ public class PeaceNegotiation:ISerializable
 			propositionList.Add(proposition);
 			neededWarScoreToPeace += proposition.NeededScore;
 
-			scorePointsAddProposer = scorePointsAddProposer + proposition.GetScorePointsReward(PlayerOponentProposer, false);
-			scorePointsAddOponent = scorePointsAddOponent+ proposition.GetScorePointsReward(PlayerPeaceProposer, true);
+			bool surrender = peaceCategory == PeacePropoposeCategory.ProposeSurrender;
+			scorePointsAddProposer = scorePointsAddProposer + proposition.GetScorePointsReward(PlayerOponentProposer, surrender);
+			scorePointsAddOponent = scorePointsAddOponent+ proposition.GetScorePointsReward(PlayerPeaceProposer, !surrender);
 
-			badBoyPointProposer += proposition.affectOnBadBoyWinner;
-			badBoyPointOponent += proposition.affectOnBadBoyLoser;
+			badBoyPointProposer += surrender ? proposition.affectOnBadBoyLoser : proposition.affectOnBadBoyWinner;
+			badBoyPointOponent += surrender ? proposition.affectOnBadBoyWinner : proposition.affectOnBadBoyLoser;
 		}
 	}
 
