@@ -111,17 +111,21 @@ public class PropertyTaskCondition : PropertyCondition {
 	//////////////////////////////////////////////////////////////////	
 	
 	public void SetTargetValues(GlobalPlayer targetPlayer, PlayerProvince targetProvince) {
-		if (PlayerTypeToCheck != WhoToCheck.TASK_RECEIVER || targetProvince == null) {
+		if (PlayerTypeToCheck != WhoToCheck.TASK_RECEIVER) {
 			return;
 		}
 		
 		switch (TargetValue) {
 			case TargetValueType.FROM_TARGET_PLAYER:
-				SetValueFromTargetPlayer(targetPlayer);
+				if (targetPlayer != null) {
+					SetValueFromTargetPlayer(targetPlayer);
+				}
 			break;
 			
 			case TargetValueType.PLAYER_ID_REPLACE_STRING:
-				SetTargetPlayerIdAsValue(targetPlayer);
+				if (targetPlayer != null) {
+					SetTargetPlayerIdAsValue(targetPlayer);
+				}
 			break;
 			
 			case TargetValueType.PROVINCE_ID_REPLACE_STRING:
