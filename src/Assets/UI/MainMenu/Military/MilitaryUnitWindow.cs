@@ -101,6 +101,10 @@ public class MilitaryUnitWindow : PopupWidget {
 			}
 			
 		}
+		for (int i = counter; i < unitsMods.Count; i++)
+		{
+			unitsMods[i].gameObject.SetActive(false);
+		}
 		iconsBar.TargetId = CurrUnit.UnitDeff.id;
 		atackModsGrid.repositionNow = true;
 	}
