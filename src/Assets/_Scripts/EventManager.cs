@@ -520,7 +520,7 @@ public class EventManager : MonoBehaviour, ITick, iSaver
             if (eventToApply == null || eventToApply.wEvent == null)
             {
                 this.eventToInplement.RemoveAt(i);
-                if (i > 0)
+                if (i >= 0)
                 {
                     --i;
                 }
@@ -550,7 +550,7 @@ public class EventManager : MonoBehaviour, ITick, iSaver
                         eventToApply.TargetPlayer, eventToApply.SecondaryTargetPlayer);
                 }
                 this.eventToInplement.RemoveAt(i);
-                if (i > 0)
+                if (i >= 0)
                 {
                     --i;
                 }
@@ -927,7 +927,10 @@ public class EventManager : MonoBehaviour, ITick, iSaver
         {
             if (this.randomCheckingList.Count > 0)
             {
-                var randEvent = this.randomCheckingList[UnityEngine.Random.Range(0, this.randomEventsTemporaryList.Count)];
+                int pickIndex = UnityEngine.Random.Range(0, i + 1);
+                var randEvent = this.randomEventsTemporaryList[pickIndex];
+                this.randomEventsTemporaryList[pickIndex] = this.randomEventsTemporaryList[i];
+                this.randomEventsTemporaryList[i] = randEvent;
                 if( this.randomEventCalculationPerFrame == 0 || i % this.randomEventCalculationPerFrame == 0 )
                 {
                     yield return new WaitForEndOfFrame();
@@ -975,7 +978,10 @@ public class EventManager : MonoBehaviour, ITick, iSaver
         {
             if (this.scenarioCheckingList.Count > 0)
             {
-                var randEvent = this.scenarioCheckingList[UnityEngine.Random.Range(0, this.randomScenarioEventsTemporaryList.Count)];
+                int pickIndex = UnityEngine.Random.Range(0, i + 1);
+                var randEvent = this.randomScenarioEventsTemporaryList[pickIndex];
+                this.randomScenarioEventsTemporaryList[pickIndex] = this.randomScenarioEventsTemporaryList[i];
+                this.randomScenarioEventsTemporaryList[i] = randEvent;
                 if (randEvent.canBeOnlyTriggered)
                 {
                     this.randomScenarioEventsTemporaryList.RemoveAt(i);
