@@ -323,11 +323,11 @@ public class UiRunningOperationView : UiBasicView
 		this.ObjectActive(this.waitingSprite, false);
 		this.ObjectActive(this.attackerUnits.gameObject, true);
 
-		this.ObjectActive(this.gameObject, true);
+		this.ObjectActive(this.defenderUnits.gameObject, true);
 		this.ObjectActive(this.pogressChange.gameObject, true);
 		this.ObjectActive(this.leftSideModifiers.gameObject, true);
 
-		this.ObjectActive(this.gameObject, true);
+		this.ObjectActive(this.rightSideModifiers.gameObject, true);
 		this.ObjectActive(this.operationOtherGraphics, true);
 		this.ObjectActive(this.actonImagesRoot, true);
 
