@@ -265,9 +265,10 @@ public class NewProvinceWidget : UiBasicView, ILayoutIgnorer
             if ( contex.aditionalType[i] == currenContex ) {
                 contex.ChangeVisible( true );
                 currContexLayout = contex;
-                break;
+                return;
             }
         }
+        contex.ChangeVisible( false );
     }
 
     public void UpdatenContex( PlayerProvince province, GlobalPlayer player, GlobalPlayer otherPlayer, bool forceUpdateOutsideView ) {
