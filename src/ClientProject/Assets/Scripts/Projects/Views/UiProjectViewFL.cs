@@ -89,6 +89,7 @@ public class UiProjectViewFL : UiSingleProjectViewSimplified
             if (afterChange)
             {
                 ColorAllSprites(Color.white);
+                firstTime = true;
                 afterChange = false;
             }
         }
