@@ -307,9 +307,9 @@ public class UiProjectConnection : MonoBehaviour {
         Vector3 newPosition;
         if (isStartToTheRight)
         {
-            firstHorizontal.position = startPos - Vector3.right * extraHorizontal;
+            firstHorizontal.position = startPos - Vector3.right * extraHorizontal * resolutionFactor;
             lastHorizontal.position = endPos;
-            newPosition = lastHorizontal.position + Vector3.right * extraHorizontal2;
+            newPosition = lastHorizontal.position + Vector3.right * extraHorizontal2 * resolutionFactor;
 
             arrowPointer.localEulerAngles = rotationLeft;
         }
