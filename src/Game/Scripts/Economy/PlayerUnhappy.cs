@@ -463,7 +463,10 @@ public class PlayerUnhappy : FloatParameter
             currentValue += oldUnhappy;
 
         }
-        currentValue /= Owner.Provinces.Count;
+        if (Owner.Provinces.Count > 0)
+        {
+            currentValue /= Owner.Provinces.Count;
+        }
     }
 
     /// <summary>
