@@ -453,7 +453,7 @@ public class TheatreArmy : ISerializable
     public int AnnihilateUnits(float percentage)
     {
         int killed = 0;
-        foreach (TheatreUnits theatreUnits in armyUnitsList)
+        foreach (TheatreUnits theatreUnits in GetTheatreUnits())
         {
             int toKill = UnityEngine.Mathf.CeilToInt(theatreUnits.UnitsAmount * percentage);
             theatreUnits.KillUnits(toKill, false);
