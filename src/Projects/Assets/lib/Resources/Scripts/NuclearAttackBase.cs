@@ -317,7 +317,7 @@ public class NuclearAttackBase : MonoBehaviour
         bool playerHasEnoughWarheads = playerFreewarheads >= warheadsNumber;
         bool playerCanAttack = playerNuclearPotential.NuclearManager.CheckIfPlayerCanAttack(AttackerPlayer, CurrentWar);
 
-        if (IsEverythingSet && playerHasEnoughWarheads && playerNuclearPotential.IsNuclearAttackAvailableToUse())
+        if (IsEverythingSet && playerHasEnoughWarheads && playerCanAttack && playerNuclearPotential.IsNuclearAttackAvailableToUse())
         {
             WarheadsUsedToAttack = warheadsNumber;
             DaysToActivation = PreparationTime;
