@@ -104,9 +104,10 @@ public class UiOptionsWindow : UiBaseWindow
     protected int GetCurrentResolutionIndex()
     {
         Resolution currentResolution = GraphicsManager.Instance.GetCurrentSetResolution();
-        for (int i = 0; i < resOptions.Count; i++)
+        string currentResolutionText = currentResolution.ToString();
+        for (int i = 0; i < resolutionsDropdown.options.Count; i++)
         {
-            if (resOptions[i].resolution.Equals(currentResolution))
+            if (resolutionsDropdown.options[i].text == currentResolutionText)
             {
                 return i;
             }
