@@ -301,7 +301,7 @@ public class OperationOfWar : ISerializable
             foreach (Operation.NeededForce opUnit in operationUnits)
             {
                 MilitaryUnit unit = GlobalManager.Instance.WorldData.GetUnit(opUnit.unitID);
-                TheatreUnits units = DefenderSide.CurrentArmy.GetUnits(unit);
+                TheatreUnits units = OperationInitiator.CurrentArmy.GetUnits(unit);
                 units.AttackFromDeffensiveOperation = 0;
             }
         }
@@ -489,7 +489,7 @@ public class OperationOfWar : ISerializable
 
                 if (provinces != null && provinces.Count > 0)
                 {
-                    operatingProvince = provinces[UnityEngine.Random.Range(0, provinces.Count)];
+                    operatingProvinces = provinces;
                 }
             }
 
