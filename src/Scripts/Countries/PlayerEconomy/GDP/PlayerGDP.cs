@@ -269,7 +269,13 @@ public class PlayerGDP : IntParameter
 
     public void ForceCalculateValue()
     {
-        CalculateValue();
+        if (Owner == null)
+        {
+            return;
+        }
+
+        UpdateGdpGrow();
+        UpdateGDP(true);
     }
 
     public override object GetValue(int parameterMapping)
