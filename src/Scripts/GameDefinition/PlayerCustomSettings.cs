@@ -542,7 +542,8 @@ public class PlayerCustomSettings : BaseParameter
             var str = value.Split(new char[] { ':' }, 3);
             if (str.Length >= 3)
             {
-                var col = new Color(float.Parse(str[0]), float.Parse(str[1]), float.Parse(str[2]), 1);
+                var inv = System.Globalization.CultureInfo.InvariantCulture;
+                var col = new Color(float.Parse(str[0], inv), float.Parse(str[1], inv), float.Parse(str[2], inv), 1);
                 Owner.Country.colorOnMap = col;
             }
         }
