@@ -777,7 +777,7 @@ public class ResolutionsManager : MonoBehaviour, ITick, iSaver
 
     public void CancelVoting(GlobalPlayer cancelInitiator, ResolutionProposition proposition)
     {
-        GlobalPlayer proposer = proposition.Proposer;
+        GlobalPlayer proposer = proposition.VoteForCancel ? proposition.CancelProposer : proposition.Proposer;
 
         if (IsMember(cancelInitiator) && CurrentPropositions.Remove(proposer))
         {
@@ -1900,9 +1900,11 @@ public class ResolutionsManager : MonoBehaviour, ITick, iSaver
                 LoadPlayersListById(currentProposition.TargetPlayersIdList, proposition.TargetPlayers);
                 LoadLobbyById(currentProposition.LobbyIdsAndValues, proposition.Rating.LobbyPoints);
 
-                if (destinationDictionary != null && proposition.Proposer != null)
+                GlobalPlayer dictionaryKey = proposition.VoteForCancel ? proposition.CancelProposer : proposition.Proposer;
+
+                if (destinationDictionary != null && dictionaryKey != null)
                 {
-                    destinationDictionary.Add(proposition.Proposer, proposition);
+                    destinationDictionary.Add(dictionaryKey, proposition);
                 }
 
                 if (destinationList != null)
