@@ -92,7 +92,7 @@ public class PlayerPoliticSystem : IntParameter
             return false;
 
         int politicValue = tempPlayer.PoliticSystemValue.ParameterValue;
-        bool isGraeter = greaterOrEqual ? politicValue > systemParameterGreater : politicValue >= systemParameterGreater;
+        bool isGraeter = greaterOrEqual ? politicValue >= systemParameterGreater : politicValue > systemParameterGreater;
         return isGraeter;
     }
 
