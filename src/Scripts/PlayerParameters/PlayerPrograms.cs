@@ -545,7 +545,10 @@ public class PlayerPrograms : BaseParameter
         {
             if (!targetProgram.StayForever)
             {
-                programsToRemove.Enqueue(programProcess);
+                if (!resetInplemetationSlots)
+                {
+                    programsToRemove.Enqueue(programProcess);
+                }
                 if (resetInplemetationSlots)
                 {
                     projectImplementationSlotsInUse--;
