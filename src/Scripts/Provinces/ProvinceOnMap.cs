@@ -405,15 +405,19 @@ public class ProvinceOnMap : MonoBehaviour
       positionOffset = Vector3.right*worldMapBorder.WorldWidth;
     
     //create a copy and set them in the correct possions 
+    this.gameObject.SetActive(false);
     var generatedCopy = GameObject.Instantiate(this.gameObject);
+    this.gameObject.SetActive(true);
     generatedCopy.transform.parent = this.transform.parent;
     generatedCopy.transform.position =  this.transform.position + positionOffset;
     generatedCopy.transform.rotation = this.transform.rotation;
     generatedCopy.transform.localScale = this.transform.localScale;
     generatedCopy.name = ProvinceOnMap.PROVINCE_COPY_NAME;
+    generatedCopy.SetActive(true);
     
     //associate the copy with this with some data 
     ProvinceOnMap copyProvince = generatedCopy.GetComponent<ProvinceOnMap>();
+    copyProvince.renderChilds.Clear();
     copyProvince.CustomAwake();
     copyProvince.id = this.id;
     copyProvince.PlayerProv = this.PlayerProv;
