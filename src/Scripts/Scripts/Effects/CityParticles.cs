@@ -163,7 +163,7 @@ public class CityParticles : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetInt(SHADOWS_DETAILS_LEVEL, 1);
+            PlayerPrefs.SetInt(SHADOWS_DETAILS_LEVEL, GlobalManager.Instance.IsRunningOnMobile() ? 0 : 1);
 
             if (GlobalManager.Instance.IsRunningOnMobile())
             {
