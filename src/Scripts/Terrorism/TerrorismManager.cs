@@ -445,6 +445,7 @@ public class TerrorismManager : MonoBehaviour, ITick, iSaver
 			terrorismPreparation.ManagerId = this.UniqueId;
 			terrorismPreparation.Confirmed = br.ReadBoolean();
 			terrorismPreparation.PreparationProgress = br.ReadSingle();
+			this.runningTerrorismPreparation.Add(province, terrorismPreparation);
 		}
 	}
 
