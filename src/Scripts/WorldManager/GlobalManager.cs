@@ -650,7 +650,7 @@ public class GlobalManager : MonoBehaviour
         }
 
         var sManager = Instance.SoundManager;
-        if(sManager != null)
+        if(sManager != null && !(stage == LoadingManager.ScenesLoadState.LoadGame && gameStage == GameStage.actualyGame))
         {
             sManager.PlayAmbitentSound(string.Empty, true);
         }
