@@ -47,7 +47,8 @@ public class Condition {
 
     public bool CheckConditionWithTarget(GlobalPlayer eventReceiverPlayer, GlobalPlayer currentTargetPlayer, bool previousResult)
     {
-        return ConditionTypes.Check(this, eventReceiverPlayer, false, currentTargetPlayer);
+        bool result = ConditionTypes.Check(this, eventReceiverPlayer, false, currentTargetPlayer);
+        return boolean == Boolean.OR ? (previousResult || result) : (previousResult && result);
     }
 
     public bool CheckCondition(GlobalPlayer player)
