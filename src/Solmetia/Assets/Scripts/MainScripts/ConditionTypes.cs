@@ -241,7 +241,7 @@ public class ConditionTypes
             case Type.Debt:
                 return CompareConditionInt(condition, player.Economy.Debt.ParameterValue, setRelativeValue);
             case Type.Population:
-                return CompareConditionFloat(condition, player.Population.ParameterValue, setRelativeValue);
+                return CompareConditionInt(condition, (int)player.Population.ParameterValue, setRelativeValue);
             case Type.PopulationGrow:
                 return CompareConditionFloat(condition, player.Population.TotalPopulationGrow, setRelativeValue);
             case Type.Gdp:
@@ -269,7 +269,7 @@ public class ConditionTypes
             case Type.BadBoy:
                 return CompareConditionInt(condition, player.BadBoy.ParameterValue, setRelativeValue);
             case Type.WarEuxhaution:
-                return CompareConditionFloat(condition, player.WarExhaustion.ParameterValue, setRelativeValue);
+                return CompareConditionInt(condition, (int)player.WarExhaustion.ParameterValue, setRelativeValue);
             case Type.InWar:
                 return CompareCondtionBool(condition, player.InWar);
             case Type.CoreProvinceInOtherCountry:
@@ -326,17 +326,17 @@ public class ConditionTypes
             case Type.HasProvinceWithUnacceptableCulture:
                 return CompareCondtionBool(condition, CheckForProvinceWithUnacceptableCulture(player,otherPlayer,condition));
             case Type.CurrentMonth:
-                return CompareCondtionBool(condition, CheckCurrentMonth(condition));
+                return CheckCurrentMonth(condition);
             case Type.CurrentDate:
-                return CompareCondtionBool(condition, CheckCurrentDate(condition));
+                return CheckCurrentDate(condition);
             case Type.HasProvinceWithSpecificGDP:
-                return CompareCondtionBool(condition, HasProvinceWithSpecificGDP(player, otherPlayer, condition));
+                return HasProvinceWithSpecificGDP(player, otherPlayer, condition);
             case Type.HasProvinceWithSpecificAnxiety:
-                return CompareCondtionBool(condition, HasProvinceWithSpecificAnxiety(player, otherPlayer, condition));
+                return HasProvinceWithSpecificAnxiety(player, otherPlayer, condition);
             case Type.HasProvinceFromOurCoreInOurNeighborhood:
                 return CompareCondtionBool(condition, HasProvinceFromOurCoreInOurNeighborhood(player, otherPlayer, condition));
             case Type.IndustryProfileLevel:
-                return CompareCondtionBool(condition, CheckIndustryProfile(player, otherPlayer, condition));
+                return CheckIndustryProfile(player, otherPlayer, condition);
             case Type.IsInOurBlock:
                 return CompareCondtionBool(condition, IsInOurBlock(player, otherPlayer, condition));
             default:
