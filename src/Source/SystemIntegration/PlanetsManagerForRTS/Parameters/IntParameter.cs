@@ -86,7 +86,7 @@ public class IntParameter : BaseParameter
 
 		else if (effect.CalculationType == EffectValue.CalculationMethod.Multiply)
 		{
-			ParameterValue *= roundedValue;
+			ParameterValue = Mathf.RoundToInt(Mathf.Clamp(ParameterValue * value, 0f, MAX_STUFF_VALUE));
 		}
 
 		else if (effect.CalculationType == EffectValue.CalculationMethod.Set)
