@@ -229,7 +229,7 @@ public class TutorialManager : MonoBehaviour , iSaver {
             bw.Write(state.DontShow);
         }
 
-        bw.Write(EnableTutorials);
+        bw.Write(enableTutorials);
     }
     public void LoadState(BinaryReader br)
     {
@@ -340,7 +340,7 @@ public class TutorialManager : MonoBehaviour , iSaver {
     public TutorialManagerSaveState GetManagerSaveState()
     {
         TutorialManagerSaveState saveState = new TutorialManagerSaveState();
-        saveState.EnableTutorials = EnableTutorials;
+        saveState.EnableTutorials = enableTutorials;
         saveState.TutorialsList = TutorialsList;
 
         return saveState;
