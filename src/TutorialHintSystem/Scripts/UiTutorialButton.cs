@@ -94,6 +94,14 @@ public class UiTutorialButton : MonoBehaviour
 		LoadReferences(); 
     }
 
+    private void OnDestroy()
+    {
+		if (Tutorials != null)
+		{
+			Tutorials.OnTutorialHintChange -= OnTutorialHintChange;
+		}
+    }
+
     private void OnTutorialHintChange (TutorialContainer newTutorial)
     {
 		if (CurrentType == ElementType.NONE)
