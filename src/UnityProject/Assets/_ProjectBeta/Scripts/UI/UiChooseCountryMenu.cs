@@ -312,8 +312,14 @@ public class UiChooseCountryMenu : UiBaseWindow
       UiWaitingScreen.Instance.Hide();
       if (loadTutorial)
       {
+        loadTutorial = false;
         StartGame();
       }
+    }
+    else if (loadTutorial)
+    {
+      loadTutorial = false;
+      StartGame();
     }
   }
 
