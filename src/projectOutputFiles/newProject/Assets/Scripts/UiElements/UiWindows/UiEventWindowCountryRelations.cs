@@ -27,7 +27,7 @@ public class UiEventWindowCountryRelations : MonoBehaviour
         var relations = GlobalManager.Instance.relations;
         var relationLevel = relations.GetPlayerRelation(player, otherPlayer);
 
-        currPlayer = player;
+        currPlayer = otherPlayer;
         
         countryFlag.sprite = otherPlayer.Country.flagSprite;
         countryLabel.text = otherPlayer.Country.interialName;
