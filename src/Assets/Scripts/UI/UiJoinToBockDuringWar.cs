@@ -52,7 +52,7 @@ public class UiJoinToBockDuringWar : UiBaseWindow {
         UnityUiRoot.Instance.BackgroundBlend.CloseStacked();
 
 		foreach (var item in this.currPlayer.RunningWars) {
-			if (item.IsPlayerWar && item.Theatre.TheatreState == TheatreOfWar.State.WasStarted) {
+			if (item.IsPlayerWar && item.Theatre != null && item.Theatre.TheatreState == TheatreOfWar.State.WasStarted) {
 				UnityUiRoot.Instance.RunningTheatreWindow.Show(item.Theatre);
 			}
 		}
