@@ -55,6 +55,15 @@ public class UiTutorialArrow : MonoBehaviour
         ConnectActions();
     }
 
+    void OnDestroy()
+    {
+        if (Tutorials != null)
+        {
+            Tutorials.OnTutorialHintChange -= OnTutorialHintChange;
+            Tutorials.OnTutorialPageChange -= OnTutorialPageChange;
+        }
+    }
+
     void Update()
     {
         if (objectToShowOnEnable != null && objectToShowOnEnable.activeSelf)
