@@ -72,6 +72,7 @@ public class PlayerSelector : MonoBehaviour
     public void DisableSelectorMode()
     {
         this.disabledPlayers = null;
+        this.PlayersLimit = 0;
         this.hasLimit = true;
         this.ContexView.SetContext(MapContextView.ContexView.POLITIC);
         this.selectedPlayers.Clear();
