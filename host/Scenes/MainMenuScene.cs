@@ -34,7 +34,7 @@ namespace Host
         }
 
         // GlobalManager with its Timer on one object (Timer first, so its loops are there when GlobalManager
-        // registers on them): a later scene that brings its own GlobalManager destroys both (J5's load, J9's quit).
+        // registers on them): a later scene that brings its own GlobalManager destroys both (a loaded game, the quit).
         static GlobalManager GlobalManagerObject(UiWaitingScreen waiting)
         {
             var timer = Root<Timer>("GlobalManager");

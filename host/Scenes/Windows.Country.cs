@@ -1,4 +1,4 @@
-// The in-game windows of J15–J22: economy, taxes, debt, industry, elections, riots, separatism, relations.
+// The in-game windows: economy, taxes, debt, industry, elections, riots, separatism, relations.
 // The country panel (always on screen, as the game's side panel) shows the economy and politics with the
 // tax slider, the loan and pay-debt buttons, the industry profiles and the separatism button; the pay-debt,
 // voting and separatism windows open from it or from the game. The event window (bankruptcy, ignored

@@ -1,4 +1,4 @@
-// The in-game windows of J23–J29: programs, spy operations, blocs, UN, funding, stock exchange, liberation.
+// The in-game windows: programs, spy operations, blocs, UN, funding, stock exchange, liberation.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

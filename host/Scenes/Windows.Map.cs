@@ -1,4 +1,4 @@
-// The in-game windows of J43–J48: AI, map modes and selection, statistics, top bar.
+// The in-game windows: AI, map modes and selection, statistics, top bar.
 // The map modes' bar (UIContextViewMenu, a tab a mode), the statistics window (UiStatisticsWindow with its
 // four scrolling lists, their rows and sortable column headers), the top bar's elements (action points,
 // GDP growth, HDI, score, resources, the country, the statistics button) with their tooltips' lines,
@@ -22,7 +22,7 @@ namespace Host
             PlayerAiSettings();
         }
 
-        // ---- J45: map modes ----
+        // ---- map modes ----
 
         static UIContextViewMenu ContextViewMenu()
         {
@@ -72,7 +72,7 @@ namespace Host
             return label;
         }
 
-        // ---- J47: the top bar ----
+        // ---- the top bar ----
 
         /// <summary>The top bar's elements beside date, money, GDP and time (called from TopBar), and each upper
         /// menu element's tooltip: a title and a line per item its class lists (GetEnum), keys TOP_&lt;ELEMENT&gt;[_&lt;ITEM&gt;].</summary>
@@ -98,7 +98,7 @@ namespace Host
             }
         }
 
-        // ---- J46: statistics ----
+        // ---- statistics ----
 
         static UiStatisticsWindow StatisticsWindow()
         {
@@ -143,9 +143,9 @@ namespace Host
             list.Set("buttonsList", buttons);
         }
 
-        // ---- J44: the AI plays the player's country ----
+        // ---- the AI plays the player's country ----
 
-        // The war theatre's windows hold J44's toggle: the war area builds them (WarWindows, before these);
+        // The war theatre's windows hold the automatic mode's toggle: the war area builds them (WarWindows, before these);
         // where it has not, the plainest ones (marked PlainTheatre): the theatre to accept, and the running theatre.
         static IEnumerable<Component> TheatreWindows()
         {

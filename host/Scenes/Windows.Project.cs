@@ -1,4 +1,4 @@
-// The in-game windows of J37–J42: projects, buildings, events, missions, score, notifications. Each prefab's
+// The in-game windows: projects, buildings, events, missions, score, notifications. Each prefab's
 // buttons are wired to the handlers the editor wired them to; a label whose holder the view shows and hides
 // sits in a holder of its own, as in the prefabs.
 using System.Collections.Generic;
@@ -56,7 +56,7 @@ namespace Host
 
         static void Close(UiBaseWindow window) { Views.Button(Panel(window), "closeButton", window.HideWindow); }
 
-        // ---- J37 projects ----
+        // ---- projects ----
 
         /// <summary>The projects window (Windows.cs yields it; the fullscreen details window is the same window with a
         /// project's details, and is set up alike): its close button, the category toggle, slot and list row templates.</summary>
@@ -191,7 +191,7 @@ namespace Host
             return icon.gameObject;
         }
 
-        // ---- J38 buildings ----
+        // ---- buildings ----
 
         /// <summary>The button of a building in the province's circle menu.</summary>
         public static UiCircleBuildingAtProvince BuildingButton()
@@ -233,7 +233,7 @@ namespace Host
             return window;
         }
 
-        // ---- J39 events ----
+        // ---- events ----
 
         /// <summary>The map deal's mark on a province's name (the name's template is the map's): hidden until a deal
         /// stands there.</summary>
@@ -244,7 +244,7 @@ namespace Host
             using (Views.Editing()) deal.ObjectToHide.SetActive(false);
         }
 
-        // ---- J40 missions ----
+        // ---- missions ----
 
         static UiTaskWindow TaskWindow()
         {
@@ -277,7 +277,7 @@ namespace Host
             return popup;
         }
 
-        // ---- J41 score ranking ----
+        // ---- score ranking ----
 
         static UiScoreRankingWindow RankingWindow()
         {

@@ -1,4 +1,4 @@
-// The in-game windows of J4–J14: save, load, options, pause menu, end of game, achievements, tutorials, credits.
+// The in-game windows: save, load, options, pause menu, end of game, achievements, tutorials, credits.
 // The save, options and credits windows are also the main menu's (SetMenuWindows); their templates are
 // wired here once, with the handlers the editor wired them to.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The in-game windows of J30–J36: war, theatres, peace, army, nuclear weapons, terrorism.
+// The in-game windows: war, theatres, peace, army, nuclear weapons, terrorism.
 // The circle menu's war buttons (declare war, peace) sit in the circle menu root's start menu; the
 // windows are wired to the handlers their prefabs call.
 using System.Collections.Generic;
@@ -97,7 +97,7 @@ namespace Host
 
         static T Closer<T>(this T window) where T : UiBaseWindow { return window.WireNamed("closeButton", "HideWindow"); }
 
-        // ---- J30 declare war, J33 peace: the circle menu's buttons on another country ----
+        // ---- declare war, peace: the circle menu's buttons on another country ----
 
         static void CircleWarButtons()
         {
@@ -129,7 +129,7 @@ namespace Host
             return window.Rows("moneyCost", "apCost").Wire("acceptButton", "ConfirmWar").Closer();
         }
 
-        // ---- J31 theatre of war ----
+        // ---- theatre of war ----
 
         static UiCreateTheatreWindow CreateTheatreWindow()
         {
@@ -158,7 +158,7 @@ namespace Host
             }
         }
 
-        // J32: the button that sends support to the rioters, with its costs, cooldown and chance.
+        // The button that sends support to the rioters, with its costs, cooldown and chance.
         static void RiotersButton(UiSupportRiotersButton button)
         {
             if (button.GetComponent<Button>() != null) return;
@@ -212,7 +212,7 @@ namespace Host
             return window.Closer();
         }
 
-        // ---- J33 peace negotiation ----
+        // ---- peace negotiation ----
 
         static UiPeaceNegotiationWindow PeaceWindow()
         {
@@ -304,7 +304,7 @@ namespace Host
             return rows;
         }
 
-        // ---- J34 army: the units panel (a unit's icon opens its window), the builds in progress ----
+        // ---- army: the units panel (a unit's icon opens its window), the builds in progress ----
 
         static UiBaseWindow ArmyPanel()
         {
@@ -328,7 +328,7 @@ namespace Host
             return panel;
         }
 
-        // ---- J35 nuclear weapons ----
+        // ---- nuclear weapons ----
 
         // The nuclear window: the missing requirements, the atomic powers and the arsenal (build and scrap warheads)
         // side by side with the strikes on the enemies at war and the environment's damage.

@@ -16,7 +16,7 @@ namespace Host
         public const int AIInterval = 30;
 
         /// <summary>The AI: a default behaviour for every AI country, the behaviour the player may hand their
-        /// country's war to (J44: the theatre's automatic mode), and the rioters' and terrorists' behaviours.</summary>
+        /// country's war to (the theatre's automatic mode), and the rioters' and terrorists' behaviours.</summary>
         static AIManager AI()
         {
             var ai = Manager<AIManager>();

@@ -1,5 +1,5 @@
 // Politics: VotingRules with the three political systems, riots, separatism, and the rules of the
-// relations between countries (J19–J22).
+// relations between countries.
 using System.Collections.Generic;
 using UnityEngine;
 using Realpolitiks.Separatism;

@@ -28,7 +28,7 @@ namespace Host
             war.cooldownAfterAIPeacePropose = 30;
             war.maxPeaceDuration = 30;
             war.lackOfTransportUnits = "LACK_OF_TRANSPORT";
-            // J32: support for rioters the player backs: every 30 days, 1 AP and 10 money for each infantry unit sent
+            // Support for rioters the player backs: every 30 days, 1 AP and 10 money for each infantry unit sent
             // (10% of their army), 80% of tries succeed.
             war.RiotSupportSettings.Set("supportCooldown", 30).Set("successProbability", 0.8f).Set("maxArmyLimitToUnitsPercentage", 0.1f)
                 .Set("actionPointsPerUnit", 1).Set("moneyPerUnit", 10)
