@@ -409,11 +409,11 @@ public class CountryTaskManager : MonoBehaviour, ITick {
 
       if (conditionValues.Length == 4 && conditionValues[0] == "<") {
         string comparisonSign = conditionValues[0];
-        int conditionYear = int.Parse(conditionValues[1]);
+        int conditionDay = int.Parse(conditionValues[1]);
         int conditionMonth = int.Parse(conditionValues[2]);
-        int conditionDay = int.Parse(conditionValues[3]);
+        int conditionYear = int.Parse(conditionValues[3]);
 
-        task.WhenTimeRestrictionFails = currentDay + this.GameTimer.GetDaysToDate(conditionDay, conditionMonth, conditionYear);
+        task.WhenTimeRestrictionFails = currentDay + this.GameTimer.GetDaysToDate(conditionYear, conditionMonth, conditionDay);
       } else {
         task.IsRestrictedByTime = false;
       }
