@@ -208,7 +208,7 @@ namespace Game.Tests
             // A new game in the same run: the window is built once, one close button and one header per list.
             Play.Do(host, "key F1", "click quitToMenuButton", "click NewGame", "click noButton", "click UiScenarioButton", "click UiCountryToChoose#2", "click startScenarioButton");
             var again = Play.Do(host, "click Statistics", "show UiStatisticsWindow");
-            Assert.Single(again.Split('\n').Where(line => line.Trim() == "closeButton  [button]"));
+            Assert.Single(again.Split('\n'), line => line.Trim() == "closeButton  [button]");
             Assert.Equal(4, again.Split('\n').Count(line => line.Trim().StartsWith("Columns")));
         }
 
