@@ -28,10 +28,10 @@ public class PlayerBuildings : BaseParameter
         }
     }
     
-    public ProvinceBuilding GetBuildingDefinition(string provinceId)
+    public ProvinceBuilding GetBuildingDefinition(string buildingId)
     {
         if (GlobalManager.Instance != null && GlobalManager.Instance.Buildings != null)
-            return GlobalManager.Instance.Buildings.GetBuilding(provinceId);
+            return GlobalManager.Instance.Buildings.GetBuilding(buildingId);
         return null;
     }
 
@@ -80,9 +80,9 @@ public class PlayerBuildings : BaseParameter
         if (process == null)
             return;
 
-        ProvinceBuilding province = process.BuildingDefinition;
-        Owner.Economy.Money.ParameterValue += province.MoneyCost;
-        AddResourcesInUse(-province.ResourcesCost);
+        ProvinceBuilding building = process.BuildingDefinition;
+        Owner.Economy.Money.ParameterValue += building.MoneyCost;
+        AddResourcesInUse(-building.ResourcesCost);
 
         process.TimeToEnd = -1;
         process.TargetProvince.BuildingProcessList.Remove(process);

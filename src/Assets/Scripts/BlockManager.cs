@@ -190,9 +190,9 @@ public class BlockManager : MonoBehaviour, iSaver, ITick
             blocks.Add(block);
         }
 
-        foreach (var integraotr in integrators)
+        foreach (var integrator in integrators)
         {
-            integraotr.LoadLocalization();
+            integrator.LoadLocalization();
         }
 
         GlobalManager.Instance.relations.UpdateLandBorders = true;

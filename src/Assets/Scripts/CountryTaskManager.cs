@@ -352,9 +352,9 @@ public class CountryTaskManager : MonoBehaviour, ITick {
     this.PopupWindow = UnityUiRoot.Instance.PopupWindow;
     this.GameTimer = GlobalManager.Instance.timer;
 
-    int yearsToTimeGameEnd = this.GameTimer.GetDaysToDate(YearWhenEnd, MonthWhenEnd, DayWhenEnd);
+    int daysToGameEnd = this.GameTimer.GetDaysToDate(YearWhenEnd, MonthWhenEnd, DayWhenEnd);
     int currentDate = this.GameTimer.GetCurentTime();
-    this.TimeWhenEnd = currentDate + yearsToTimeGameEnd;
+    this.TimeWhenEnd = currentDate + daysToGameEnd;
 
     //loc keys eg. "PRESIDENT_TASKS_TITLE"
     LanguageManager loc = LanguageManager.Instance;

@@ -861,17 +861,17 @@ public class BaseParameter : ISerializable {
 
     private EffectIconData GetMilitarismEffectIconData(EffectValue effect, bool revert) {
 
-        bool removeAtackMod = effect.ParameterToModify == "AddAttackModToUnit";
+        bool addAttackMod = effect.ParameterToModify == "AddAttackModToUnit";
         bool unlockArmyUnit = effect.ParameterToModify == "UnlockArmyUnit";
         bool unitAttackVsUnit = effect.ParameterToModify == "UnitAttackModifierVsUnit";
         bool unitRecruitment = effect.ParameterToModify == "UnitRecruitmentModifier";
         bool addUnitToArmy = effect.ParameterToModify == "AddUnitToArmy";
 
-        bool containsMilitarism = removeAtackMod || unlockArmyUnit || unitRecruitment || unitAttackVsUnit || addUnitToArmy;
+        bool containsMilitarism = addAttackMod || unlockArmyUnit || unitRecruitment || unitAttackVsUnit || addUnitToArmy;
 
         if (containsMilitarism) {
             string unitId = string.Empty;
-            if (removeAtackMod || unitRecruitment || unitAttackVsUnit) {
+            if (addAttackMod || unitRecruitment || unitAttackVsUnit) {
                 unitId = effect.TargetId;
             } else if (unlockArmyUnit || addUnitToArmy) {
                 unitId = effect.StringValue;

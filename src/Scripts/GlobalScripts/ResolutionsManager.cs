@@ -592,12 +592,12 @@ public class ResolutionsManager : MonoBehaviour, ITick, iSaver
     public void AddResolutionProposition(ResolutionProposition resolutionProposition, bool asCancel)
     {
         GlobalPlayer proposer = asCancel ? resolutionProposition.CancelProposer : resolutionProposition.Proposer;
-        bool haveMenough = resolutionProposition.CanAffordToPropose(proposer);
+        bool canAffordProposal = resolutionProposition.CanAffordToPropose(proposer);
 
         bool isNormalGame = !GlobalManager.Instance.Scenario.isTutorial;
         bool alredyApproved = ApprovedResolutions.Contains(resolutionProposition);
 
-        if (haveMenough && CheckIfCanPropose(proposer))
+        if (canAffordProposal && CheckIfCanPropose(proposer))
         {
             proposer.Economy.Money.ParameterValue -= resolutionProposition.PropositionCost;
             proposer.ActionPoints.ParameterValue -= resolutionProposition.ActionPointsPropositionCost;

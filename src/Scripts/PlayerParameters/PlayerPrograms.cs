@@ -296,8 +296,8 @@ public class PlayerPrograms : BaseParameter
             ProgramInProcess prog = programsToRemove.Dequeue();
             if (prog.CurrentProgram.IsIndustryProgram)
             {
-                var progementation = prog.CurrentProgram.Type;
-                int index = RunningPrograms.FindIndex((ProgramInProcess obj) => obj.CurrentProgram.Type == progementation);
+                var programType = prog.CurrentProgram.Type;
+                int index = RunningPrograms.FindIndex((ProgramInProcess obj) => obj.CurrentProgram.Type == programType);
                 if (index >= 0 && RunningPrograms.Count > 0)
                 {
                     RunningPrograms.RemoveAt(index);

@@ -857,10 +857,10 @@ public class TerrorismManager : MonoBehaviour, ITick, iSaver
 				}
 			}
 		}
-		base.StartCoroutine(this.RefreshAlfetWhile());
+		base.StartCoroutine(this.RaiseTriggerToggleAfterDelay());
 	}
 
-	private IEnumerator<WaitForSeconds> RefreshAlfetWhile()
+	private IEnumerator<WaitForSeconds> RaiseTriggerToggleAfterDelay()
 	{
 		yield return new WaitForSeconds(0.5f);
 		if (this.OnTriggerToggle != null)

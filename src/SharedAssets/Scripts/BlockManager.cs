@@ -325,21 +325,21 @@ public class Block : ISerializable
 
     public int GetBlockCosts(bool includeLeader)
     {
-        float acpgdpv = GlobalManager.Instance.blocks.ActionPointsToGDPPerMemberCost;
-        float summedGDP = 0;
+        float apPerGdp = GlobalManager.Instance.blocks.ActionPointsToGDPPerMemberCost;
+        float summedApCost = 0;
         for (int i = PlayersInBlock.Count - 1; i >= 0; i--)
         {
             GlobalPlayer gp = PlayersInBlock[i];
             if (gp != this.Leader || includeLeader)
             {
                 int value = gp.Economy.GDP.ParameterValue;
-                float acCost = value * acpgdpv;
-                summedGDP += acCost;
+                float acCost = value * apPerGdp;
+                summedApCost += acCost;
             }
         }
-        float bonusForLeaderCosts = summedGDP * Leader.ActionPoints.BlockMaintenanceActionPointsModifier;
-        summedGDP += bonusForLeaderCosts;
-        int rounded = UnityEngine.Mathf.RoundToInt(summedGDP);
+        float bonusForLeaderCosts = summedApCost * Leader.ActionPoints.BlockMaintenanceActionPointsModifier;
+        summedApCost += bonusForLeaderCosts;
+        int rounded = UnityEngine.Mathf.RoundToInt(summedApCost);
         return rounded;
     }
 

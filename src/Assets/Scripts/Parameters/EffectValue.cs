@@ -189,8 +189,8 @@ public class EffectValue
                     CheckLogging("Unit", sourceType, sourceID, target);
                 break;
             case BaseParameter.TargetType.CulutreId:
-                Culture targetUnit1 = GlobalManager.Instance.WorldData.GetCulture(target);
-                if (targetUnit1 == null)
+                Culture targetCulture = GlobalManager.Instance.WorldData.GetCulture(target);
+                if (targetCulture == null)
                     CheckLogging("Culture", sourceType, sourceID, target);
                 break;
             case BaseParameter.TargetType.FundingId:

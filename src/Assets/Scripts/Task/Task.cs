@@ -318,22 +318,22 @@ public class Task
     public void LoadLocalization()
     {
         LanguageManager localizationManager = LanguageManager.Instance;
-        string task = localizationManager.GetValue(titlenKey);
+        string localizedText = localizationManager.GetValue(titlenKey);
 
-        if (task != string.Empty)
+        if (localizedText != string.Empty)
         {
-            title = task;
+            title = localizedText;
         }
         else
         {
             title = string.Empty;
         }
 
-        task = localizationManager.GetValue(desctiptionKey);
+        localizedText = localizationManager.GetValue(desctiptionKey);
 
-        if (task != string.Empty)
+        if (localizedText != string.Empty)
         {
-            desctiption = task;
+            desctiption = localizedText;
         }
         else
         {

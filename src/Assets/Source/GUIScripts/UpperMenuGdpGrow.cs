@@ -42,8 +42,8 @@ public class UpperMenuGdpGrow : UpperMenuElement
 
     public override void UpdateMe()
     {
-        float power = CurrentPlayer.Economy.GDP.TotalGdpGrow;
-        if (power <= -0.00005f)
+        float gdpGrowth = CurrentPlayer.Economy.GDP.TotalGdpGrow;
+        if (gdpGrowth <= -0.00005f)
         {
             Label.color = Color.red;
         }
@@ -51,7 +51,7 @@ public class UpperMenuGdpGrow : UpperMenuElement
         {
             Label.color = Color.white;
         }
-        Label.text = string.Format("{0}%", (power * 100).ToString("F2"));
+        Label.text = string.Format("{0}%", (gdpGrowth * 100).ToString("F2"));
 
     }
 }

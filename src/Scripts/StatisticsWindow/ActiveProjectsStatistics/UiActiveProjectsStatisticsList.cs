@@ -74,9 +74,9 @@ public class UiActiveProjectsStatisticsList : UiScrollingView<Project>
     {
         for (int i = ValuesList.Count - 1; i >= 0; i--)
         {
-            Project player = ValuesList[i];
+            Project project = ValuesList[i];
 
-            if (player == null || !player.IsProjectActive)
+            if (project == null || !project.IsProjectActive)
             {
                 ValuesList.RemoveAt(i);
             }

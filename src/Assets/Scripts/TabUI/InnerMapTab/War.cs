@@ -845,9 +845,9 @@ public class War : iSaver, System.Runtime.Serialization.ISerializable
 
         warTheatre = new TheatreOfWar(this, side);
 
-        bool event1 = (warTheatre.LeftSidePlayer.Player.IsRiotPlayer == massive);
-        TheatreParticipator riot = (event1) ? warTheatre.RightSidePlayer : warTheatre.LeftSidePlayer;
-        TheatreParticipator controller = (event1) ? warTheatre.LeftSidePlayer : warTheatre.RightSidePlayer;
+        bool leftSideIsRiot = (warTheatre.LeftSidePlayer.Player.IsRiotPlayer == massive);
+        TheatreParticipator riot = (leftSideIsRiot) ? warTheatre.RightSidePlayer : warTheatre.LeftSidePlayer;
+        TheatreParticipator controller = (leftSideIsRiot) ? warTheatre.LeftSidePlayer : warTheatre.RightSidePlayer;
 
         Dictionary<MilitaryUnit, ArmyUnit> units = controller.Player.Army.Units;
         isLandBorderBetween = true;

@@ -393,13 +393,13 @@ public class PlayerProvince : iSaver, ISerializable {
 	}
 	
 	public bool IsBuildingActive ( string buildingId ) {
-		ProvinceBuilding province = GetBuilding ( buildingId );
-		return province != null;
+		ProvinceBuilding building = GetBuilding ( buildingId );
+		return building != null;
 	}
 	
 	public bool IsBuildingInProcess ( string buildingId ) {
-		ProvinceBuildingProcess province = GetBuildingInProcess ( buildingId );
-		return province != null;
+		ProvinceBuildingProcess buildingProcess = GetBuildingInProcess ( buildingId );
+		return buildingProcess != null;
 	}
 	
 	public ProvinceBuilding GetBuilding ( string buildingId ) {

@@ -316,8 +316,8 @@ public class UiPeaceNegotiationWindow : UiBaseWindow
                     TheatreParticipator participator = war.Theatre.GetParticipator(HumanPlayer);
                     if (participator != null)
                     {
-                        int propsore = war.Theatre.GetProgressForParticipator(participator);
-                        if (propsore <= -100)
+                        int theatreProgress = war.Theatre.GetProgressForParticipator(participator);
+                        if (theatreProgress <= -100)
                         {
                             cantCanceAction = true;
                         }

@@ -340,11 +340,11 @@ public class NuclearAttackBase : MonoBehaviour
 
     public virtual float GetSuccessProbability()
     {
-        PlayerNuclearPotential attackerPotential = GetPlayer(TargetPlayer).NuclearPotential;
-        PlayerNuclearPotential targetPotential = GetPlayer(AttackerPlayer).NuclearPotential;
+        PlayerNuclearPotential targetPotential = GetPlayer(TargetPlayer).NuclearPotential;
+        PlayerNuclearPotential attackerPotential = GetPlayer(AttackerPlayer).NuclearPotential;
 
-        float targetProbability = attackerPotential.DefenceProbabilityModifier;
-        float attackerProbability = targetPotential.AttackProbabilityModifier;
+        float targetProbability = targetPotential.DefenceProbabilityModifier;
+        float attackerProbability = attackerPotential.AttackProbabilityModifier;
         float probability = BaseSuccessProbability + attackerProbability - targetProbability;
         probability = Mathf.Clamp(probability, 0f, 1f);
 

@@ -22,8 +22,8 @@ public class UiStockTooltipMissingAp : UiBasicView
     public override void UpdateMe()
     {
         var stockExchange = CurrentMemberView.CurrentMember.CurrentStockExchange;
-        bool montforlow = !stockExchange.HaveResourcesToUpgrade();
-        if (montforlow)
+        bool cannotAffordUpgrade = !stockExchange.HaveResourcesToUpgrade();
+        if (cannotAffordUpgrade)
             upgradeButton.color = Color.gray;
         else
             upgradeButton.color = Color.white;
@@ -38,10 +38,10 @@ public class UiStockTooltipMissingAp : UiBasicView
         if (missingText == null)
             missingText = LanguageManager.Instance.GetValue(missingAPKey);
 
-        int ownerMoney = owner.ActionPoints.ParameterValue;
+        int ownerActionPoints = owner.ActionPoints.ParameterValue;
         int apToUpgrade = stockExchange.StockManager.ActionPointsToUpgradeMember;
         string apText = missingText;
-        apText = string.Format(apText, Mathf.Clamp(ownerMoney, 0, apToUpgrade).ToString(), apToUpgrade.ToString());
+        apText = string.Format(apText, Mathf.Clamp(ownerActionPoints, 0, apToUpgrade).ToString(), apToUpgrade.ToString());
 
         bool hasntFullFunds = !stockExchange.HaveResourcesToUpgrade();
 

@@ -139,11 +139,11 @@ public class UiIndustryProfileViewWithButton : UiIndustryProfileView
 	private ProgramInProcess GetRunningProcess()
 	{
 		PlayerPrograms myPrograms = GlobalManager.Instance.Player.Programs;
-		Program.ProgramType progressType = GetProgramType();
+		Program.ProgramType programType = GetProgramType();
 		
-		if (progressType != Program.ProgramType.none_is_project)
+		if (programType != Program.ProgramType.none_is_project)
 		{
-			ProgramInProcess process = myPrograms.GetRunningProgram(progressType);
+			ProgramInProcess process = myPrograms.GetRunningProgram(programType);
 			return process;
 		}
 		

@@ -326,9 +326,9 @@ public class UiRunningTheatreView : UiBaseWindow
         if (leader.IsHumanPlayer && nuclearPotential.IsNuclearPotentialActive && this.curTheatre.War.IsInternalWar == false && this.curTheatre.War.IsTerrorWar == false)
         {
             this.nukeAttackButton.gameObject.SetActive(true);
-            bool isOnCooldown = nuclearPotential.IsNuclearAttackAvailableToUse();
+            bool isAttackAvailable = nuclearPotential.IsNuclearAttackAvailableToUse();
 
-            if (isOnCooldown)
+            if (isAttackAvailable)
             {
                 this.nuclearAttackButton.targetGraphic.color = Color.white;
                 this.nuclearAttackTooltip.TooltipText = nukeAttackText;
