@@ -271,10 +271,10 @@ namespace Host
                 .Set("funderResultPrefab", Views.Template<UiFunderResult>().gameObject);
             var results = (List<GameObject>)Fields.Get(window, "objectsToShowOnResults");
             results.Add((GameObject)Fields.Get(window, "resultsRegion"));
-            var funding = (List<GameObject>)Fields.Get(window, "objectsToHideOnResults");
-            foreach (var name in new[] { "dateLabel", "daysLeftLabel", "participationLabel" }) funding.Add(Part<Component>(window, name).gameObject);
-            funding.Add(fund.gameObject);
-            funding.Add(At(window, "rewardRegion").gameObject);
+            var hiddenOnResults = (List<GameObject>)Fields.Get(window, "objectsToHideOnResults");
+            foreach (var name in new[] { "dateLabel", "daysLeftLabel", "participationLabel" }) hiddenOnResults.Add(Part<Component>(window, name).gameObject);
+            hiddenOnResults.Add(fund.gameObject);
+            hiddenOnResults.Add(At(window, "rewardRegion").gameObject);
         }
 
         // ---- the stock exchange ----

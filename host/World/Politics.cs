@@ -31,11 +31,10 @@ namespace Host
                 PoliticalSystem("SYS_TOTALITARIM", PoliticSystem.Type.Totalitarim, 40, 120, PoliticSystem.ElectionInfluence.BanElection, 0.6f, 0.1f),
             };
             // Ignoring the voters: unrest in every province for three months, fading day by day.
-            var ignored = IgnoredVotersEvent("EVT_IGNORED_PARAMETER", 0.1f);
-            voting.politicSystems[1].useIgnoreParameterEvent = true;
-            voting.politicSystems[1].afterIgnoreParameter = ignored;
-            voting.politicSystems[2].useIgnoreVotingEvent = true;
-            voting.politicSystems[2].afterIgnoreVoting = IgnoredVotersEvent("EVT_IGNORED_VOTING", 0.2f);
+            voting.politicSystems[PoliticSystem.AUTORITARISM_INDEX].useIgnoreParameterEvent = true;
+            voting.politicSystems[PoliticSystem.AUTORITARISM_INDEX].afterIgnoreParameter = IgnoredVotersEvent("EVT_IGNORED_PARAMETER", 0.1f);
+            voting.politicSystems[PoliticSystem.TOTALITARISM_INDEX].useIgnoreVotingEvent = true;
+            voting.politicSystems[PoliticSystem.TOTALITARISM_INDEX].afterIgnoreVoting = IgnoredVotersEvent("EVT_IGNORED_VOTING", 0.2f);
             voting.votingResultKey = "VOTING";
             voting.votingSimulationKey = "VOTING_SIMULATION";
             voting.electionChangeKey = "ELECTION_CHANGES";
@@ -138,7 +137,7 @@ namespace Host
 
         static EffectValue RelationEffect(float value)
         {
-            return new EffectValue { ParameterMapping = ParameterProvider.ParameterMappingType.PLAYER_RELATION, ParameterToModify = "AddPlayerRelation",
+            return new EffectValue { ParameterMapping = ParameterProvider.ParameterMappingType.PLAYER_RELATION, ParameterToModify = PlayerRelation.ADD_RELATION_EFFECT,
                 Value = value, CurrentValue = value, TargetByConditions = true, Behaviour = EffectValue.EffBehaviour.neutralize };
         }
     }
