@@ -240,8 +240,7 @@ namespace Game.Tests
         public void J34_BuyDisbandAndCancelUnits()
         {
             var host = Play.RunningGame();
-            var gm = GlobalManager.Instance;
-            var player = gm.Player;
+            var player = Me;
             int money = player.Economy.Money.ParameterValue;
             Play.Do(host, BuyTransports);
             Assert.Equal(money - 5 * 20, player.Economy.Money.ParameterValue);
