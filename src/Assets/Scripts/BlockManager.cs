@@ -296,10 +296,7 @@ public class BlockManager : MonoBehaviour, iSaver, ITick
                 {
                     integrator.OnEnd();
                     activeIntegrators.RemoveAt(i);
-                    if (i >= 0)
-                    {
-                        i--;
-                    }
+                    i--;
                 }
             }
         }

@@ -520,10 +520,7 @@ public class EventManager : MonoBehaviour, ITick, iSaver
             if (eventToApply == null || eventToApply.wEvent == null)
             {
                 this.eventToInplement.RemoveAt(i);
-                if (i >= 0)
-                {
-                    --i;
-                }
+                --i;
                 continue;
             }
 
@@ -550,10 +547,7 @@ public class EventManager : MonoBehaviour, ITick, iSaver
                         eventToApply.TargetPlayer, eventToApply.SecondaryTargetPlayer);
                 }
                 this.eventToInplement.RemoveAt(i);
-                if (i >= 0)
-                {
-                    --i;
-                }
+                --i;
             }
             else
             {

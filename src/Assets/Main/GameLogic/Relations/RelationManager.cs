@@ -579,9 +579,10 @@ public class RelationManager : MonoBehaviour, iSaver, ITick
 
     public void UpdateRelation(bool updateAll)
     {
-        int updatePerTick = relationsUpdatePerTick > 0 ? relationsUpdatePerTick : playersNr * playersNr;
-        if (relationsUpdatePerTick <= 0)
+        int updatePerTick = relationsUpdatePerTick;
+        if (updatePerTick <= 0)
         {
+            updatePerTick = playersNr * playersNr;
             currCountryUpdate = 0;
             currRelationUpdate = 0;
         }
