@@ -253,6 +253,19 @@ namespace Game.Tests
         // ---- the rules the jobs rest on ----
 
         [Fact]
+        public void EffectsOfATakenSideLoadedFromASaveEndOnTheirSavedDay()
+        {
+            var host = Play.RunningGame();
+            Fast(host, 370);
+            Play.Do(host, "click UiEventOption#1", "days 2");
+            System.Func<int> sideEnds = () => ParameterProvider.GetPlayerParameter(Human, ParameterProvider.ParameterMappingType.PLAYER_RELATION).DynamicModificator.Max(m => m.DayWhenEnd);
+            int ends = sideEnds();
+            Play.Do(host, "key F1", "click saveButton", "set newFileName Side", "click newFileWindowElement/saveButton", "days 5");
+            Play.Do(host, "key F1", "click loadButton", "click UiSaveEntry/standardLoadButton", "key Space", "days 5");
+            Assert.Equal(ends, sideEnds());
+        }
+
+        [Fact]
         public void MoneyShortfallsBecomeDebtAndADebtPastTheSystemsLimitBankruptsHumanAndAiAlike()
         {
             var host = Play.RunningGame();

@@ -75,9 +75,12 @@ namespace Game.Tests
             Assert.Equal(new[] { "BOR_1", "BOR_2" }, Gm.Player.Provinces.Select(p => p.Prov.id).OrderBy(id => id));
 
             File.WriteAllText(SavePath(host, "Broken"), "not a save");
+            // A file holding other types than the game's is no save either.
+            using (var foreign = File.Create(SavePath(host, "Foreign")))
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(foreign, new System.Collections.Generic.List<string> { "not the game's" });
             Play.Do(host, "key F1", "click quitToMenuButton");
             Assert.Equal(GlobalManager.GameStage.mainMenu, Gm.gameStage);
-            Assert.DoesNotContain(Gm.saver.Entries, e => e.FileName == "Broken");
+            Assert.DoesNotContain(Gm.saver.Entries, e => e.FileName == "Broken" || e.FileName == "Foreign");
             Play.Do(host, "click continueButton");
             Assert.Equal(GlobalManager.GameStage.actualyGame, Gm.gameStage);
             Assert.Equal(date, Gm.timer.CurrDate);

@@ -553,6 +553,7 @@ public class Army : iSaver, ISerializable
             var unitSacrifice = Mathf.CeilToInt(unitsNumber * (percentage));
             unitSacrifice = Mathf.Clamp(unitSacrifice, 0, unitsNumber);
             KillUnits(unit.UnitDeff, unitSacrifice);
+            unit.AviableNumber -= unitSacrifice;
         }
     }
 

@@ -146,7 +146,7 @@ public class UiTutorialButton : MonoBehaviour
 
 	public void SetBlocking(bool blockIt)
 	{
-		CurrentButtonUnlocked = blockIt;
+		CurrentButtonUnlocked = !blockIt;
 		SetInteractable(CurrentButtonUnlocked, true);
 	}
 

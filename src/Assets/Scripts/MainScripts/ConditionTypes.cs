@@ -412,11 +412,11 @@ public class ConditionTypes
     {
         if (player == null || !player.HaveCoreProvinceInOtherCountry)
         {
-            return false;
+            return !condition.boolValue;
         }
         if (otherPlayer == null)
         {
-            return false;
+            return !condition.boolValue;
         }
 
         bool result = false; 

@@ -73,6 +73,7 @@ public class PeaceNegotiation:ISerializable
 	private const string SCORE_ADD_OPONENT = "SCORE_ADD_OPONENT";
 	private const string SCORE_ADD_PROVINCE_PROPOSER = "SCORE_ADD_PROVINCE_PROPOSER";
 	private const string SCORE_ADD_PROVINCE_OPONENT = "SCORE_ADD_PROVINCE_OPONENT";
+	private const string ATTACKER_PROPOSE_PEACE = "ATTACKER_PROPOSE_PEACE";
 
 
 	private War currWar;
@@ -345,6 +346,7 @@ public class PeaceNegotiation:ISerializable
 
 		scorePointsProvincesAddProposer = info.GetInt32(SCORE_ADD_PROVINCE_PROPOSER);
 		scorePointsProvincesAddOponent = info.GetInt32(SCORE_ADD_PROVINCE_OPONENT);
+		attackerProposePeace = info.GetBoolean(ATTACKER_PROPOSE_PEACE);
 	}
 
 	public bool CanMakePropose()
@@ -1207,6 +1209,7 @@ public class PeaceNegotiation:ISerializable
 		info.AddValue(SCORE_ADD_OPONENT, scorePointsAddOponent);
 		info.AddValue(SCORE_ADD_PROVINCE_PROPOSER, scorePointsProvincesAddProposer);
 		info.AddValue(SCORE_ADD_PROVINCE_OPONENT, scorePointsProvincesAddOponent);
+		info.AddValue(ATTACKER_PROPOSE_PEACE, attackerProposePeace);
 	}
 
 	void SaveProvinceList(SerializationInfo info, List<PlayerProvince> list, string nrTag, string elmTag)

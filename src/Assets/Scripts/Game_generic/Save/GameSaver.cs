@@ -25,6 +25,7 @@ public class GameSaver : ITick
     {
         globalManager = GlobalManager.Instance;
         formatter = new BinaryFormatter();
+        formatter.Binder = new SaveTypeBinder();
         timer.AddObjectToUpdate(this, GameSaver.timerLoopType);
 
         string path = string.Empty;
@@ -725,6 +726,26 @@ public class GameSaver : ITick
         return this.Entries.Find(entry => entry.FileName == fname);
     }
     #endregion Private
+
+    #region Private types
+
+    /// <summary>
+    /// Lets a save file make only the game's own types.
+    /// </summary>
+    private class SaveTypeBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = typeof(GameSaver).Assembly.GetType(typeName);
+            if (type == null)
+            {
+                throw new SerializationException(string.Format("A save may not hold {0} ({1})", typeName, assemblyName));
+            }
+
+            return type;
+        }
+    }
+    #endregion Private types
 
     #region Public types
 

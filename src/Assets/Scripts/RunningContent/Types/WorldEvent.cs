@@ -340,7 +340,7 @@ public class WorldEvent : TargetRandomizer, IElementWithEffects
         {
             if (onlyCheckEffects)
                 return;
-            HandleDoubleTargetOption(activatedOption, player, neutralizeModifiers, optionId);
+            HandleDoubleTargetOption(activatedOption, player, neutralizeModifiers, optionId, isSaveLoad, loadedEndDay);
         }
 
         // calling action events
@@ -369,33 +369,36 @@ public class WorldEvent : TargetRandomizer, IElementWithEffects
     /// <summary>
     /// Apply effect for double target options.
     /// </summary>
-    private void HandleDoubleTargetOption(WorldEventOption currOption, GlobalPlayer player, List<ParameterModifierDynamic> neutralizeModifiers, int optionId)
+    private void HandleDoubleTargetOption(WorldEventOption currOption, GlobalPlayer player, List<ParameterModifierDynamic> neutralizeModifiers, int optionId, bool isSaveLoad, int loadedEndDay)
     {
         if (currOption == null || currOption.IsDoubleTargetOption == false || currOption.TargetPlayer == null || currOption.SecondaryTargetPlayer == null)
             return;
 
-        ActivateDoubleTargetEffects(player, currOption.TargetPlayer, currOption.effects, neutralizeModifiers, currOption.durationTime);
-        ActivateDoubleTargetEffects(player, currOption.SecondaryTargetPlayer, currOption.secondaryEffects, neutralizeModifiers, currOption.durationTime);
+        ActivateDoubleTargetEffects(player, currOption.TargetPlayer, currOption.effects, neutralizeModifiers, currOption.durationTime, isSaveLoad, loadedEndDay);
+        ActivateDoubleTargetEffects(player, currOption.SecondaryTargetPlayer, currOption.secondaryEffects, neutralizeModifiers, currOption.durationTime, isSaveLoad, loadedEndDay);
     }
 
 
     /// <summary>
     /// Start running all double target options effects target to the specific player.
     /// </summary>
-    private void ActivateDoubleTargetEffects(GlobalPlayer player, GlobalPlayer targetPlayer, List<EffectValue> effectsList, List<ParameterModifierDynamic> neutralizeModifiers, int duration)
+    private void ActivateDoubleTargetEffects(GlobalPlayer player, GlobalPlayer targetPlayer, List<EffectValue> effectsList, List<ParameterModifierDynamic> neutralizeModifiers, int duration, bool isSaveLoad, int loadedEndDay)
     {
         foreach (EffectValue effect in effectsList)
         {
+            if (isSaveLoad && IsDoubleEffectForbidden(effect))
+                continue;
+
             if (effect.TargetByConditions)
             {
-                effect.AppyCreate(player, targetPlayer, duration, null, null, interialName, eventIcon, eventSprite, neutralizeModifiers, this, "event " + id, 0);
+                effect.AppyCreate(player, targetPlayer, duration, null, null, interialName, eventIcon, eventSprite, neutralizeModifiers, this, "event " + id, loadedEndDay);
                 effect.TargetId = targetPlayer.Country.id;
                 effect.RunningEffectValue.TargetId = targetPlayer.Country.id;
                 effect.ApplyStart(player, targetPlayer, null, true);
             }
             else
             {
-                effect.AppyCreate(player, null, duration, null, null, interialName, eventIcon, eventSprite, neutralizeModifiers, this, "event " + id, 0);
+                effect.AppyCreate(player, null, duration, null, null, interialName, eventIcon, eventSprite, neutralizeModifiers, this, "event " + id, loadedEndDay);
                 SetEffectTarget(effect, player);
                 effect.ApplyStart(player, null, null, true);
             }

@@ -200,6 +200,8 @@ public class NewProvinceWidget : UiBasicView, ILayoutIgnorer
         SetObjectActiveMesh( countryNameRoot.gameObject, true );
         SetObjectActiveMesh( provinceRoot, true );
         SetObjectActiveMesh( nationFlagTrueSprite.gameObject, true );
+        SetObjectActive( armyReserveRoot, true );
+        SetObjectActive( armyWarArmyRoot, true );
     }
     
     public void SetContryName( string name ) {

@@ -325,11 +325,11 @@ public class Fight : ISerializable
             }
             if(currentPriority != null)
             {
-                return 1;
+                return -1;
             }
             if(nextPriority != null)
             {
-                return -1;
+                return 1;
             }
             return 0;
         });

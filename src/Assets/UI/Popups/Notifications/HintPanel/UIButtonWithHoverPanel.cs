@@ -62,13 +62,13 @@ public class UIButtonWithHoverPanel : UIButton
         if (!ObjectToShow.activeSelf)
         {
             ObjectToShow.SetActive(true);
+        }
 
-            ShouldHide = false;
+        ShouldHide = false;
             
-            if (TweenerToUse != null)
-            {
-                TweenerToUse.PlayForward();
-            }
+        if (TweenerToUse != null)
+        {
+            TweenerToUse.PlayForward();
         }
     }
 
